@@ -1,0 +1,18 @@
+namespace IxlaNex
+{
+    // Refresh Canvasses
+    public class RefreshCanvasDrawOrderSubAction : ISubAction
+    {
+		private IStickman m_app;
+
+        public RefreshCanvasDrawOrderSubAction(IStickman app)
+        {
+			m_app = app;
+        }
+
+        public void DoAction()
+        {
+			StickmanRefresh.RefreshCanvasDrawOrder(m_app);
+        }
+    }
+}

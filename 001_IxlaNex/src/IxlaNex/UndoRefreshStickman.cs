@@ -1,0 +1,240 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Windows.Forms;
+
+namespace IxlaNex
+{
+	/// <summary>
+	/// 人物再読み込みを undo
+	/// </summary>
+	public class UndoRefreshStickman : UndoHandling.IUndoAction, ISubUndo
+	{
+		StickmanListItem m_item;
+		SortedList m_controlFrameManagers = new SortedList();
+		SortedList m_switchFrameManagers = new SortedList();
+		byte[] m_data;
+		IStickman m_app;
+		SortedList m_controlPointFrameManagersRemoved;
+		ArrayList m_removedPointValues;
+		ArrayList m_addedPointValues;
+
+		public StickmanListItem Item
+		{
+			get { return m_item; }
+			set { m_item = value; }
+		}
+
+		public byte[] Data
+		{
+			get { return m_data; }
+			set { m_data = value; }
+		}
+
+		public SortedList ControlPointFrameManagersRemoved
+		{
+			get { return m_controlPointFrameManagersRemoved; }
+			set { m_controlPointFrameManagersRemoved = value; }
+		}
+
+		public ArrayList RemovedControlPointValues
+		{
+			get { return m_removedPointValues; }
+			set { m_removedPointValues = value; }
+		}
+
+		public ArrayList AddedControlPointValues
+		{
+			get { return m_addedPointValues; }
+			set { m_addedPointValues = value; }
+		}
+
+		public void AddControlPointsFrameManagerDeleted( ControlPointFrameManager manager, string name )
+		{
+			m_controlFrameManagers.Add( name, manager );
+		}
+
+		public void AddSwitchFrameManagerDeleted( SwitchFrameManager manager, string name )
+		{
+			m_switchFrameManagers.Add( name, manager );
+		}
+
+		public UndoRefreshStickman( IStickman app )
+		{
+			m_app = app;
+		}
+
+		public UndoHandling.IUndoAction Clone()
+		{
+			return null;
+		}
+
+		public string Description
+		{
+			// The description reads the item's name, so Item must be set before the description is
+			// shown.
+			get { return Language.Stickman.RELOAD_FIGURE + " '" + m_item.Name + "'"; }
+			set {}
+		}
+
+		public void Redo()
+		{
+			StickmanDocument doc = m_app.StickmanDocument;
+
+			// コントロールポイント フレームマネージャ クリア
+			foreach ( DictionaryEntry entry in m_controlFrameManagers )
+			{
+				doc.RemoveFrameManager( STICKMAN_TOOL_TYPE.CONTROL_POINTS, (string)entry.Key );
+			}
+			// スイッチ フレームマネージャ クリア
+			foreach ( DictionaryEntry entry in m_switchFrameManagers )
+			{
+				doc.RemoveFrameManager( STICKMAN_TOOL_TYPE.SWITCH, (string)entry.Key );
+			}
+
+			m_item.Doc.Clear();
+
+			try
+			{
+				// Load order: an existing local file, then a name in the form package:\inner taken
+				// from a package, otherwise the online library.
+				if ( File.Exists( m_item.Filename ) )
+				{
+					m_item.Doc.ReadFromFile( m_item.Filename );
+				}
+				else if ( m_item.Filename.IndexOf( ":\\" ) != -1 )
+				{
+					// 包んだファイルから読み込む
+					string packageName = m_item.Filename.Substring( 0, m_item.Filename.IndexOf( ":\\" ) );
+					PackageReader reader = new PackageReader( PackageManager.PackageFileName(packageName) );
+					string innerName = m_item.Filename.Substring( packageName.Length + 2 );
+					MemoryStream file = new MemoryStream( reader.DocBytes(innerName) );
+					BinaryReader r = new BinaryReader( file );
+					try
+					{
+						m_item.Doc.Read( r );
+					}
+					finally
+					{
+						r.Close();
+						reader.Close();
+					}
+				}
+				else
+				{
+					// Backslashes become slashes and spaces become %20 to form the library
+					// address.
+					m_item.Doc.ReadFromWeb( "http://www.figure-library.example/lib4/" + m_item.Filename.Replace( '\\', '/' ).Replace( " ", "%20" ) );
+				}
+			}
+			catch ( Exception ex )
+			{
+				// On any load failure the error is shown and Undo runs, putting back the saved
+				// bytes and the removed managers.
+				MessageBox.Show( ex.Message, Language.Common.ERROR, MessageBoxButtons.OK, MessageBoxIcon.Error );
+				Undo();
+				return;
+			}
+
+			// 値を初期化する
+			foreach ( ControlPointValue v in m_removedPointValues )
+			{
+				ControlPointFrameManager manager = (ControlPointFrameManager)doc.FrameManager(STICKMAN_TOOL_TYPE.CONTROL_POINTS, v.Path, true );
+				KeyFrame key = manager.KeyFrames.KeyFrameAt( v.Time );
+				ControlPointStateCollection collection = (ControlPointStateCollection)key.Tag;
+				collection.Remove( v.Name );
+			}
+
+			foreach ( ControlPointValue v in m_addedPointValues )
+			{
+				ControlPointFrameManager manager = (ControlPointFrameManager)doc.FrameManager(STICKMAN_TOOL_TYPE.CONTROL_POINTS, v.Path, true );
+				KeyFrame key = manager.KeyFrames.KeyFrameAt( v.Time );
+				ControlPointStateCollection collection = (ControlPointStateCollection)key.Tag;
+				collection.Add( v.Name, v.Value );
+			}
+
+			// 削除するコントロールポイント-マネージャにあったコントロールポイント-マネージャを削除
+			foreach ( DictionaryEntry entry in m_controlPointFrameManagersRemoved )
+			{
+				string path = (string)entry.Key;
+				doc.RemoveFrameManager( STICKMAN_TOOL_TYPE.CONTROL_POINTS, path );
+			}
+
+			// After any reload the figure's container membership in the draw order is refreshed
+			// and expressions are turned back on.
+			doc.DrawOrderGraph.RefreshContainerBelongs( m_item.Name, m_item.Doc );
+
+			m_item.Doc.RunExpressions = true;
+			m_app.RefreshSelectedFigure();
+		}
+
+		public bool Repeatable
+		{
+			get { return false; }
+		}
+
+		public void Undo()
+		{
+			StickmanDocument doc = m_app.StickmanDocument;
+
+			// 復元
+			foreach ( DictionaryEntry entry in m_controlFrameManagers )
+			{
+				ControlPointFrameManager manager = (ControlPointFrameManager)entry.Value;
+				doc.RemoveFrameManager( STICKMAN_TOOL_TYPE.CONTROL_POINTS, (string)entry.Key );
+				doc.AddFrameManager( manager );
+			}
+			// スイッチ復元
+			foreach ( DictionaryEntry entry in m_switchFrameManagers )
+			{
+				SwitchFrameManager manager = (SwitchFrameManager)entry.Value;
+				doc.RemoveFrameManager( STICKMAN_TOOL_TYPE.SWITCH, (string)entry.Key );
+				doc.AddFrameManager( manager );
+			}
+
+			// 制御点-フレームマネージャーのうち、削除されたものを復元する
+			if ( null != m_controlPointFrameManagersRemoved )
+			{
+				foreach ( DictionaryEntry entry in m_controlPointFrameManagersRemoved )
+				{
+					doc.AddFrameManager( (IFrameManager)entry.Value );
+				}
+			}
+
+			// 値を復元
+			if ( null != m_removedPointValues )
+			{
+				foreach ( ControlPointValue v in m_removedPointValues )
+				{
+					ControlPointFrameManager manager = (ControlPointFrameManager)doc.FrameManager(STICKMAN_TOOL_TYPE.CONTROL_POINTS, v.Path, true );
+					KeyFrame key = manager.KeyFrames.KeyFrameAt( v.Time );
+					ControlPointStateCollection collection = (ControlPointStateCollection)key.Tag;
+					collection.Add( v.Name, v.Value );
+				}
+			}
+			if ( null != m_addedPointValues )
+			{
+				foreach ( ControlPointValue v in m_addedPointValues )
+				{
+					ControlPointFrameManager manager = (ControlPointFrameManager)doc.FrameManager(STICKMAN_TOOL_TYPE.CONTROL_POINTS, v.Path, true );
+					KeyFrame key = manager.KeyFrames.KeyFrameAt( v.Time );
+					ControlPointStateCollection collection = (ControlPointStateCollection)key.Tag;
+					collection.Remove( v.Name );
+				}
+			}
+
+			// 元に戻す
+			m_item.Doc.Clear();
+
+			MemoryStream st = new MemoryStream( m_data );
+			BinaryReader r = new BinaryReader( st );
+			m_item.Doc.Read( r );
+			st.Close();
+
+			doc.DrawOrderGraph.RefreshContainerBelongs( m_item.Name, m_item.Doc );
+
+			m_item.Doc.RunExpressions = true;
+			m_app.RefreshSelectedFigure();
+		}
+	}
+}

@@ -1,0 +1,6 @@
+namespace Stickman
+{
+	public class RenderAction {
+		private delegate void RefreshDelegate();
+	}
+}
