@@ -33,3 +33,6 @@ using System.Runtime.InteropServices;
 // by using the '*' as shown below:
 
 [assembly:AssemblyVersion("1.0.*")] 
+
+// The tests reach the program's internal classes.
+[assembly:System.Runtime.CompilerServices.InternalsVisibleTo("IxlaNex.Tests")]

@@ -173,6 +173,37 @@ namespace CodeEditorLib
 
         }
 
+        /// <summary>
+        /// The selection as one rectangle a row, top row first: X is the first selected column, Y
+        /// the row and Width the number of selected characters on it (Height 1). Null without a
+        /// selection. Start and end may be given in either order.
+        /// </summary>
+        public Rectangle[] GetSelectedText()
+        {
+            if (m_selectRowEnd == -1 || m_selectRowStart == -1)
+            {
+                return null;
+            }
+            int startRow = m_selectRowStart, startColumn = m_selectColumnStart;
+            int endRow = m_selectRowEnd, endColumn = m_selectColumnEnd;
+            if (startRow > endRow || (startRow == endRow && startColumn > endColumn))
+            {
+                startRow = m_selectRowEnd;
+                startColumn = m_selectColumnEnd;
+                endRow = m_selectRowStart;
+                endColumn = m_selectColumnStart;
+            }
+            Rectangle[] rects = new Rectangle[endRow - startRow + 1];
+            for (int row = startRow; row <= endRow; row++)
+            {
+                int length = ((string)m_lines[row]).Length;
+                int from = row == startRow ? Math.Min(startColumn, length) : 0;
+                int to = row == endRow ? Math.Min(endColumn, length) : length;
+                rects[row - startRow] = new Rectangle(from, row, Math.Max(0, to - from), 1);
+            }
+            return rects;
+        }
+
         public int GetMaxColumnLength()
         {
             int maxLength = 0;

@@ -10,7 +10,7 @@ namespace ExpressionLib
     /// Math.Exp and convert the result back, so precision and range are single-precision. Large
     /// inputs become infinity.
     /// </summary>
-    public class ExpFunction : ICompability, IIntelligenceFunction, IFunction
+    public class ExpFunction : ICompability, ISharedFunction, IIntelligenceFunction, IFunction
     {
         #region IFunction Members
 

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using IxlaNex;
 using CrossLib;
+using SvenLib;
 
 namespace ExpressionLib
 {                
@@ -269,7 +270,7 @@ namespace ExpressionLib
   
     #region CurveControlFunction
     
-    public class CurveControlFunction : ISharedFunction, ICompability, IIntelligenceFunction, IFunction
+    public partial class CurveControlFunction : ISharedFunction, ICompability, IIntelligenceFunction, IFunction
     {
         #region IFunction Members
 

@@ -4,6 +4,7 @@ using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
 using System.Drawing.Text;
 using System.Windows.Forms;
+using SvenLib;
 
 namespace ExpressionLib
 {
@@ -510,7 +511,7 @@ namespace ExpressionLib
 	/// <summary>
 	/// Gets the intersecting region of region1 and region2.
 	/// </summary>
-	public class IntersectFunction : IxlaNex.ICompability, IIntelligenceFunction, IFunction
+	public class IntersectFunction : IxlaNex.ICompability, ISharedFunction, IIntelligenceFunction, IFunction
 	{
 		#region ISharedFunction Members
 

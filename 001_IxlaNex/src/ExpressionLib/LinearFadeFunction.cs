@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using IxlaNex;
 using ExpressionLib;
+using SvenLib;
 
 namespace ExpressionLib
 {

@@ -7,7 +7,7 @@ namespace ExpressionLib
     /// Expression function Loop(time;startIndex;delays): returns the index of the current step in a
     /// repeating sequence of delays.
     /// </summary>
-    public class LoopFunction : IIntelligenceFunction
+    public class LoopFunction : ISharedFunction, IIntelligenceFunction
     {
         public LoopFunction() { }
 

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using ExpressionLib;
 using IxlaNex;
+using SvenLib;
 
 namespace ExpressionLib
 {

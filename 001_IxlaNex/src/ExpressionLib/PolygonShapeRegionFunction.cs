@@ -6,7 +6,7 @@ namespace ExpressionLib
 	/// <summary>
 	/// Creates a polygon shape an converts it to a region
 	/// </summary>
-	public class PolygonShapeRegionFunction : IIntelligenceFunction, IFunction, IxlaNex.ICompability
+	public class PolygonShapeRegionFunction : ISharedFunction, IIntelligenceFunction, IFunction, IxlaNex.ICompability
 	{
 		public string Documentation
 		{

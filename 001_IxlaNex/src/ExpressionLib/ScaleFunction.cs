@@ -1,5 +1,6 @@
 using System;
 using Microsoft.VisualBasic;
+using SvenLib;
 namespace ExpressionLib
 {
 	// Summary:

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using IxlaNex;
 using ExpressionLib;
+using SvenLib;
 
 namespace ExpressionLib
 {

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using SoundLib;
 using IxlaNex;
-using IxlaNex.Language;
+using static IxlaNex.Language;
 using Game.Functions;
 
 namespace Game

@@ -5,7 +5,7 @@ using System.Drawing.Imaging;
 
 namespace ImageLib
 {
-	public unsafe class ImageDrawing
+	public unsafe partial class ImageDrawing
 	{
 		/// <summary>
 		/// Draws background behind foreground where the two overlap and writes the result into

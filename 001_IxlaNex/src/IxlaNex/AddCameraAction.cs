@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.Windows.Forms;
 using UndoHandling;
-using Language;
+using static IxlaNex.Language;
 
 namespace IxlaNex
 {

@@ -7,7 +7,8 @@ using PsdLib;
 using ExpressionLib;
 using PivotLib;
 using UndoHandling;
-using Language;
+using SvenLib;
+using static IxlaNex.Language;
 
 namespace IxlaNex
 {

@@ -3,7 +3,7 @@ using System.IO;
 using System.Windows.Forms;
 using SoundLib;
 using UndoHandling;
-using Language;
+using static IxlaNex.Language;
 
 namespace IxlaNex
 {

@@ -6,7 +6,6 @@ namespace IxlaNex
 	using System.ComponentModel;
 	using System.Windows.Forms;
 	using System.Diagnostics;
-	using IxlaNex.StickmanLayout;
 	using Microsoft.VisualBasic;
 	using System.Drawing.Drawing2D;
 	using System.Threading;

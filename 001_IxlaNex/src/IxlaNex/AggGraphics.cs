@@ -7,6 +7,7 @@ using System.Drawing.Imaging;
 using IxlaNex;
 using ExpressionLib;
 using CrossLib;
+using AntiGrain;
 
 namespace IxlaNex
 {

@@ -1,4 +1,5 @@
 using System;
+using SvenLib;
 
 namespace IxlaNex
 {

@@ -3,13 +3,8 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.ComponentModel;
 using System.Windows.Forms;
-using AGG;
-using AGG.Color;
-using AGG.Image;
-using AGG.Rasterizer;
-using AGG.Transform;
-using AGG.VertexSource;
 using StickmanLayout;
+using SvenLib;
 
 namespace IxlaNex {
 	/// <summary>

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using IxlaNex.Stickman;
 using UndoHandling;
 using System.Drawing.Drawing2D;
 using System.Drawing;

@@ -1,4 +1,3 @@
-using IxlaNex.Stickman;
 
 namespace IxlaNex
 {

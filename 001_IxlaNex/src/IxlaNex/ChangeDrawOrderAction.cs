@@ -1,5 +1,5 @@
 using UndoHandling;
-using DrawOrderGraph;
+using static IxlaNex.DrawOrderGraph;
 
 namespace IxlaNex
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using SvenLib;
 
 namespace IxlaNex {
     /// <summary>

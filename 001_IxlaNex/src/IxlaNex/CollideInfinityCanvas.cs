@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 using IxlaNex;
+using SvenLib;
 
 namespace IxlaNex
 {

@@ -1,5 +1,3 @@
-using DrawOrderGraph;
-
 namespace IxlaNex
 {
   public class CopyMatrixAction

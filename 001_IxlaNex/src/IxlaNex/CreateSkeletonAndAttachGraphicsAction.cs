@@ -1,6 +1,6 @@
 using System;
-using DrawLib;
 using System.Collections;
+using SvenLib;
 
 namespace IxlaNex
 {

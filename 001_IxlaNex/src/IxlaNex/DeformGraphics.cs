@@ -7,6 +7,7 @@ namespace IxlaNex
 	using System.Drawing;
 	using System.Drawing.Drawing2D;
 	using System.Drawing.Imaging;
+	using SvenLib;
 	
 	public partial class DeformGraphics : QuarinoGraphics
 	{

@@ -1,5 +1,5 @@
 using System.Windows.Forms;
-using Language;
+using static IxlaNex.Language;
 
 namespace IxlaNex
 {

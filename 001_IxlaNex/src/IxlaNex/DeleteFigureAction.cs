@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Windows.Forms;
-using DrawOrderGraph;
-using Language;
+using static IxlaNex.DrawOrderGraph;
+using static IxlaNex.Language;
 
 namespace IxlaNex
 {

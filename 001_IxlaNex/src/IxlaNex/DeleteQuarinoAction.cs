@@ -1,4 +1,5 @@
 using System;
+using ExpressionLib;
 
 namespace IxlaNex {
 	/// <summary>

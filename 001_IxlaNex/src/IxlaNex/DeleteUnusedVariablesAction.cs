@@ -3,7 +3,7 @@ using System.Collections;
 using System.Windows.Forms;
 
 using ExpressionLib;
-using Language;
+using static IxlaNex.Language;
 
 namespace IxlaNex
 {
@@ -62,7 +62,7 @@ namespace IxlaNex
 				quarinoHelper.Refresh();
 				app.AddUndo(undoAction);
 
-				MessageBox.Show(null, Quarino.UNUSED_VARIABLES_DELETED, Quarino.DELETE_UNUSED_VARIABLES, MessageBoxButtons.OK, MessageBoxIcon.Information);
+				MessageBox.Show(null, Language.Quarino.UNUSED_VARIABLES_DELETED, Language.Quarino.DELETE_UNUSED_VARIABLES, MessageBoxButtons.OK, MessageBoxIcon.Information);
 			}
 		}
 

@@ -4,8 +4,8 @@ namespace IxlaNex {
 	using System.Collections;
 	using System.Diagnostics;
 	using System.ComponentModel;
-	using Vecmath;
-	using Language;
+	using SvenLib;
+	using static IxlaNex.Language;
 	using System.Windows.Forms;
 	using System.Drawing.Drawing2D;
 	using System.Resources;
@@ -971,8 +971,8 @@ namespace IxlaNex {
 
 			PointF ychild = vectorY;
 			matrix.Offset = offset;
-			float angle0 = Vecmath.Vecmath.Angle(vectorX);
-			float angle1 = Vecmath.Vecmath.Angle(vectorY);
+			float angle0 = Vecmath.Angle(vectorX);
+			float angle1 = Vecmath.Angle(vectorY);
 			// Moves one angle a full turn when the two axis angles are about pi apart, so the X
 			// and Y axes are compared on the same side of the wrap.
 			if (angle1-angle0 >= 3.1315927410125735) angle0 += 2*(float)Math.PI;
@@ -999,8 +999,8 @@ namespace IxlaNex {
 			matrix.Shear = new PointF(shear, shear);
 			int sign1 = Math.Sign(vectorX.X);
 			int sign2 = Math.Sign(vectorY.Y);
-			float length1 = Vecmath.Vecmath.Length(vectorX);
-			float length2 = Vecmath.Vecmath.Length(vectorY);
+			float length1 = Vecmath.Length(vectorX);
+			float length2 = Vecmath.Length(vectorY);
 			// The sign of each scale keeps mirrored axes; for example, an axis that ends up at
 			// (-2, 0) gives a scale of -2 and not 2.
 			matrix.Scale = new PointF(sign1 * length1, sign2 * length2);

@@ -1,6 +1,5 @@
 using System.Diagnostics;
 using System.Drawing.Drawing2D;
-using Utility;
 using ExpressionLib;
 
 namespace IxlaNex

@@ -1,5 +1,4 @@
 using System.Drawing;
-using IxlaNex.Stickman.Brushes;
 using TabletLib;
 
 namespace IxlaNex
@@ -33,7 +32,7 @@ namespace IxlaNex
 
         public void Step3_SetColor(Color color)
         {
-            m_brushBase = new IxlaNex.Stickman.Brushes.Default(color);
+            m_brushBase = new DefaultBrush(color);
         }
 
         public void Step3_SetBrushBase(BrushBase brushBase)

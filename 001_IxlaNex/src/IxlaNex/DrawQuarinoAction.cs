@@ -1,7 +1,7 @@
 using System;
 
 using ExpressionLib;
-using Language;
+using static IxlaNex.Language;
 
 namespace IxlaNex
 {
@@ -37,7 +37,7 @@ namespace IxlaNex
 			m_insertTypeStep.NextClicked += new EventHandler(m_insertTypeStep_NextClicked);
 			m_insertTypeStep.SetSelectedDrawOperation(m_actionsControl.App.DrawOrderControl.SelectedDrawOperation);
 			m_actionsControl.PushControl(m_insertTypeStep);
-			m_insertTypeStep.NextButtonText = Quarino.INSERT_IN_DRAW_ORDER;
+			m_insertTypeStep.NextButtonText = Language.Quarino.INSERT_IN_DRAW_ORDER;
 		}
 		#region Events
 
@@ -57,13 +57,12 @@ namespace IxlaNex
 			// Variables with no standard drawing are left untouched and no undo entry is added.
 			if(drawOp != null)
 			{
-				UndoSubUndoListAction undoAction = new UndoSubUndoListAction(Quarino.INSERT_IN_DRAW_ORDER + " '" + m_selectedVariable + "'");
+				UndoSubUndoListAction undoAction = new UndoSubUndoListAction(Language.Quarino.INSERT_IN_DRAW_ORDER + " '" + m_selectedVariable + "'");
 				QuarinoHelper quarinoHelper = new QuarinoHelper(m_actionsControl.App, undoAction);
 
-				if(m_insertTypeStep.InsertType == InsertTypeStepControl.INSERT_TYPE.AT_THE_BEGIN)
+				if(m_insertTypeStep.InsertType == InsertTypeStepControl.INSERT_TYPE.AT_THE_END)
 				{	
-					// An index of -1 is passed for both the start-of-list option and the inside
-					// option.
+					// An index of -1 appends, for both the end-of-list option and the inside option.
 					quarinoHelper.AddDrawOperation(drawOp, doc.DrawOrderManager, -1);
 				}
 				else if(m_insertTypeStep.InsertType == InsertTypeStepControl.INSERT_TYPE.BEFORE)

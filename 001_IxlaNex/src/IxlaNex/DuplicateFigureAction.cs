@@ -81,7 +81,8 @@ namespace IxlaNex
 
                 // Now add the frame manager of the duplicated object
 
-                IFrameManager managerCopy = manager.Copy(doc, newManagerPath);
+                IFrameManager managerCopy = manager.Copy();
+                managerCopy.PathKey = newManagerPath;
                 doc.AddFrameManager(managerCopy);
 
                 undoListAction.AddSubUndo(new AddFrameManagerSubUndo(app, managerCopy));

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Windows.Forms;
 
 using ExpressionLib;
-using Language;
+using static IxlaNex.Language;
 
 namespace IxlaNex
 {

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using Language;
+using static IxlaNex.Language;
 
 namespace IxlaNex
 {
@@ -124,10 +124,10 @@ namespace IxlaNex
 		/// </summary>
 		private void DuplicateTypeStepControl_Load(object sender, EventArgs e)
 		{
-			duplicateTypeLabel.Text = Quarino.DUPLICATE_TYPE;
-			duplicateDrawElementsRadioButton.Text = Quarino.DRAW_ELEMENTS;
-			duplicateVariableRadioButton.Text = Quarino.VARIABLE;
-			nextButton.Text = Quarino.NEXT;
+			duplicateTypeLabel.Text = Language.Quarino.DUPLICATE_TYPE;
+			duplicateDrawElementsRadioButton.Text = Language.Quarino.DRAW_ELEMENTS;
+			duplicateVariableRadioButton.Text = Language.Quarino.VARIABLE;
+			nextButton.Text = Language.Quarino.NEXT;
 		}
 
 		#endregion

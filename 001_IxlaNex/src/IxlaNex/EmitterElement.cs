@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Collections;
 using System.ComponentModel;
 using ExpressionLib;
+using SvenLib;
 
 namespace IxlaNex
 {
@@ -371,6 +372,21 @@ namespace IxlaNex
 			w.Write(m_speedSpread);
 			w.Write(m_spinSpread);
 			w.Write(m_createInterval);
+		}
+
+		public void Read(object sender, System.IO.BinaryReader r)
+		{
+			m_position = new PointF(r.ReadSingle(), r.ReadSingle());
+			m_accelerate = r.ReadSingle();
+			m_direction = r.ReadSingle();
+			m_lifeTime = r.ReadSingle();
+			m_speed = r.ReadSingle();
+			m_time = r.ReadSingle();
+			m_spin = r.ReadSingle();
+			m_directionSpread = r.ReadSingle();
+			m_speedSpread = r.ReadSingle();
+			m_spinSpread = r.ReadSingle();
+			m_createInterval = r.ReadSingle();
 		}
 
 		#endregion

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Windows.Forms;
 
 using ExpressionLib;
-using Language;
+using static IxlaNex.Language;
 
 namespace IxlaNex
 {
@@ -54,14 +54,14 @@ namespace IxlaNex
 			if(selectedDraw != null && selectedDraw.Tag.Name == m_selectedVariable)
 			{
 				m_exportStep = new ButtonStepControl();
-				m_exportStep.ButtonText = Menu.EXPORT;
+				m_exportStep.ButtonText = Language.Menu.EXPORT;
 				m_exportStep.ButtonClicked += new EventHandler(m_exportStep_ButtonClicked);
 				m_actionsControl.PushControl(m_exportStep);
 			}
 			else
 			{
 				m_helpStep = new HelpStepControl();
-				m_helpStep.HelpText = Quarino.SELECT_THE_VARIABLE_UNDER_DRAW_ELEMENTS;
+				m_helpStep.HelpText = Language.Quarino.SELECT_THE_VARIABLE_UNDER_DRAW_ELEMENTS;
 				m_actionsControl.PushControl(m_helpStep);
 			}
 

@@ -570,6 +570,27 @@ namespace IxlaNex
 		#region m_selectColorForeground
 		Color m_selectColorForeground = SystemColors.HighlightText;
 		#endregion
+		#region helper access
+		/// <summary>
+		/// The text document, font and selection colours, read by ExpressionCodeHelper.
+		/// </summary>
+		public CodeDocument CodeDocument
+		{
+			get { return m_doc; }
+		}
+		public Font TextFont
+		{
+			get { return m_textFont; }
+		}
+		public Color SelectColorBackground
+		{
+			get { return m_selectColorBackground; }
+		}
+		public Color SelectColorForeground
+		{
+			get { return m_selectColorForeground; }
+		}
+		#endregion
 		#region m_suggestionDisplayed
 		bool m_suggestionDisplayed = false;
 		#endregion

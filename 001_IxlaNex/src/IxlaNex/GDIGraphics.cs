@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using ImageLib;
-using MatrixLib;
 using CrossLib;
 
 namespace IxlaNex {

@@ -4,14 +4,7 @@ using System.Drawing.Drawing2D;
 using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
-using AggLib;
-using ZalneFen.API;
-using ZalneFen.Common;
 using OdbLib;
-using OdbLib.Name;
-using OdbLib.Animation;
-using OdbLib.Animation.PropertyTracks;
-using AnimationControl;
 
 namespace IxlaNex
 {

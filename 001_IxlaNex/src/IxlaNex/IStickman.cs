@@ -21,7 +21,8 @@ namespace IxlaNex
 		SPEAKER,
 		VOLUME,
 		NONE,
-		DRAWING
+		DRAWING,
+		QUARINO
 	};
 	#endregion
 

@@ -6,9 +6,7 @@ using System.Windows.Forms;
 using System.Drawing.Imaging;
 
 using ImageLib;
-using GraphicsLib;
 using AntiGrain;
-using MathLib;
 using System.Drawing.Drawing2D;
 
 

@@ -239,5 +239,10 @@ namespace IxlaNex
 		{
 			get;
 		}
+		bool LoopKeyFramesForever
+		{
+			get;
+			set;
+		}
 	}
 }

@@ -1,6 +1,7 @@
 using System;
 using IxlaNex;
 using System.Drawing;
+using SvenLib;
 
 namespace IxlaNex
 {

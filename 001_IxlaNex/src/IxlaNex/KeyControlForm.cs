@@ -6,7 +6,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Collections.Generic;
 using RefreshLib;
-using AgLib;
 using IxlaNex;
 
 namespace IxlaNex

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Drawing.Drawing2D;
 using System.Drawing;
 using System.IO;
-using Utility;
 using ExpressionLib;
 
 namespace IxlaNex

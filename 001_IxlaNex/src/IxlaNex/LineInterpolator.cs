@@ -1,4 +1,5 @@
 using System.Drawing;
+using SvenLib;
 
 namespace IxlaNex
 {

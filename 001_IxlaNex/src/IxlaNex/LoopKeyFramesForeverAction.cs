@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using IxlaNex.Stickman;
 using UndoHandling;
 
 namespace IxlaNex

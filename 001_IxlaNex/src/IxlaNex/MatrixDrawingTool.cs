@@ -4,6 +4,7 @@ namespace IxlaNex
     using HelpLib;
 	using System.Drawing;
 	using System.Drawing.Drawing2D;
+	using SvenLib;
 	using System.Drawing.Text;
 	using System.Windows.Forms;
 

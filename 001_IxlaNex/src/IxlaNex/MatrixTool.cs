@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using IxlaNex.Language;
+using SvenLib;
+using static IxlaNex.Language;
 
 namespace IxlaNex
 {
@@ -470,15 +471,15 @@ namespace IxlaNex
                         string caption = "";
                         if (m_operation == OPERATION.DRAG)
                         {
-                            caption = Quarino.MOVE_MATRIX;
+                            caption = Language.Quarino.MOVE_MATRIX;
                         }
                         else if (m_operation == OPERATION.ROTATE)
                         {
-                            caption = Quarino.ROTATE_MATRIX;
+                            caption = Language.Quarino.ROTATE_MATRIX;
                         }
                         else if (m_operation == OPERATION.EXPAND)
                         {
-                            caption = Quarino.SCALE_MATRIX;
+                            caption = Language.Quarino.SCALE_MATRIX;
                         }
                         if (m_matrix.Name != null)
                         {

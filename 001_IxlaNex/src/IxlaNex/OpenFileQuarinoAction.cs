@@ -2,8 +2,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
-using AGGLib;
-using Utils;
 
 namespace IxlaNex
 {

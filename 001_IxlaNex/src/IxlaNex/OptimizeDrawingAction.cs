@@ -1,7 +1,6 @@
 using System.Drawing;
 using ExpressionLib;
 using System.Windows.Forms;
-using AGBasics;
 
 namespace IxlaNex
 {

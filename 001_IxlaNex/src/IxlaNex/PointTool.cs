@@ -1,9 +1,10 @@
 using AntiGrain;
 using HelpLib;
-using Language;
+using static IxlaNex.Language;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using SvenLib;
 
 namespace IxlaNex
 {
@@ -93,7 +94,7 @@ namespace IxlaNex
                     IVariable newVar = (IPos)m_point.Copy();
 
                     //And add to undo
-                    UndoSubUndoListAction undo = new UndoSubUndoListAction(Quarino.SET_POSITION + " '" + m_point.Name + "'");
+                    UndoSubUndoListAction undo = new UndoSubUndoListAction(Language.Quarino.SET_POSITION + " '" + m_point.Name + "'");
                     undo.AddSubUndo(new ChangeVariableSubUndo(manager.App, oldVar, newVar));
                     undo.AddSubAction(new RefreshGraphicsSubAction(manager.App));
                     
@@ -151,7 +152,7 @@ namespace IxlaNex
                 if (m_oldValue.Pos.X != m_point.Pos.X || m_oldValue.Pos.Y != m_point.Pos.Y)
                 {
                     //New undo code
-                    UndoSubUndoListAction undo = new UndoSubUndoListAction(Quarino.MOVE_POINT + " '" + m_point.Name + "'");
+                    UndoSubUndoListAction undo = new UndoSubUndoListAction(Language.Quarino.MOVE_POINT + " '" + m_point.Name + "'");
                     undo.AddSubUndo(new ChangeVariableSubUndo(manager.App, m_oldValue, m_point.Copy()));
                     undo.AddSubAction(new RefreshGraphicsSubAction(manager.App));
 
@@ -194,7 +195,7 @@ namespace IxlaNex
                 // The ids, texts and icons arrays are matched by index and must keep the same
                 // length and order.
                 string[] ids = { MODE_MOVE, MODE_SET_POSITION };
-                string[] texts = { Quarino.MOVE, Quarino.SET_POSITION };
+                string[] texts = { Language.Quarino.MOVE, Language.Quarino.SET_POSITION };
                 string[] icons = { "PointMove.ico", "PointSet.ico" };
                 m_toolModeManager = new ToolModeManager(ids, texts, icons);
             }

@@ -135,6 +135,7 @@ namespace IxlaNex
 		ExpressionLib.OptimizeManager m_optimizeManager;
 		DrawOrderManager			m_drawOrderManager	= new DrawOrderManager();
 		MatrixElement				m_camera			= new MatrixElement();
+		Matrix						m_offset			= new Matrix();
 		ReferenceManager			m_referenceManager	= new ReferenceManager();
 		KeyControlManager			m_keyControlManager	= new KeyControlManager();
 		SimulationManager			m_simulateManager	= new SimulationManager();
@@ -243,6 +244,7 @@ namespace IxlaNex
 			functions.Add( new ExpressionLib.LeftMouseButtonFunction( this ) );
 			functions.Add( new ExpressionLib.RightMouseButtonFunction( this ) );
 			functions.Add( new ExpressionLib.MiddleMouseButtonFunction( this ) );
+			AddFunctionsHelper.AddFunctions( functions, this );
 
 			m_optimizeManager = new ExpressionLib.OptimizeManager();
 			m_optimizeManager.Calculator = m_calculator;
@@ -348,6 +350,15 @@ namespace IxlaNex
 		public MatrixElement Placement
 		{
 			get { return m_camera; }
+		}
+
+		/// <summary>
+		/// The game engine's extra placement of the figure in the scene.
+		/// </summary>
+		public Matrix Offset
+		{
+			get { return m_offset; }
+			set { m_offset = value; }
 		}
 
 		/// <summary>

@@ -4,6 +4,7 @@ using System.Drawing.Text;
 using System.Drawing.Drawing2D;
 using System.ComponentModel;
 using System.Windows.Forms;
+using SvenLib;
 
 namespace IxlaNex {
 	public partial class QuarinoToolbar : System.Windows.Forms.UserControl {

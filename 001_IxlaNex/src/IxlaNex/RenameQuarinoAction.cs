@@ -1,7 +1,6 @@
 using System;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
-using AGGLib;
 using ExpressionLib;
 
 namespace IxlaNex

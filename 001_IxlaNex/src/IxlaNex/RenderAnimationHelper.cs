@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 
 using FlashLib;
+using AntiGrain;
 
 namespace IxlaNex
 {
@@ -51,6 +52,21 @@ namespace IxlaNex
 
 		public RenderAnimationHelper()
 		{
+		}
+
+		/// <summary>
+		/// Maps scene points to the pixels of a width x height view as Step9_Render does: through
+		/// the camera into the 720x576 frame, whose part with the view's proportions fills the view.
+		/// </summary>
+		public static Matrix GraphicsTransform(int width, int height, Matrix camera)
+		{
+			RectangleF rect = Utils.ComputeRenderRect(width, height, 720, 576);
+			float factor = width / rect.Width;
+			Matrix transform = new Matrix();
+			transform.Scale(factor, factor);
+			transform.Translate(-rect.X, -rect.Y);
+			transform.Multiply(camera);
+			return transform;
 		}
 
 		public void Step1_SetAnimation(StickmanDocument animation)

@@ -4,6 +4,7 @@ using System.Drawing.Drawing2D;
 using System.IO;
 using System.ComponentModel;
 using ExpressionLib;
+using SvenLib;
 
 namespace IxlaNex
 {

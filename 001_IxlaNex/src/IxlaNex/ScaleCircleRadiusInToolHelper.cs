@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using SvenLib;
 
 namespace IxlaNex {
     public class ScaleCircleRadiusInToolHelper {

@@ -4,7 +4,6 @@ using System.Drawing.Imaging;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Microsoft.VisualBasic;
-using AGGLib;
 using System.IO;
 
 namespace IxlaNex
@@ -173,7 +172,7 @@ namespace IxlaNex
 					{
 						Bitmap bitmap = new Bitmap(m_selectedFile);
 						bitmap.SetResolution(96, 96);
-						RectangleF rect = Utils.Utils.ComputeRenderRect(bitmap.Width, bitmap.Height, previewBox.Width, previewBox.Height);
+						RectangleF rect = Utils.ComputeRenderRect(bitmap.Width, bitmap.Height, previewBox.Width, previewBox.Height);
 						// The preview is twice the fitted size: a fitted rectangle of 120x60 gives
 						// a 240x120 bitmap.
 						m_previewBitmap = new Bitmap(bitmap, ((int)rect.Width) * 2, ((int)rect.Height) * 2);

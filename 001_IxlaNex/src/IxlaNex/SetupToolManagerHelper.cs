@@ -168,7 +168,7 @@ namespace IxlaNex
 					// the checks esure that we are not editing the document itself
 					// and that we are not using a MatrixDrawingTool
 
-					if (m_quarinoApp.QuarinoModeToolbar.ToolType == QUARINO_TOOL_TYPE.EDIT
+					if (m_quarinoApp.QuarinoModeToolbar.ToolType == QuarinoModeToolbar.TOOL_TYPE.SELECTION
 						&& (m_tool == null || ((m_tool as MatrixDrawingTool) == null
 						|| ((object)((MatrixDrawingTool)m_tool).Matrix != (object)doc.Placement))))
 					{

@@ -76,6 +76,16 @@ namespace IxlaNex
             }
         }
 
+        public void LoopKeyFramesForever(IFrameManager manager, bool loop)
+        {
+            bool oldLoop = manager.LoopKeyFramesForever;
+            manager.LoopKeyFramesForever = loop;
+            if (m_undoAction != null)
+                m_undoAction.AddSubUndo(new LoopKeyFramesForeverSubUndo(m_app, manager.ToolType, manager.PathKey, oldLoop, loop));
+            m_refreshSelectedTool = true;
+            m_refreshGraphics = true;
+        }
+
         public void AddKeySpacesToDrawOperations(int frame, int quantity)
         {
             int index = 0;

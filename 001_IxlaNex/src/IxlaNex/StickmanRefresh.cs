@@ -44,9 +44,9 @@ namespace IxlaNex
             StickmanDocument doc = app.StickmanDocument;
 
             FrameControl frameControl = app.FrameControl;
-            PointControl pointControl = app.PointControl;
-            SwitchControl switchControl = app.SwitchControl;
-            VolumeControl volumeControl = app.VolumeControl;
+            PointControl pointControl = app.StickmanToolbar.PointControl;
+            SwitchControl switchControl = app.StickmanToolbar.SwitchControl;
+            VolumeControl volumeControl = app.StickmanToolbar.VolumeControl;
             
             bool showVolumeFrame =
             toolType == STICKMAN_TOOL_TYPE.VOLUME && app.SelectedSound != null;
@@ -101,13 +101,13 @@ namespace IxlaNex
             if (figure != null)
             {
                 QuarinoDocument doc = app.QuarinoDocument;
-                app.PointControl.DisplayDocument(doc);
-                app.SwitchControl.DisplayDocument(doc);
+                app.StickmanToolbar.PointControl.DisplayDocument(doc);
+                app.StickmanToolbar.SwitchControl.DisplayDocument(doc);
             }
             else
             {
-                app.PointControl.DisplayDocument(null);
-                app.SwitchControl.DisplayDocument(null);
+                app.StickmanToolbar.PointControl.DisplayDocument(null);
+                app.StickmanToolbar.SwitchControl.DisplayDocument(null);
             }
             
             RefreshCanvasDrawOrder(app);
@@ -126,12 +126,12 @@ namespace IxlaNex
 
         public static void RefreshSounds(IStickman app)
         {
-            app.SoundListControl.RefreshData();
+            app.StickmanToolbar.SoundListControl.RefreshData();
         }
 
         public static void RefreshCameraControl(IStickman app)
         {
-            app.CameraControl.RefreshData();
+            app.StickmanToolbar.CameraControl.RefreshData();
         }
 
         public static void RefreshAnimationInfo(IStickman app)

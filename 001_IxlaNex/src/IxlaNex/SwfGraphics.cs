@@ -284,13 +284,10 @@ namespace IxlaNex
 			m_swf.DrawLine(pen, x1, y1, x2, y2);
 		}
 
-		/// <summary>
-		/// Degrees are converted to radians before rotating.
-		/// </summary>
 		public void RotateTransform(object sender, float angle)
 		{
 			Matrix m = m_swf.Transform;
-			m.Rotate((float)(angle * Math.PI/180));
+			m.Rotate(angle);
 			m_swf.Transform = m;
 		}
 

@@ -179,6 +179,14 @@ namespace IxlaNex
 			w.Write(m_pos.Y);
 		}
 
+		public void Read(object sender, System.IO.BinaryReader r)
+		{
+			m_factor = r.ReadSingle();
+			m_radius = r.ReadSingle();
+			m_absolute = r.ReadBoolean();
+			m_pos = new PointF(r.ReadSingle(), r.ReadSingle());
+		}
+
 		#endregion
 
 		#region IAbsolute Members

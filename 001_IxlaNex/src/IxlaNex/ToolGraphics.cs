@@ -85,6 +85,20 @@ namespace IxlaNex
         }
 
         /// <summary>
+        /// Unlike DrawEllipse, the whole outline goes through the matrix, so the ellipse grows
+        /// with the zoom and turns and skews with it.
+        /// </summary>
+        public void DrawEllipseTransformed(Pen pen, float x, float y, float w, float h)
+        {
+            GraphicsPath path = new GraphicsPath();
+            path.AddEllipse(x, y, w, h);
+            path.Transform(m_matrix);
+            path.Flatten();
+            m_graphics.DrawPolygon(this, pen, path.PathPoints);
+            path.Dispose();
+        }
+
+        /// <summary>
         /// Corners are mapped one by one into a polygon, so rotation and skew are kept, unlike
         /// ellipses.
         /// </summary>

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using System.Drawing.Drawing2D;
 
 using UndoHandling;
+using SvenLib;
 
 namespace IxlaNex
 {

@@ -3,6 +3,7 @@ namespace IxlaNex
 	using System.Windows.Forms;
 	using System.Drawing;
     using System.Drawing.Drawing2D;
+    using SvenLib;
 
 	/// <summary>
 	/// Maps between the control, the back buffer and a 720x576 standard frame; all values are fixed

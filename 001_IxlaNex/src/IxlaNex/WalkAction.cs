@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Drawing.Drawing2D;
 using System.Drawing;
+using SvenLib;
 
 namespace IxlaNex
 {

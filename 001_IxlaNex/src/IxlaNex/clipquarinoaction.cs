@@ -2,7 +2,8 @@ using System.Windows.Forms ;
 using CrossLib ;
 using System.Drawing ;
 using System.Drawing.Drawing2D ;
-using Language ;
+using SvenLib ;
+using static IxlaNex.Language;
 
 namespace IxlaNex
 {
@@ -98,7 +99,7 @@ namespace IxlaNex
 			m_selectStep.NextClicked += new System.EventHandler( this.m_selectStep_NextClicked );
 
 			m_clipStep = new ButtonStepControl();
-			m_clipStep.ButtonText = Quarino.CLIP ;
+			m_clipStep.ButtonText = Language.Quarino.CLIP ;
 			m_clipStep.ButtonClicked += new System.EventHandler( this.m_clipStep_ButtonClicked );
 
 			m_helpStep = new HelpStepControl();
@@ -169,7 +170,7 @@ namespace IxlaNex
 				}
 			}
 
-			UndoSubUndoListAction clipUndo = new UndoSubUndoListAction( Quarino.CLIP + " '" + m_selectedVariable + "'" ) ;
+			UndoSubUndoListAction clipUndo = new UndoSubUndoListAction( Language.Quarino.CLIP + " '" + m_selectedVariable + "'" ) ;
             QuarinoHelper helper = new QuarinoHelper( app, clipUndo );
             // The copy must be taken before Points is replaced so that the undo entry holds the
             // old outline.
@@ -383,7 +384,7 @@ namespace IxlaNex
 				}
 			}
 
-			UndoSubUndoListAction clipUndo = new UndoSubUndoListAction( Quarino.CLIP + " '" + m_selectedVariable + "'" ) ;
+			UndoSubUndoListAction clipUndo = new UndoSubUndoListAction( Language.Quarino.CLIP + " '" + m_selectedVariable + "'" ) ;
             QuarinoHelper helper = new QuarinoHelper( app, clipUndo );
             IVariable old = polygon.Copy();
 			if( maxPolygon==null )
@@ -420,7 +421,7 @@ namespace IxlaNex
 			{
 				// Curve targets skip the shape step and can only be clipped by another curve.
 				m_selectStep.SelectType = typeof( CurveElement );
-				m_selectStep.SelectVariableText = Quarino.SELECT_CURVE ;
+				m_selectStep.SelectVariableText = Language.Quarino.SELECT_CURVE ;
 				m_selectStep.RefreshData();
 				m_actionsControl.PushControl( m_selectStep );
 			}

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using CrossLib ;
-using Language ;
+using static IxlaNex.Language;
 
 namespace IxlaNex
 {
@@ -41,8 +41,8 @@ namespace IxlaNex
 		public ClipShapeStepControl()
 		{
 			InitializeComponent();
-			this.clipTypeLabel.Text = Quarino.CLIP_SHAPE ;
-			this.nextButton.Text = Quarino.NEXT ;
+			this.clipTypeLabel.Text = Language.Quarino.CLIP_SHAPE ;
+			this.nextButton.Text = Language.Quarino.NEXT ;
 
 			// Overrides the designer's default of curve with the remembered choice.
 			if( s_clipShape == CLIP_SHAPE.CURVE )

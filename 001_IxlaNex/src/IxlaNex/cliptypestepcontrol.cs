@@ -3,7 +3,7 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using CrossLib ;
-using Language ;
+using static IxlaNex.Language;
 
 namespace IxlaNex
 {
@@ -37,11 +37,11 @@ namespace IxlaNex
 		public ClipTypeStepControl()
 		{
 			InitializeComponent();
-			this.clipTypeLabel.Text = Quarino.CLIP_TYPE ;
-			this.intersectRadioButton.Text = Quarino.INTERSECT ;
-			this.excludeRadioButton.Text = Quarino.EXCLUDE ;
-			this.unionRadioButton.Text = Quarino.UNION ;
-			this.nextButton.Text = Quarino.NEXT ;
+			this.clipTypeLabel.Text = Language.Quarino.CLIP_TYPE ;
+			this.intersectRadioButton.Text = Language.Quarino.INTERSECT ;
+			this.excludeRadioButton.Text = Language.Quarino.EXCLUDE ;
+			this.unionRadioButton.Text = Language.Quarino.UNION ;
+			this.nextButton.Text = Language.Quarino.NEXT ;
 
 			if( s_clipType==CLIP_TYPE.INTERSECT )
 			{

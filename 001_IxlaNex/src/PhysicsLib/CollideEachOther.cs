@@ -1,3 +1,5 @@
+using SvenLib;
+
 namespace PhysicsLib
 {
     /// <summary>

@@ -351,7 +351,7 @@ namespace PivotLib
 								System.Drawing.Drawing2D.Matrix after = m.Matrix;
 								before.Multiply(after);
 
-								MatrixElement.Info info = MatrixElement.GetMatrixInfo(before);
+								MatrixElement info = MatrixElement.GetMatrixInfo(before);
 								m.CopyFrom(info);
 								
 								// The new parent operation goes in at the old one's draw position,

@@ -9,8 +9,6 @@ using IxlaNex;
 
 namespace SvgLib
 {
-	using IxlaNex.UndoHandling;
-
 	/// <summary>
 	/// Imports only rect children of the top-level svg element, adding all of them as one undo
 	/// step.

@@ -6,8 +6,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using OdbLib;
 using Pririnia;
-using XMLUtilities;
-using VideoLib;
 using IxlaNex;
 
 namespace Documentation
@@ -71,15 +69,15 @@ namespace Documentation
 			// Each Pririnia control takes its bounds from a hidden designer label, so the layout is
 			// edited in the designer while drawing happens inside renderBox.
 			m_pririnia = new Pririnia.Pririnia ( renderBox );
-			m_pririnia.AddControl ( Pririnia.Pririnia.CONTROL_TYPE.TREE_VIEW, "tutorialsTree", null, label1.Left, label1.Top, label1.Width, label1.Height );
-			m_pririnia.AddControl ( Pririnia.Pririnia.CONTROL_TYPE.PICTURE_BOX, "pictureBox", null, label8.Left, label8.Top, label8.Width, label8.Height );
+			m_pririnia.AddControl ( Pririnia.Pririnia.CONTROL_TYPE.TREEVIEW, "tutorialsTree", null, label1.Left, label1.Top, label1.Width, label1.Height );
+			m_pririnia.AddControl ( Pririnia.Pririnia.CONTROL_TYPE.PICTUREBOX, "pictureBox", null, label8.Left, label8.Top, label8.Width, label8.Height );
 			m_pririnia.AddControl ( Pririnia.Pririnia.CONTROL_TYPE.GROUP, "navigationGroup", null, 0, 0, 0, 0 );
 			m_pririnia.AddControl ( Pririnia.Pririnia.CONTROL_TYPE.LABEL, "previousLabel", null, label4.Left, label4.Top, label4.Width, label4.Height );
 			// Only the page-number label belongs to navigationGroup, so hiding the group leaves
 			// the Prev and Next links on screen.
 			m_pririnia.AddControl ( Pririnia.Pririnia.CONTROL_TYPE.LABEL, "navigationLabel", "navigationGroup", label7.Left, label7.Top, label7.Width, label7.Height );
 			m_pririnia.AddControl ( Pririnia.Pririnia.CONTROL_TYPE.LABEL, "nextLabel", null, label6.Left, label6.Top, label6.Width, label6.Height );
-			m_pririnia.AddControl ( Pririnia.Pririnia.CONTROL_TYPE.TEXT_BOX, "textBox", null, label9.Left, label9.Top, label9.Width, label9.Height );
+			m_pririnia.AddControl ( Pririnia.Pririnia.CONTROL_TYPE.TEXTBOX, "textBox", null, label9.Left, label9.Top, label9.Width, label9.Height );
 			m_pririnia.AddControl ( Pririnia.Pririnia.CONTROL_TYPE.LABEL, "titleLabel", null, label2.Left, label2.Top, label2.Width, label2.Height );
 
 			m_pririnia.PrepareDrawing += new System.EventHandler(m_pririnia_PrepareDrawing);

@@ -1,6 +1,5 @@
 using System;
 using Pririnia;
-using GC=Pririnia.Common;
 namespace Documentation
 {
 	public class TutorialsDragDrop : ITreeViewDragDrop

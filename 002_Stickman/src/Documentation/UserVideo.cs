@@ -134,6 +134,34 @@ namespace Documentation
 			br.Close();
 		}
 
+		private void ReadCursorPositions(string text)
+		{
+			m_cursorPositions = ReadPoints(text);
+		}
+
+		private void ReadBitmapOffsets(string text)
+		{
+			m_bitmapOffsets = ReadPoints(text);
+		}
+
+		/// <summary>
+		/// Reads what SaveCursorPositions and SaveBitmapOffsets write: an Int32 count, then X,Y
+		/// float pairs, Base64 encoded.
+		/// </summary>
+		private PointF[] ReadPoints(string text)
+		{
+			byte[] data = System.Convert.FromBase64String(text);
+			System.IO.BinaryReader br = new System.IO.BinaryReader(new MemoryStream(data));
+
+			int count = br.ReadInt32();
+			PointF[] points = new PointF[count];
+			for(int i=0; i<count; i++)
+				points[i] = new PointF(br.ReadSingle(), br.ReadSingle());
+
+			br.Close();
+			return points;
+		}
+
 		/// <summary>
 		/// Layout is an Int32 count followed by X,Y float pairs, so 3 positions take 4 + 3*8 = 28
 		/// bytes before Base64.

@@ -284,7 +284,7 @@ namespace MovieEditor
 					SoundLib.FloatStream stream= new SoundLib.ConvertFormatStream(waves[pos], format);
 					SoundLib.OffsetStream.OffsetStreamNode node= new SoundLib.OffsetStream.OffsetStreamNode(stream, offset);
 					offsetStream.AddNode(node);
-					offset+= waves[pos].Length;
+					offset+= stream.Length;
 				}
 				pos++;				
 			}			

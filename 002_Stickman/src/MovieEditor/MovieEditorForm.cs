@@ -5,8 +5,7 @@ using System.Windows.Forms;
 using System.IO;
 using UndoHandling;
 using IxlaNex;
-using IxlaNex.Language;
-using MFUtility;
+using static IxlaNex.Language;
 using System.Diagnostics;
 
 namespace MovieEditor

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 namespace PicassoLib
 {
-	public class PicassoForm : System.Windows.Forms.Form, IxlaNex.IPicasso, IxlaNex.IBaseApp
+	public class PicassoForm : System.Windows.Forms.Form, IxlaNex.IBaseApp
 	{
 		/// <summary>
 		/// Required designer variable.

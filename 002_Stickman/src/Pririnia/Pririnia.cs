@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using IxlaNex;
-using SvenLib.FileIcon;
 
 namespace Pririnia {
 /// <summary>

@@ -604,7 +604,7 @@ namespace Stickman
             if (camera == null)
                 return m_designCamera.Matrix;
 
-            CameraFrameManager anim = (CameraFrameManager)m_stickmanDocument.CameraFrameManagers[camera];
+            CameraFrameManager anim = (CameraFrameManager)m_stickmanDocument.FrameManager(STICKMAN_TOOL_TYPE.CAMERA, camera, false);
 
             if (anim == null)
                 return m_designCamera.Matrix;

@@ -1,6 +1,7 @@
 using System.Drawing;
 using IxlaNex;
 using ExpressionLib;
+using SvenLib;
 
 namespace Game.Functions
 {

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using OpenTK.Input;
 using System;
 using System.Xml;
 using System.Collections.Generic;

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 
 using IxlaNex;
 using HelpLib;
+using SvenLib;
 
 namespace IxlaNex.Win32
 {

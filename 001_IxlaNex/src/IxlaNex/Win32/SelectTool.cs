@@ -9,6 +9,7 @@ using SvgLib;
 
 using HelpLib;
 using Quarino;
+using SvenLib;
 
 namespace IxlaNex.Win32
 {
@@ -81,6 +82,11 @@ namespace IxlaNex.Win32
 			{
 				return m_form;
 			}
+		}
+
+		public void MouseDown(ToolManager manager, float x, float y, MouseButtons button)
+		{
+			m_mouseDownPos = new PointF(x, y);
 		}
 
 		public void MouseUp(ToolManager manager, MouseButtons button)

@@ -1,6 +1,5 @@
 using System;
 using IxlaNex;
-using IxlaNex.Forms;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;

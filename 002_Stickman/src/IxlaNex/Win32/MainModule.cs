@@ -91,7 +91,7 @@ namespace IxlaNex.Win32
 				else if (filename.EndsWith(".quarino"))
 				{
 					// Quarino 2.
-					global::QuarinoForm frm = new global::QuarinoForm();
+					QuarinoForm frm = new QuarinoForm();
 					frm.Open(filename);
 					Application.Run(frm);
 				}
@@ -134,7 +134,7 @@ namespace IxlaNex.Win32
 				else if (filename.Equals("-quarino"))
 				{
 					// Quarino 2.
-					global::QuarinoForm frm = new global::QuarinoForm();
+					QuarinoForm frm = new QuarinoForm();
 					if (args.Length > 1 && args[1] == "-open")
 					{
 						frm.Visible = true;
@@ -163,7 +163,7 @@ namespace IxlaNex.Win32
 
 				else if (filename.Equals("-soundrecorder"))
 				{
-					SoundRecorderForm frm = new SoundRecorderForm();
+					Stickman.SoundRecorderForm frm = new Stickman.SoundRecorderForm();
 					Application.Run(frm);
 				}
 

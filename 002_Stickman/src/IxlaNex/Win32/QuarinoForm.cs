@@ -17,6 +17,7 @@ using System.Text.RegularExpressions;
 using SvgLib;
 using UndoHandling;
 using HelpLib;
+using AntiGrain;
 
 namespace IxlaNex.Win32
 {
@@ -1507,7 +1508,14 @@ namespace IxlaNex.Win32
 			}
 
 			// Quickfixes to setup tool manager
-			SetupToolManagerHelper.SetupQuarinoApp(this, viewport);
+			m_toolManager.Viewport = viewport;
+			SetupToolManagerHelper toolSetup = new SetupToolManagerHelper();
+			toolSetup.Step1_SetControl(m_renderBox);
+			toolSetup.Step2_SetQuarinoTool(m_toolManager.Tool, new Matrix());
+			toolSetup.Step3_SetQuarino(this);
+			toolSetup.Step4_SetCameraTransform(m_camera.Matrix);
+			toolSetup.Step5_SetWorkAreaFitStandardSize();
+			toolSetup.Step6_SetToolMatrix(m_toolManager);
 			this.m_toolManager.Draw(renderInfo);
 
 			if (m_useAntigrain)

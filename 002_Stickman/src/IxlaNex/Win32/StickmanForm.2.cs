@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Collections;
 using System.Windows.Forms;
-using Pririnia;
 using System.Runtime.InteropServices;
 using System.Management;
 using IxlaNex;

@@ -13,7 +13,7 @@ using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.Devices;
 using Microsoft.VisualBasic.CompilerServices;
 using IxlaNex;
-using IxlaNex.Language;
+using static IxlaNex.Language;
 using UndoHandling;
 
 namespace IxlaNex.Win32
@@ -780,7 +780,7 @@ public partial class StickmanForm : Form, IStickman, IBaseApp, IFileApp
 					// RefreshSelectedKeyFrames.
 					timeSlider.KeyFrames = matrixFrameManager.KeyFrames;
 					matrixFrameManager.StartTempKey(time);
-					matrixDraw.Matrix = (Matrix)matrixFrameManager.MatrixAt((float)time);
+					matrixDraw.Matrix = matrixFrameManager.MatrixAt((float)time);
 					
 					toolManager.StartTool(matrixDraw);
 					renderBox.Focus();

@@ -8,7 +8,6 @@ namespace IxlaNex.Win32 {
   using System.Drawing.Imaging;
   using System.Windows.Forms;
   using Microsoft.VisualBasic;
-  using Pririnia;
   using UndoHandling;
 
   /// <summary>

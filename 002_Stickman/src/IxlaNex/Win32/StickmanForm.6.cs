@@ -7,8 +7,7 @@ using System.Drawing.Drawing2D;
 using IxlaNex;
 using IxlaNex.Win32;
 using HelpLib;
-using IxlaNex.Language;
-using IxlaNex.Customization;
+using static IxlaNex.Language;
 
 namespace IxlaNex.Win32
 {

@@ -7,12 +7,9 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.ComponentModel;
 using System.Xml.Xsl;
+using AntiGrain;
 
-using Pririnia;
-using Pririnia.ControlProperty;
 
-using HalconDotNet;
-using FreeImageAPI;
 
 #endregion
 

@@ -6,6 +6,7 @@ using System.Drawing.Drawing2D;
 using ExpressionLib;
 using ImageLib;
 using IxlaNex;
+using SvenLib;
 
 namespace Quarino.Wizard
 {

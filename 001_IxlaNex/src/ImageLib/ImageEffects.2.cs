@@ -1,0 +1,26 @@
+namespace ImageLib
+{
+	public partial class ImageEffects
+	{
+		/// <summary>
+		/// The window of group ids over the rows being scanned.
+		/// </summary>
+		private partial class GroupBuffer
+		{
+			/// <summary>
+			/// Points every cell that holds the group id oldId at newId, when two groups merge.
+			/// </summary>
+			public void Replace(int oldId, int newId)
+			{
+				for (int x = 0; x < w; x++)
+				{
+					for (int y = 0; y < h; y++)
+					{
+						if (mask[x, y] == oldId)
+							mask[x, y] = newId;
+					}
+				}
+			}
+		}
+	}
+}
