@@ -1,5 +1,6 @@
 #!/usr/bin/env bash
-# Builds the program and its tests, then runs the tests under Mono inside Xvfb (some open forms).
+# Builds the program and its tests, then runs the tests under Mono inside Xvfb (some open forms),
+# one at a time: forms, the registry and the program folder are shared.
 set -euo pipefail
 cd "$(dirname "$0")"
 dotnet build tests/IxlaNex.Tests.csproj -nologo -v q
@@ -8,4 +9,4 @@ packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //'
 # running executable.
 out=tests/bin/Debug/net48
 cp "$packages"/xunit.runner.console/2.9.3/tools/net48/xunit.* "$out/"
-cd "$out" && MONO_IOMAP=all xvfb-run -a mono xunit.console.exe IxlaNex.Tests.dll "$@"
+cd "$out" && MONO_IOMAP=all xvfb-run -a mono xunit.console.exe IxlaNex.Tests.dll -parallel none "$@"

@@ -180,6 +180,36 @@ namespace IxlaNex.Tests
 		}
 
 		[Fact]
+		public void RenamingAVariableRewritesOnlyItsOwnNameInFormulas()
+		{
+			ExpressionLib.Calculator calc = new TestApp().QuarinoDocument.Calculator;
+			PointElement arm = new PointElement(1, 2);
+			arm.Name = "arm";
+			PointElement armX = new PointElement(3, 4);
+			armX.Name = "armX";
+			PointElement leg = new PointElement();
+			leg.Name = "leg";
+			PointElement foot = new PointElement();
+			foot.Name = "foot";
+			calc.AddNew(arm);
+			calc.AddNew(armX);
+			calc.AddNew(leg);
+			calc.AddNew(foot);
+			calc.AddExpression("leg.Pos", "arm.Pos");
+			calc.AddExpression("foot.Pos", "armX.Pos");
+
+			// The callers rename the variable first, then its readers.
+			calc.RemoveChild(arm);
+			arm.Name = "hand";
+			calc.AddNew(arm);
+			foreach (ExpressionLib.Expression expression in calc.GetExpressions())
+				VariableSetControl.RenameExpression(calc, expression, "arm", "hand");
+
+			Assert.Equal("hand.Pos", calc.GetExpression("leg.Pos"));
+			Assert.Equal("armX.Pos", calc.GetExpression("foot.Pos"));
+		}
+
+		[Fact]
 		public void EndingAToolFinishesItsDrag()
 		{
 			TestApp app = new TestApp();

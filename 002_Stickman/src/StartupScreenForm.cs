@@ -407,7 +407,7 @@ public class StartupScreenForm : Panel
 					IxlaNex.WebFile f = new IxlaNex.WebFile("http://www.animationvendor.example/Nyheter-Bilde1/" + data.Picture);
 
 					// Any failure while fetching or decoding the picture leaves the box empty.
-					pictureBox.Image = new System.Drawing.Bitmap(f.GetStream);
+					pictureBox.Image = new System.Drawing.Bitmap(f.GetStream());
 				}
 				catch
 				{
@@ -429,7 +429,7 @@ public class StartupScreenForm : Panel
 
 		try
 		{
-			r = new XmlTextReader(webFile.GetStream);
+			r = new XmlTextReader(webFile.GetStream());
 			// With no resolver set, DTDs and external entities in the downloaded file are not
 			// fetched.
 			r.XmlResolver = null;

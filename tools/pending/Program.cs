@@ -30,6 +30,7 @@ while (true)
     var bad = comp.GetDiagnostics().Where(d => d.Severity == DiagnosticSeverity.Error && d.Location.SourceTree != null)
         .Select(d => d.Location.SourceTree!.FilePath).Distinct().ToList();
     Console.WriteLine($"{bad.Count} more files with errors");
+    if (Environment.GetEnvironmentVariable("PENDING_VERBOSE") != null && bad.Count < 60) Console.WriteLine("  " + string.Join("\n  ", bad));
     if (bad.Count == 0) break;
     pending.UnionWith(bad);
 }

@@ -806,6 +806,31 @@ namespace IxlaNex
 			}
 		}
 
+		/// <summary>
+		/// Frames the figure under the pointer in the folder preview, the cell a click would choose.
+		/// </summary>
+		private void previewBox_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
+		{
+			bool drawSelectRect = false;
+			if (stickmansTree.SelectedNode != null && stickmansTree.SelectedNode.Tag == null && m_previewWidth != 0 && m_previewHeight != 0 && m_previewNodes != null && m_previewNodes.Count > 0)
+			{
+				int row = (int) Math.Ceiling(Math.Sqrt((double) m_previewNodes.Count));
+				int column = e.X / (m_previewWidth / row);
+				int line = e.Y / (m_previewHeight / row);
+				int i = line * row + column;
+				if (column < row && i < m_previewNodes.Count)
+				{
+					m_selectRect = new RectangleF(column * (m_previewWidth / row), line * (m_previewHeight / row), m_previewWidth / row, m_previewHeight / row);
+					drawSelectRect = true;
+				}
+			}
+			if (drawSelectRect || m_drawSelectRect)
+			{
+				m_drawSelectRect = drawSelectRect;
+				previewBox.Refresh();
+			}
+		}
+
 		private void previewBox_MouseLeave(object sender, System.EventArgs e)
 		{
 			m_drawSelectRect = false;

@@ -88,7 +88,7 @@ namespace IxlaNex
 		private void m_attachTypeStep_NextClicked(object sender, EventArgs e)
 		{
 			m_actionsControl.ResetActionToControl(m_attachTypeStep);
-			if (m_attachTypeStep.AttachType == AttachTypeStepControl.ATTACH_TYPE.BONES)
+			if (m_attachTypeStep.AttachType == AttachTypeStepControl.ATTACH_TYPE.BONE)
 			{
 				m_selectBoneStep.RefreshData();
 				m_actionsControl.PushControl(m_selectBoneStep);
@@ -144,7 +144,7 @@ namespace IxlaNex
 		{
 			// Dispatches on the type chosen in the first step; the type step is read again here,
 			// so changing it after the later steps were pushed changes which attach runs.
-			if (m_attachTypeStep.AttachType == AttachTypeStepControl.ATTACH_TYPE.BONES)
+			if (m_attachTypeStep.AttachType == AttachTypeStepControl.ATTACH_TYPE.BONE)
 			{
 				AttachBone();
 			}

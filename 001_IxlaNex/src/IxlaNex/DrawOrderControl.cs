@@ -771,6 +771,13 @@ namespace IxlaNex {
 
 
 		/// <summary>
+		/// Keeps the press point, where a drag of the node under it starts.
+		/// </summary>
+		private void drawOrderTree_MouseDown(object sender, MouseEventArgs e) {
+			m_downPos = new Point(e.X, e.Y);
+		}
+
+		/// <summary>
 		/// The drag starts only after the mouse has moved more than 5 pixels from the press point,
 		/// so a simple click still selects.
 		/// </summary>

@@ -369,6 +369,30 @@ namespace IxlaNex
             }
         }
         
+        /// <summary>
+        /// A press on a swatch selects its color and starts dragging the swatch; the topmost
+        /// swatch under the mouse wins.
+        /// </summary>
+        private void paletteLabel_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
+        {
+            PaintSettings.ColorSetting[] colorSettings = m_paintSettings.GetColorSettings();
+            for (int i = colorSettings.Length - 1; i >= 0; i--)
+            {
+                PaintSettings.ColorSetting cs = colorSettings[i];
+                float fx = cs.Pos.X * paletteLabel.Width;
+                float fy = cs.Pos.Y * paletteLabel.Height;
+                if ((e.X - fx) * (e.X - fx) + (e.Y - fy) * (e.Y - fy) <= m_radius * m_radius)
+                {
+                    m_selectedColorSetting = cs;
+                    m_colorMouseDownPos = new PointF(e.X, e.Y);
+                    m_colorStartDownPos = cs.Pos;
+                    m_dragColor = true;
+                    paletteLabel.Refresh();
+                    return;
+                }
+            }
+        }
+
         private void paletteLabel_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
         {
             if (!m_dragColor)

@@ -88,7 +88,7 @@ namespace IxlaNex
                 undoListAction.AddSubUndo(new AddFrameManagerSubUndo(app, managerCopy));
             }
 
-            StickmanRefresh.RefreshSelectedKeyFrames(app);
+            app.RefreshSelectedKeyFrames();
 			undoListAction.AddSubAction(new RefreshKeyframesSubAction(app, true));
 			SelectedFigureView newSelect = new SelectedFigureView(app);
 			

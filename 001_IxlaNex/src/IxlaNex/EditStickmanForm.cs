@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Drawing2D;
@@ -1288,6 +1289,60 @@ namespace IxlaNex
 			// This is updated even when nothing is selected, so reselecting a group later does not
 			// restore a stale child selection.
 			oldZorderItem = pVariableListItem;
+		}
+
+		private void zorderMoveFirstButton_Click(object sender, System.EventArgs e)
+		{
+			MoveZOrderItem(int.MinValue);
+		}
+
+		private void zorderMoveLastButton_Click(object sender, System.EventArgs e)
+		{
+			MoveZOrderItem(int.MaxValue);
+		}
+
+		private void zorderMoveBackwardButton_Click(object sender, System.EventArgs e)
+		{
+			MoveZOrderItem(-1);
+		}
+
+		private void zorderMoveForwardButton_Click(object sender, System.EventArgs e)
+		{
+			MoveZOrderItem(1);
+		}
+
+		/// <summary>
+		/// Moves the selected item of the z order list by step places (clamped to the list's ends)
+		/// and gives every child its new list place as its z value.
+		/// </summary>
+		private void MoveZOrderItem(int step)
+		{
+			VariableListItem pVariableListItem = zorderListBox.SelectedItem as VariableListItem;
+			int index = zorderItemsListBox.SelectedIndex;
+			if(pVariableListItem == null || index < 0)
+				return;
+
+			ZOrderElement pZOrderElement = m_doc.Calculator[pVariableListItem.Variable] as ZOrderElement;
+			ZOrderDrawOperation pZOrderDrawOperation =
+				m_doc.DrawOrderManager.FindDrawOperations(pZOrderElement)[0] as ZOrderDrawOperation;
+			IDrawOperation[] children = pZOrderDrawOperation.GetChildren();
+			IDrawOperation[] sorted = (IDrawOperation[])children.Clone();
+			Array.Sort(sorted, pZOrderDrawOperation);
+
+			ArrayList order = new ArrayList(sorted);
+			IDrawOperation moved = sorted[index];
+			long target = Math.Max(0, Math.Min(sorted.Length - 1, (long)index + step));
+			order.RemoveAt(index);
+			order.Insert((int)target, moved);
+
+			float[] orders = new float[children.Length];
+			for(int a=0;a<children.Length;a++)
+			{
+				orders[a] = order.IndexOf(children[a]);
+			}
+			pZOrderElement.ZValues = new NumberCollection(orders);
+			RefreshZOrderItems();
+			RefreshGraphics();
 		}
 
 		private void zorderResetDefaultButton_Click(object sender, System.EventArgs e)

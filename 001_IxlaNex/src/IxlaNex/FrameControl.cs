@@ -1543,6 +1543,46 @@ namespace IxlaNex
     private int m_maxFrame;
     private int m_currentFrame;
     
+    /// <summary>
+    /// A press on a key's cell selects that key and starts dragging it; the drag may move it only
+    /// between its neighbours, so the keys keep their order. A double click on an empty cell
+    /// raises ClickedInEmptySpace.
+    /// </summary>
+    private void renderBox_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
+    {
+      View current = m_selectedView;
+      if ((current == null) || (current.KeyFrames == null))
+      {
+        return;
+      }
+      int i = e.X / RenderHeight + current.Offset;
+      if (i < current.Offset || i >= current.Offset + current.NumberOfItems || i >= current.KeyFrames.Count)
+      {
+        if (e.Clicks == 2 && ClickedInEmptySpace != null)
+        {
+          ClickedInEmptySpace(this, new EventArgs());
+        }
+        return;
+      }
+      KeyFrame keyFrame = current.KeyFrames.ByIndex(i);
+      current.SelectedKeyFrame = keyFrame;
+      if (SelectedFrameChanged != null)
+      {
+        SelectedFrameChanged(this, new EventArgs());
+      }
+      if (e.Button == MouseButtons.Left)
+      {
+        KeyFrame prevKeyFrame = current.KeyFrames.PrevFrameAt(keyFrame.Time);
+        KeyFrame nextKeyFrame = current.KeyFrames.NextFrameAt(keyFrame.Time);
+        m_minFrame = prevKeyFrame == null ? 0 : prevKeyFrame.Time + 1;
+        m_maxFrame = nextKeyFrame == null ? int.MaxValue : nextKeyFrame.Time - 1;
+        m_oldPos = new Point(e.X, e.Y);
+        m_currentFrame = keyFrame.Time;
+        m_dragFrame = true;
+      }
+      renderBox.Refresh();
+    }
+
     private void renderBox_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
     {
       if (m_dragFrame)

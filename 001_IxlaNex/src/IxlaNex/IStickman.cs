@@ -48,6 +48,10 @@ namespace IxlaNex
 		IFrameManager SelectedFrameManager{get;}
 		void RefreshSelectedKeyFrames();
 		void RefreshSelectedKeyFramesFast();
+		/// <summary>
+		/// Writes the value the current tool edits into the key frame at the selected frame.
+		/// </summary>
+		void UpdateKeyFrame();
 		void RefreshCameraControl();
 		void RefreshDrawOperation();
 		void RefreshParentControl();

@@ -46,7 +46,7 @@ namespace IxlaNex
 		/// are shared instead of copied. Returns a map from each imported name to the variable used
 		/// in doc.
 		/// </summary>
-		public static Hashtable ImportFigure(QuarinoDocument doc, QuarinoDocument importDoc, DrawOperationCollection insertOperation, int insertIndex, string[] keepVariables)
+		public static Hashtable ImportFigure(QuarinoDocument doc, QuarinoDocument importDoc, DrawOperationCollection insertOperation, int insertIndex, params string[] keepVariables)
 		{
 			IVariable[] importDocVars = importDoc.Calculator.GetVariables();
 			Hashtable varMap = new Hashtable();

@@ -134,7 +134,7 @@ namespace IxlaNex
 		{
 			get;
 		}
-		ExceptionControl ExceptionControl
+		IxlaNex.Win32.ExceptionControl ExceptionControl
 		{
 			get;
 		}

@@ -226,6 +226,7 @@ namespace IxlaNex
 			/// </summary>
 			public static String SEND_A_REQUEST = "Send a request to %post@brightframe.example% for a new function key.";
 			public static String CANT_INSTALL_FUNCTION_KEY = "Can't Install Function Key";
+			public static String FUNCTION_KEY_FOLDER_COULD_NOT_BE_CREATED = "The folder for function keys could not be created.";
 			public static String THIS_IS_A_UNKNOWN_FUNCTION_KEY = "This is a unknown key for this version of Stickman.";
 			/// <summary>
 			/// The %...% part is a required placeholder. Translations must keep it unchanged.

@@ -542,6 +542,14 @@ namespace IxlaNex
             return true;
         }
 
+        public string Title
+        {
+            get
+            {
+                return "Matrix Tool";
+            }
+        }
+
         #endregion
     }
 }

@@ -305,6 +305,31 @@ namespace IxlaNex
 			m_drawing = false;
 		}
 
+		/// <summary>
+		/// A press on the knob starts dragging it; a press elsewhere on the track moves the knob
+		/// there first. The frame selected before is kept for the undo step made on release.
+		/// </summary>
+		private void OffsetControl_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
+		{
+			m_mouseDownPos = new PointF(e.X, e.Y);
+			m_oldFrame = m_app.SelectedFrame;
+			if (this.DragPointOffsetDistanceMouseDown > m_radiusSphere)
+				this.OffsetX = e.X;
+			m_oldOffsetX = this.OffsetX;
+			m_dragStartX = m_oldOffsetX;
+			m_dragging = true;
+		}
+
+		/// <summary>
+		/// While dragging, the knob follows the mouse across the track.
+		/// </summary>
+		private void OffsetControl_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
+		{
+			m_mouseMovePos = new PointF(e.X, e.Y);
+			if (m_dragging)
+				this.OffsetX = m_oldOffsetX + (e.X - m_mouseDownPos.X);
+		}
+
 		private void OffsetControl_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
 			m_dragging = false;

@@ -125,7 +125,7 @@ namespace IxlaNex
 		};
 
 
-		public const int QUARINO_VERSION = 24;
+		public const int QUARINO_VERSION = 27;
 
 
 
@@ -143,6 +143,7 @@ namespace IxlaNex
 		AttributeDrawing			m_attributeDrawing	= null;
 		ITimeServer					m_timeServer;
 		Control						m_control;
+		Color						m_assignedColor		= Color.Black;
         MatrixElement               m_currentDocTransform = new MatrixElement();
 
 		/// <summary>
@@ -447,6 +448,15 @@ namespace IxlaNex
 		}
 
 		/// <summary>
+		/// The colour chosen with Edit, Assign Color.
+		/// </summary>
+		public Color AssignedColor
+		{
+			get { return m_assignedColor; }
+			set { m_assignedColor = value; }
+		}
+
+		/// <summary>
 		/// Builds a standalone copy in dependency order: variables, draw operations, expressions,
 		/// references, key controls, then optimizer state. RunExpressions is turned on in the copy
 		/// only after the optimizer info is copied, so the copy does not run unoptimized.
@@ -613,6 +623,15 @@ namespace IxlaNex
 			m_drawOrderManager.Draw( g );
 			g.Doc = doc;
 			g.SetTransform( this, originalTransform );
+		}
+
+		/// <summary>
+		/// The collection that takes new draw operations at the end of the draw list: the draw order
+		/// itself.
+		/// </summary>
+		public DrawOperationCollection GetTopCollection( IStickman app )
+		{
+			return m_drawOrderManager;
 		}
 
 		public MatrixDrawOperation[] GetContainers()
@@ -1734,7 +1753,7 @@ namespace IxlaNex
 			ShapeDrawOperation geom = drawOperation as ShapeDrawOperation;
 			// Shape draw operations are written as plain SHAPE entries, without children, whenever
 			// the save version is 23 or below; the matching read side returns a ShapeDrawOperation
-			// without reading children for any version below QUARINO_VERSION.
+			// without reading children for those versions too.
 			bool shapeNoLongerExist = ( geom != null && version <= 23 );
 
 			// A collection is written with its tag name, child count and children recursively. A
@@ -1792,7 +1811,7 @@ namespace IxlaNex
 				{
 					// Must mirror SaveDrawOperations: shape operations from older files have no
 					// child count, so nothing more is read for them.
-					if ( version < QUARINO_VERSION
+					if ( version <= 23
 						&& retV is ShapeDrawOperation ) // geom no longer exist
 					{
 						return retV;

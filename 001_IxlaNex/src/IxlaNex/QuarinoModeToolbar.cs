@@ -40,7 +40,8 @@ namespace IxlaNex
 			SWITCH = 2,
 			CAMERA = 3,
 			BONES = 4,
-			PLACING = 5
+			PLACING = 5,
+			COLOR = 6
 		};
 
 		private TOOL_TYPE m_toolType;
@@ -48,6 +49,11 @@ namespace IxlaNex
 		/// Restored by GotoDesign; it stays SELECTION until GotoRun saves the tool in use.
 		/// </summary>
 		private QuarinoModeToolbar.TOOL_TYPE m_oldToolType = QuarinoModeToolbar.TOOL_TYPE.SELECTION;
+
+		/// <summary>
+		/// Shows the modes of the active tool below the buttons; the host sets its App.
+		/// </summary>
+		public ToolModeControl toolModeControl1;
 
 		private ToolBarButton switchesButton;
 		private ToolBarButton objectBrowserButton;
@@ -67,6 +73,9 @@ namespace IxlaNex
 		public QuarinoModeToolbar()
 		{
 			InitializeComponent();
+			toolModeControl1 = new ToolModeControl();
+			toolModeControl1.Dock = DockStyle.Bottom;
+			Controls.Add(toolModeControl1);
 
 			newFileButton.ToolTipText = Language.Menu.NEW;
 			openFileButton.ToolTipText = Language.Menu.OPEN;

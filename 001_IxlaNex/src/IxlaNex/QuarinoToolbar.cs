@@ -603,6 +603,15 @@ namespace IxlaNex {
 			}
 		}
 
+		/// <summary>
+		/// Records the press and the element under it, from which a drag may start.
+		/// </summary>
+		private void listView_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e) {
+			m_mouseDown = true;
+			m_mouseDownPos = new PointF(e.X, e.Y);
+			m_item = ((ListView)sender).GetItemAt(e.X, e.Y);
+		}
+
 		private void listView_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e) {
 			PointF pt = new PointF(e.X, e.Y);
 			float dragDist = Vecmath.Length(Vecmath.Subtract(pt, m_mouseDownPos));

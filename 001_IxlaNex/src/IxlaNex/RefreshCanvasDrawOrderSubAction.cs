@@ -12,7 +12,7 @@ namespace IxlaNex
 
         public void DoAction()
         {
-			StickmanRefresh.RefreshCanvasDrawOrder(m_app);
+			m_app.StickmanToolbar.drawingToolControl.RefreshData();
         }
     }
 }

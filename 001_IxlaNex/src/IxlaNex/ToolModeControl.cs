@@ -56,7 +56,7 @@ namespace IxlaNex
 				return;
 			}
 			
-			ToolManager tlManager = m_app.ToolManager;
+			ToolManager tlManager = m_app is IQuarino ? ((IQuarino)m_app).ToolManager : ((IStickman)m_app).ToolManager;
 
 			ITool tl = tlManager.Tool;
 
@@ -84,7 +84,7 @@ namespace IxlaNex
 				return;
 			}
 			
-			ToolManager tlManager = m_app.ToolManager;
+			ToolManager tlManager = m_app is IQuarino ? ((IQuarino)m_app).ToolManager : ((IStickman)m_app).ToolManager;
 
 			ITool tl = tlManager.Tool;
 

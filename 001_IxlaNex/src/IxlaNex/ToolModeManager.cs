@@ -97,6 +97,63 @@ namespace IxlaNex
 			return false;
 		}
 
+		/// <summary>
+		/// The mode button under point p of a panel of the given height, laid out like the overlay
+		/// column; -1 when there is none.
+		/// </summary>
+		private int ModeAt(Point p, int height)
+		{
+			int imgSize = ((Bitmap)m_images[0]).Width;
+			int nummodes = m_images.Count;
+			int ty = (int)(height / 2f - imgSize * nummodes / 2f);
+			for(int i = 0; i < nummodes; i++)
+			{
+				const int tx = 5;
+				int y = i * imgSize + ty;
+				if(p.X >= tx && p.X < tx + imgSize && p.Y >= y && p.Y < y + imgSize)
+					return i;
+			}
+			return -1;
+		}
+
+		/// <summary>
+		/// Selects the mode whose button on the panel control is under the cursor; returns false
+		/// when the cursor is outside every button. The tool argument is not used.
+		/// </summary>
+		public bool ChangeMode(Control control, ITool tool)
+		{
+			int mode = ModeAt(control.PointToClient(Cursor.Position), control.Height);
+			if(mode == -1)
+				return false;
+			m_selectedMode = mode;
+			return true;
+		}
+
+		/// <summary>
+		/// Draws the mode buttons on a panel of their own, in the overlay's column; the button under
+		/// the cursor gets a thick ring and its description as the panel's tooltip.
+		/// </summary>
+		public void Draw(Graphics g, Control control, ToolTip tip)
+		{
+			int mouseOver = ModeAt(control.PointToClient(Cursor.Position), control.Height);
+			int imgSize = ((Bitmap)m_images[0]).Width;
+			int ty = (int)(control.Height / 2f - imgSize * m_images.Count / 2f);
+			g.Clear(control.BackColor);
+			for(int i = 0; i < m_images.Count; i++)
+			{
+				const int tx = 5;
+				int y = i * imgSize + ty;
+				using(Brush brush = new SolidBrush(i == m_selectedMode ? Color.PowderBlue : SystemColors.Control))
+					g.FillEllipse(brush, tx, y, imgSize, imgSize);
+				using(Pen pen = new Pen(Color.Black, i == mouseOver ? 3f : 1f))
+					g.DrawEllipse(pen, tx, y, imgSize, imgSize);
+				g.DrawImage((Bitmap)m_images[i], tx, y);
+			}
+			string text = mouseOver == -1 ? null : (string)m_descriptions[mouseOver];
+			if(tip.GetToolTip(control) != (text ?? ""))
+				tip.SetToolTip(control, text);
+		}
+
 		public void Draw(ToolManager manager)
 		{
 			// Nothing is drawn while the manager reports an operation in progress.

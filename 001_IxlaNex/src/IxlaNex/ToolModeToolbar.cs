@@ -63,7 +63,7 @@ namespace IxlaNex
 			speakerButton.ToolTipText = Language.Stickman.SPEAKER_TOOL;
 			volumeButton.ToolTipText = Language.Stickman.VOLUME_TOOL;
 			helpButton.ToolTipText = Language.Menu.HELP;
-			wwwButton.ToolTipText = Language.RequiredFields(Language.Menu.CUTOUT_PRO_WEB, new string[] { "Cutout Pro" });
+			wwwButton.ToolTipText = Language.RequiredFields(Language.Menu.CUTOUT_PRO_WEB, new string[] { "Brightframe Studio" });
 		}
 
 		/// <summary>

@@ -248,7 +248,6 @@ namespace IxlaNex
 			string formula = ReplaceIdentifier(expression.Formula, oldName, newName);
 			if (formula == null || formula == expression.Formula)
 				return;
-			calculator.RemoveExpression(expression.Key);
 			calculator.AddExpression(expression.Key, formula);
 		}
 

@@ -481,7 +481,7 @@ namespace IxlaNex
         /// </summary>
         public ControlPointStateCollection ComputeState(QuarinoDocument doc, ControlPointCollection controlPoints, int state, float time, bool inverted)
 		{
-			ControlPointCollection cpcLocked = controlPoints.GetPoints();
+			PointElement[] cpcLocked = controlPoints.GetPoints();
 
 			PointF s1LeftFootPos = new PointF(0, 0);
 			PointF s1LeftKneePos = new PointF(0, 0);
@@ -713,7 +713,7 @@ namespace IxlaNex
 			// the leg centre.
 			s1LeftKneePos = new PointF (
 				leftLegCenterPointEl.X + (float)Math.Cos (s1LeftKneeAngle) * m_walkInfo.DefaultLeftKneeDistance, 
-				rightLegCenterPointEl.Y + (float)Math.Sin (s1LeftKneeAngle) * m_walkInfo.DefaultLeftKneeDistance);
+				leftLegCenterPointEl.Y + (float)Math.Sin (s1LeftKneeAngle) * m_walkInfo.DefaultLeftKneeDistance);
 
 			s1RightKneePos = new PointF (
 				rightLegCenterPointEl.X + (float)Math.Cos (s1RightKneeAngle) * m_walkInfo.DefaultRightKneeDistance, 

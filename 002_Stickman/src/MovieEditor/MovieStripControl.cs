@@ -370,6 +370,42 @@ namespace MovieEditor
 		}
 
 		/// <summary>
+		/// The left button picks up the clip under the cursor for moving, the right one opens the
+		/// clip menu for it.
+		/// </summary>
+		private void MovieStripControl_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
+		{
+			int offset = hScroll.Value * 108;
+			int mouseXPos = e.X + offset;
+			foreach(Clip c in m_movies)
+			{
+				if(mouseXPos >= c.X && e.Y >= c.Y && mouseXPos <= c.X + 100 && e.Y <= c.Y + 100)
+				{
+					if(e.Button == MouseButtons.Left)
+					{
+						if(m_mouseOverClip != null)
+						{
+							m_mouseOverClip.StopAnimate();
+							m_soundPlayer.Stop();
+							m_mouseOverClip = null;
+						}
+						m_selectedClip = c;
+						m_oldIndex = m_movies.IndexOf(c);
+						m_startPos = new Point(mouseXPos - c.X, e.Y - c.Y);
+						m_isDoingSomething = true;
+						RefreshGraphics();
+					}
+					else if(e.Button == MouseButtons.Right)
+					{
+						m_popupClip = c;
+						clipMenu.Show(this, new Point(e.X, e.Y));
+					}
+					break;
+				}
+			}
+		}
+
+		/// <summary>
 		/// Reorders the list and recomputes X for every clip. It does not repaint, so callers such
 		/// as undo actions refresh afterwards.
 		/// </summary>

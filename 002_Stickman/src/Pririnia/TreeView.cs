@@ -613,6 +613,13 @@ namespace Pririnia
 		{
 			return m_root.GetNodes();
 		}
+		/// <summary>
+		/// The hidden node that holds the top-level nodes.
+		/// </summary>
+		public Node Root
+		{
+			get { return m_root; }
+		}
 		public void AddNode(Node node)
 		{
 			m_root.AddNode(node);

@@ -118,8 +118,8 @@ namespace Stickman
       // designer text.
       createdLabel.Text = Language.RequiredFields(Language.About.CREATED_BY, new String[2]
         {
-          "Zalrotra Caltania",
-          "Foldline Studio"
+          "Alex Example",
+          "Brightframe Studio"
         });
       this.Text = Language.RequiredFields(Language.About.ABOUT_STICKMAN, new String[1]
         {

@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Xml;
 using SvenLib;
 using Microsoft.CSharp;
+using IxlaNex.Win32;
 
 
 namespace Stickman {
@@ -85,7 +86,7 @@ namespace Stickman {
 				bool keyInstalled = false;
 
 				if ( DateTime.Parse(testDate).AddDays(14).CompareTo( DateTime.Today ) < 0 ) {			
-					string message = IxlaNex.Language.RequiredFields( IxlaNex.Language.Stickman.SEND_A_REQUEST, "support@vendor.example" );
+					string message = IxlaNex.Language.RequiredFields( IxlaNex.Language.Stickman.SEND_A_REQUEST, new string[]{ "post@brightframe.example" } );
 					System.Windows.Forms.MessageBox.Show( IxlaNex.Language.Stickman.THIS_FUNCTION_KEY_IS_TO_OLD_TO_INSTALL + "\r\n" + message, IxlaNex.Language.Stickman.CANT_INSTALL_FUNCTION_KEY, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information );
 				}
 				else {
@@ -102,7 +103,7 @@ namespace Stickman {
 					}
 					
 					if ( keyInfo == null ) {
-						System.Windows.Forms.MessageBox.Show( IxlaNex.Language.Stickman.THIS_IS_A_UNKNOWN_FUNCTION_KEY + "\r\n" + IxlaNex.Language.RequiredFields( IxlaNex.Language.Stickman.UPGRADE_BY_DOWNLOADING , "www.vendor.example" ), IxlaNex.Language.Stickman.UNKNOWN_FUNCTION_KEY, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error );
+						System.Windows.Forms.MessageBox.Show( IxlaNex.Language.Stickman.THIS_IS_A_UNKNOWN_FUNCTION_KEY + "\r\n" + IxlaNex.Language.RequiredFields( IxlaNex.Language.Stickman.UPGRADE_BY_DOWNLOADING, new string[]{ "www.brightframe.example" } ), IxlaNex.Language.Stickman.UNKNOWN_FUNCTION_KEY, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error );
 						return;
 					}
 				
@@ -111,8 +112,8 @@ namespace Stickman {
 					int checkSum = ComputeChecksum(encryptedData);
 					if ( keyInfo.CheckSum != checkSum ) {
 						System.Windows.Forms.MessageBox.Show( IxlaNex.Language.Stickman.THE_FUNCTION_KEY_IS_EITHER_TOO_OLD_OR_TO_NEW + "\r\n" +
-							IxlaNex.Language.RequiredFields( IxlaNex.Language.Stickman.UPGRADE_AND_RETRY, "www.vendor.example" ) + "\r\n" + 
-							IxlaNex.Language.RequiredFields( IxlaNex.Language.Stickman.IF_YOU_ALREADY_HAVE_THE_LATEST_VERSION_SEND_A_REQUEST, "support@vendor.example" ), IxlaNex.Language.Stickman.CANT_INSTALL_FUNCTION_KEY, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information );
+							IxlaNex.Language.RequiredFields( IxlaNex.Language.Stickman.UPGRADE_AND_RETRY, new string[]{ "www.brightframe.example" } ) + "\r\n" + 
+							IxlaNex.Language.RequiredFields( IxlaNex.Language.Stickman.IF_YOU_ALREADY_HAVE_THE_LATEST_VERSION_SEND_A_REQUEST, new string[]{ "post@brightframe.example" } ), IxlaNex.Language.Stickman.CANT_INSTALL_FUNCTION_KEY, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information );
 						return;
 					}
 
@@ -341,7 +342,7 @@ namespace Stickman {
 					}
 
 					if ( ComputeChecksum(data) != checkSum ) {
-						System.Windows.Forms.MessageBox.Show( IxlaNex.Language.Stickman.THIS_FUNCTION_WAS_NOT_PROPERTY_INSTALLED + "\r\n" + IxlaNex.Language.RequiredFields( IxlaNex.Language.Stickman.SEND_A_REQUEST_FOR_A_NEW_FUNCTION_KEY_FILE, "support@vendor.example" ), IxlaNex.Language.Stickman.NOT_A_VALID_FUNCTION_KEY + ": " + className, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information );
+						System.Windows.Forms.MessageBox.Show( IxlaNex.Language.Stickman.THIS_FUNCTION_WAS_NOT_PROPERTY_INSTALLED + "\r\n" + IxlaNex.Language.RequiredFields( IxlaNex.Language.Stickman.SEND_A_REQUEST_FOR_A_NEW_FUNCTION_KEY_FILE, new string[]{ "post@brightframe.example" } ), IxlaNex.Language.Stickman.NOT_A_VALID_FUNCTION_KEY + ": " + className, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information );
 						return null;
 					}
 								

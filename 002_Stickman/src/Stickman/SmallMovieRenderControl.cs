@@ -580,6 +580,24 @@ namespace Stickman
             }
         }
 
+        /// <summary>
+        /// Shows the frames per second of the render settings.
+        /// </summary>
+        public void RefreshFramesPerSecond()
+        {
+            framesPerSecondNumeric.Value = (decimal)m_stickmanRenderInfo.FramesPerSecond;
+        }
+
+        /// <summary>
+        /// This control has no camera list: a selected camera that the document no longer has is
+        /// dropped, so the design camera is used.
+        /// </summary>
+        public void RefreshCameras()
+        {
+            if (m_selectedCamera != null && Array.IndexOf(m_stickmanDocument.GetCameraes(), m_selectedCamera) == -1)
+                m_selectedCamera = null;
+        }
+
         void RenderForm_Load(object sender, System.EventArgs e)
         {
             RefreshResolutions();
@@ -634,7 +652,7 @@ namespace Stickman
             
             startButton.Enabled = false;
             cancelRenderButton.Enabled = true;
-            RenderAction.Render(this, FindForm(), startFrame, endFrame, formatId, width, height, framesPerSecond, Environment.GetFolderPath(Environment.SpecialFolder.Personal), camera);
+            IxlaNex.RenderAction.Render(this, FindForm(), startFrame, endFrame, formatId, width, height, framesPerSecond, Environment.GetFolderPath(Environment.SpecialFolder.Personal), camera);
 
             startButton.Enabled = true;
             cancelRenderButton.Enabled = false;
@@ -734,6 +752,32 @@ namespace Stickman
 
 			}
 		}
+
+        IClip m_clip;
+        public IClip Clip
+        {
+            get { return m_clip; }
+            set { m_clip = value; }
+        }
+
+        bool m_useAntigrain;
+        public bool UseAntigrain
+        {
+            get { return m_useAntigrain; }
+            set { m_useAntigrain = value; }
+        }
+
+        public void ProcessRenderingStarted()
+        {
+            if (m_renderingStarted != null)
+                m_renderingStarted(this, EventArgs.Empty);
+        }
+
+        public void ProcessRenderingComplete()
+        {
+            if (m_renderingComplete != null)
+                m_renderingComplete(this, EventArgs.Empty);
+        }
 
         event EventHandler m_renderingStarted;
         public event EventHandler RenderingStarted

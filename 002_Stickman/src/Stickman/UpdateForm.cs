@@ -3,6 +3,7 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using IxlaNex;
+using IxlaNex.Win32;
 using System.Text;
 using System.IO;
 using System.Diagnostics;
@@ -132,7 +133,7 @@ namespace Stickman
 
 				fileStream = new FileStream(filePath, FileMode.Create);
 
-				Stream stream = webFile.GetStream;
+				Stream stream = webFile.GetStream();
 
 
 				int byteCount = 0;
@@ -187,7 +188,7 @@ namespace Stickman
                 {
                     try
                     {
-                        webFile.GetStream.Close();
+                        webFile.GetStream().Close();
                     }
                     catch 
                     {

@@ -101,7 +101,7 @@ namespace IxlaNex.GameLib
             List<string> toRemove = new List<string>();
             foreach (string name in m_figureSettings.Keys)
             {
-                Figure figure = document.GetFigure(name);
+                QuarinoDocument figure = document.GetFigure(name);
                 if (figure == null)
                 {
                     toRemove.Add(name);

@@ -13,8 +13,30 @@ namespace IxlaNex.Win32
 		private Color[] m_selectedColors;
 		private Color m_selectColor;
 		private IStickman m_form;
+		private IBaseApp m_app;
 		private RectangleF m_previewRect;
 		private Cursor m_cursor;
+
+		/// <summary>
+		/// Starts with the gray shades and black, with the preview circle 50 units wide.
+		/// </summary>
+		public ColorTool(IStickman form) : this((IBaseApp)form)
+		{
+			m_form = form;
+		}
+
+		/// <summary>
+		/// For the figure editor: a click recolors its own figure, which has no animation frames.
+		/// </summary>
+		public ColorTool(IBaseApp app)
+		{
+			m_app = app;
+			m_pencils = new Pencils();
+			m_selectedColors = m_pencils.GrayColors;
+			m_selectColor = Color.Black;
+			m_previewRect = new RectangleF(0, 0, 50, 50);
+			m_cursor = Cursors.Cross;
+		}
 
 		public IObjectBrowserData ObjectBrowserData()
 		{
@@ -123,24 +145,28 @@ namespace IxlaNex.Win32
 			}
 			else
 			{
-				int currentFrame = m_form.SelectedFrame;
-				StickmanDocument  document = m_form.StickmanDocument;
-				// Hit testing on the figure uses the raw x and y, not the work-area-relative
-				// position used for the palette above.
-				string selectedDoc = document.DrawOrderGraph.SelectDoc(currentFrame, new PointF((float)x, (float)y));
-			
-				if(selectedDoc != null)
+				QuarinoDocument doc = m_form == null ? m_app.QuarinoDocument : null;
+				PointF [] points = new PointF[]{new PointF((float)x, (float)y)};
+				if(m_form != null)
 				{
-					QuarinoDocument doc = m_form.StickmanDocument.GetFigure(selectedDoc);
-
-					// The inverted figure matrix maps the click into the figure's own coordinates,
-					// as TestHit expects.
-					Matrix m_transformationMatrix = m_form.StickmanDocument.ParentGraph.ComputeMatrix(selectedDoc, document, currentFrame);
-					m_transformationMatrix.Invert();
-
-					PointF [] points = new PointF[]{new PointF((float)x, (float)y)};
-					m_transformationMatrix.TransformPoints(points);
-
+					int currentFrame = m_form.SelectedFrame;
+					StickmanDocument  document = m_form.StickmanDocument;
+					// Hit testing on the figure uses the raw x and y, not the work-area-relative
+					// position used for the palette above.
+					string selectedDoc = document.DrawOrderGraph.SelectDoc(currentFrame, new PointF((float)x, (float)y));
+					doc = selectedDoc == null ? null : m_form.StickmanDocument.GetFigure(selectedDoc);
+					if(doc != null)
+					{
+						// The inverted figure matrix maps the click into the figure's own
+						// coordinates, as TestHit expects.
+						Matrix m_transformationMatrix = m_form.StickmanDocument.ParentGraph.ComputeMatrix(selectedDoc, document, currentFrame);
+						m_transformationMatrix.Invert();
+						m_transformationMatrix.TransformPoints(points);
+					}
+				}
+			
+				if(doc != null)
+				{
 					IDrawOperation op = doc.TestHit(points[0].X, points[0].Y);
 					if(op != null)
 					{
@@ -178,7 +204,7 @@ namespace IxlaNex.Win32
 									newBrush = col;
 
 									var2 = ((IVariable)obj).Copy();
-									undoa.AddSubUndo(new ChangeVariableSubUndo(m_form, var1, var2));
+									undoa.AddSubUndo(new ChangeVariableSubUndo(m_app, var1, var2));
 							
 									// Brushes linked to this property are recolored too, each as
 									// its own undo step, so undo restores them all.
@@ -198,7 +224,7 @@ namespace IxlaNex.Win32
 											{
 												referenceObject.GetType().InvokeMember(reference.FromProp, System.Reflection.BindingFlags.SetProperty, null, referenceObject, new Object[] { col });
 												var2 = ((IVariable)referenceObject).Copy();
-												undoa.AddSubUndo(new ChangeVariableSubUndo(m_form, var1, var2));
+												undoa.AddSubUndo(new ChangeVariableSubUndo(m_app, var1, var2));
 											}
 										}
 									}
@@ -225,7 +251,7 @@ namespace IxlaNex.Win32
 						// Brushes are recomputed after all sets so references see the new colors;
 						// the sub action repeats this on undo and redo.
 						doc.ReferenceManager.ComputeBrush();
-						undoa.AddSubAction(new ComputeBrushSubAction(m_form));
+						undoa.AddSubAction(new ComputeBrushSubAction(m_app));
 						// oldBrush and newBrush hold the last brush property seen, so only that
 						// one decides whether Changed is raised.
 						if(IsChanged(oldBrush, newBrush))

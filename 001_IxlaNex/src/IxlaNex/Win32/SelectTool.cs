@@ -19,6 +19,11 @@ namespace IxlaNex.Win32
 	/// </summary>
 	public class SelectTool : ITool
 	{
+		public SelectTool(IStickman form)
+		{
+			m_form = form;
+		}
+
 		public IObjectBrowserData ObjectBrowserData()
 		{
 			return new SelectToolObjectBrowserData();

@@ -542,8 +542,8 @@ namespace IxlaNex.Win32
 
 		private void RenderThread()
 		{
-			// Always a composite render with no sound file.
-			RENDER_TYPE		renderType = RENDER_TYPE.COMPOSITE;
+			// Always a video render with no sound file.
+			RENDER_TYPE		renderType = RENDER_TYPE.AVI;
 			int				renderStart = m_startFrame;
 			int				renderEnd = m_endFrame;
 			int				renderWidth;

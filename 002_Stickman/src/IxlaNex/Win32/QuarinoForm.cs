@@ -171,11 +171,11 @@ namespace IxlaNex.Win32
 			assignColorMenuItem = new System.Windows.Forms.MenuItem("Assign Color...");
 			assignColorMenuItem.Click += delegate
 			{
-				ArgbColorDialog dlg = new ArgbColorDialog();
-				dlg.Color = this.m_doc.AssignedColor;
+				ColorEditorForm dlg = new ColorEditorForm();
+				dlg.SelectedColor = this.m_doc.AssignedColor;
 				if (dlg.ShowDialog() == DialogResult.OK)
 				{
-					this.m_doc.AssignedColor = dlg.Color;
+					this.m_doc.AssignedColor = dlg.SelectedColor;
 				}
 			};
 			
@@ -345,6 +345,7 @@ namespace IxlaNex.Win32
 			this.m_exceptionControl.Height = this.southPanel.Height;
 			this.southPanel.Controls.Add(this.m_exceptionControl);
 			this.m_exceptionControl.Anchor = AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Top | AnchorStyles.Bottom;
+			this.m_exceptionControl.GoToException += new ExceptionControl.GoToExceptionEventHandler(this.exceptionControl_GoToException);
 			#endregion South panel controls
 
 			// Manager of tools
@@ -841,6 +842,7 @@ namespace IxlaNex.Win32
             this.attributesMenuItem,
             this.MenuItem4});
 			this.toolsMenuItem.Text = "Tools";
+			this.toolsMenuItem.Popup += new System.EventHandler(this.toolsMenuItem_Popup);
 			// 
 			// selectionMenuItem
 			// 
@@ -1250,7 +1252,7 @@ namespace IxlaNex.Win32
 			helpMenuItem.Text = Language.Menu.HELP;
 			helpHelpMenuItem.Text = Language.Menu.HELP + "...";
 			aboutMenuItem.Text = Language.Quarino.ABOUT_QUARINO + "...";
-			websiteMenuItem.Text = Language.RequiredFields(Language.Menu.CUTOUT_PRO_WEB, "Figureworks");
+			websiteMenuItem.Text = Language.RequiredFields(Language.Menu.CUTOUT_PRO_WEB, new string[] { "Brightframe Studio" });
 			
 			selectionMenuItem.Text = Language.Quarino.SELECTION;
 			controlPointsMenuItem.Text = Language.Stickman.CONTROL_POINTS;
@@ -1272,7 +1274,7 @@ namespace IxlaNex.Win32
 			this.WindowState = FormWindowState.Maximized;
 		}
 		
-		public void SelectTool(STICKMAN_TOOL_TYPE toolType)
+		public void SelectTool(QuarinoModeToolbar.TOOL_TYPE toolType)
 		{
 			toolModeToolbar.ChangeTool(toolType);
 			RefreshSelectedTool();
@@ -1288,20 +1290,20 @@ namespace IxlaNex.Win32
 			// starts no tool at all; switchControl_SelectedSwitchCollectionChanged starts one when
 			// a collection is picked.
 			this.m_toolManager.EndTool();
-			STICKMAN_TOOL_TYPE toolType = toolModeToolbar.ToolType;
-			if (toolType == STICKMAN_TOOL_TYPE.PLACEMENT)
+			QuarinoModeToolbar.TOOL_TYPE toolType = toolModeToolbar.ToolType;
+			if (toolType == QuarinoModeToolbar.TOOL_TYPE.PLACING)
 			{
 				MatrixDrawingTool placementTool = new PlacementTool(doc, true);
 				placementTool.Matrix = doc.Placement;
 				this.m_toolManager.StartTool(placementTool);
 				ShowToolControl(this.m_drawOrderControl);
 			}
-			else if (toolType == STICKMAN_TOOL_TYPE.COLOR)
+			else if (toolType == QuarinoModeToolbar.TOOL_TYPE.COLOR)
 			{
 				ColorTool colorTool = new ColorTool(this);
 				this.m_toolManager.StartTool(colorTool);
 			}
-			else if (toolType == STICKMAN_TOOL_TYPE.BONES)
+			else if (toolType == QuarinoModeToolbar.TOOL_TYPE.BONES)
 			{
 				// When m_updatingtool is set, the call comes from the point control's own
 				// selection event. The control is then not reloaded from inside that event.
@@ -1318,12 +1320,12 @@ namespace IxlaNex.Win32
 				tool.ControlBones = bones;
 				this.m_toolManager.StartTool(tool);
 			}
-			else if (toolType == STICKMAN_TOOL_TYPE.CAMERA)
+			else if (toolType == QuarinoModeToolbar.TOOL_TYPE.CAMERA)
 			{
 				this.m_toolManager.StartTool(new CameraTool(this.m_camera));
 				ShowToolControl(this.m_drawOrderControl);
 			}
-			else if (toolType == STICKMAN_TOOL_TYPE.CONTROL_POINTS)
+			else if (toolType == QuarinoModeToolbar.TOOL_TYPE.POINTS)
 			{
 				if (! m_updatingtool)
 				{
@@ -1335,7 +1337,7 @@ namespace IxlaNex.Win32
 				this.m_toolManager.StartTool(tool);
 				
 			}
-			else if (toolType == STICKMAN_TOOL_TYPE.SWITCHES)
+			else if (toolType == QuarinoModeToolbar.TOOL_TYPE.SWITCH)
 			{
 				m_toolManager.EndTool();
 				m_switchControl.DisplayDocument(doc);
@@ -1348,17 +1350,17 @@ namespace IxlaNex.Win32
 			}
 			// Attaching graphics to a skeleton is only offered by the bone and control point
 			// tools.
-			attachGraphicsToSkeletonMenuItem.Enabled = (toolType == STICKMAN_TOOL_TYPE.BONES || toolType == STICKMAN_TOOL_TYPE.CONTROL_POINTS);
+			attachGraphicsToSkeletonMenuItem.Enabled = (toolType == QuarinoModeToolbar.TOOL_TYPE.BONES || toolType == QuarinoModeToolbar.TOOL_TYPE.POINTS);
 			RefreshWorkAreaTitle();
 			RefreshGraphics();
 		}
 		
 		public void RefreshWorkAreaTitle()
 		{
-			STICKMAN_TOOL_TYPE toolType = toolModeToolbar.ToolType;
-			if (toolType == STICKMAN_TOOL_TYPE.SELECTION)
+			QuarinoModeToolbar.TOOL_TYPE toolType = toolModeToolbar.ToolType;
+			if (toolType == QuarinoModeToolbar.TOOL_TYPE.SELECTION)
 				this.workAreaToolBox1.ToolName = "Selection";
-			else if (toolType == STICKMAN_TOOL_TYPE.CONTROL_POINTS)
+			else if (toolType == QuarinoModeToolbar.TOOL_TYPE.POINTS)
 			{
 				ControlPointsTool cpTool = m_toolManager.Tool as ControlPointsTool;
 				
@@ -1375,7 +1377,7 @@ namespace IxlaNex.Win32
 						workAreaToolBox1.ToolName = "Control Points " + pose;
 				}
 			}
-			else if (toolType == STICKMAN_TOOL_TYPE.SWITCHES)
+			else if (toolType == QuarinoModeToolbar.TOOL_TYPE.SWITCH)
 			{
 				// The title shows the index of the switch being changed, or plain "Switch" when no
 				// switch element is being changed.
@@ -1385,15 +1387,15 @@ namespace IxlaNex.Win32
 				else
 					this.workAreaToolBox1.ToolName = "Switch";
 			}
-			else if (toolType == STICKMAN_TOOL_TYPE.CAMERA)
+			else if (toolType == QuarinoModeToolbar.TOOL_TYPE.CAMERA)
 			{
 				this.workAreaToolBox1.ToolName = "Move Tool Camera";
 			}
-			else if (toolType == STICKMAN_TOOL_TYPE.BONES)
+			else if (toolType == QuarinoModeToolbar.TOOL_TYPE.BONES)
 			{
 				this.workAreaToolBox1.ToolName = "Bones";
 			}
-			else if (toolType == STICKMAN_TOOL_TYPE.PLACEMENT)
+			else if (toolType == QuarinoModeToolbar.TOOL_TYPE.PLACING)
 			{
 				this.workAreaToolBox1.ToolName = "Placement";
 			}
@@ -1458,10 +1460,10 @@ namespace IxlaNex.Win32
 
 			IGraphics renderInfo = null;
 			if (m_useAntigrain)
-				renderInfo = new AggGraphics(m_agg, 1.0f, doc, false, doc.TimeServer.Time, drawEffectsMenuItem.Checked, screenTransform);
+				renderInfo = new AggGraphics(m_agg, 1.0f, doc, false, (float)doc.TimeServer.Time, drawEffectsMenuItem.Checked, screenTransform);
 			else
 				renderInfo = new GDIGraphics(
-					Graphics.FromImage(m_backBuffer.Item), m_backBuffer.Item, m_maskBuffer.Item, 1.0f, doc, false, doc.TimeServer.Time, drawEffectsMenuItem.Checked,
+					Graphics.FromImage(m_backBuffer.Item), m_backBuffer.Item, m_maskBuffer.Item, 1.0f, doc, false, (float)doc.TimeServer.Time, drawEffectsMenuItem.Checked,
 					screenTransform);
 			// Order matters here: first standard-to-screen, then a pushed "Quarino" scope, then
 			// the camera. The reference and document are drawn inside that scope. The reference
@@ -1587,7 +1589,7 @@ namespace IxlaNex.Win32
 		public void InitDocument()
 		{
 			// Switch to design modus
-			if (Modus == QUARINO_MODUS.RUN)
+			if (Modus == QUARINO_MODUS.TEST)
 				GotoModus(QUARINO_MODUS.DESIGN);
 			
 			// First null document
@@ -1603,7 +1605,7 @@ namespace IxlaNex.Win32
 			m_toolManager.Control = this.m_renderBox;
 
 			// Update state
-			this.toolModeToolbar.ChangeTool(STICKMAN_TOOL_TYPE.SELECTION);
+			this.toolModeToolbar.ChangeTool(QuarinoModeToolbar.TOOL_TYPE.SELECTION);
 			this.m_undoManager = new UndoManager();
 			// A new UndoManager needs the title handler subscribed again. Only the manager created
 			// here has it.
@@ -1718,9 +1720,9 @@ namespace IxlaNex.Win32
 				this.importMenuItem.Enabled = true;
 				this.importPhotoshopMenuItem.Enabled = true;
 			}
-			else if (modus == QUARINO_MODUS.RUN)
+			else if (modus == QUARINO_MODUS.TEST)
 			{
-				m_modus = QUARINO_MODUS.RUN;
+				m_modus = QUARINO_MODUS.TEST;
 				QuarinoDocument doc = this.QuarinoDocument;
 				// Copy document to original data
 				m_originalData = (QuarinoDocument) doc.Copy();
@@ -1840,7 +1842,7 @@ namespace IxlaNex.Win32
 
 			// In run mode, m_doc is the running copy. The design snapshot in m_originalData is
 			// what gets saved.
-			if (Modus == QUARINO_MODUS.RUN) doc = m_originalData;
+			if (Modus == QUARINO_MODUS.TEST) doc = m_originalData;
 
 			FileStream fileStream = null;
 			try
@@ -1883,7 +1885,7 @@ namespace IxlaNex.Win32
 		
 		private void aboutMenuItem_Click(object sender, System.EventArgs e)
 		{
-			AboutForm dialog = new AboutForm();
+			global::Stickman.AboutForm dialog = new global::Stickman.AboutForm();
 			dialog.ShowDialog();
 		}
 		
@@ -1897,7 +1899,7 @@ namespace IxlaNex.Win32
 			var.Name = doc.Calculator.GenerateNewName(type);
 			UndoSubUndoListAction action = new UndoSubUndoListAction(Language.Stickman.ADD + " '" + var.Name + "'");
 			
-			this.toolModeToolbar.ChangeTool(STICKMAN_TOOL_TYPE.SELECTION);
+			this.toolModeToolbar.ChangeTool(QuarinoModeToolbar.TOOL_TYPE.SELECTION);
 			
 			QuarinoHelper helper = new QuarinoHelper(this, action);
 			helper.AddVariable(var);
@@ -2056,7 +2058,7 @@ namespace IxlaNex.Win32
 		{
 			// A new switch tool is started only while the switch tool mode is active and a
 			// collection is selected.
-			if (this.toolModeToolbar.ToolType == STICKMAN_TOOL_TYPE.SWITCHES)
+			if (this.toolModeToolbar.ToolType == QuarinoModeToolbar.TOOL_TYPE.SWITCH)
 			{
 				if (evt.Switches != null)
 				{
@@ -2070,13 +2072,13 @@ namespace IxlaNex.Win32
 		
 		private void runMenuItem_Click(object sender, System.EventArgs e)
 		{
-			if (m_modus == QUARINO_MODUS.RUN)
+			if (m_modus == QUARINO_MODUS.TEST)
 			{
 				GotoModus(QUARINO_MODUS.DESIGN);
 			}
 			else if (m_modus == QUARINO_MODUS.DESIGN)
 			{
-				GotoModus(QUARINO_MODUS.RUN);
+				GotoModus(QUARINO_MODUS.TEST);
 			}
 		}
 		
@@ -2210,7 +2212,7 @@ namespace IxlaNex.Win32
 						// The three destination points are top-left, top-right and bottom-left,
 						// which centers the image. Example: 200x100 gives (-100,-50), (100,-50)
 						// and (-100,50).
-						bitmap.DestPoints = new PointCollection(new PointF(-width / 2.0f, -height / 2.0f), new PointF(width / 2.0f, -height / 2.0f), new PointF(-width / 2.0f, height / 2.0f)); 
+						bitmap.DestPoints = new PointCollection(new PointF[] { new PointF(-width / 2.0f, -height / 2.0f), new PointF(width / 2.0f, -height / 2.0f), new PointF(-width / 2.0f, height / 2.0f) }); 
 						bitmap.Name = "bitmap1";
 						doc.Calculator.AddNew(bitmap);
 						
@@ -2324,13 +2326,13 @@ namespace IxlaNex.Win32
 			// Correct with camera
 			pf = m_camera.PointToChild(pf);
 			
-			HitResult hitResult = this.QuarinoDocument.TestHit(pf.X,pf.Y,stpf.X,stpf.Y);
-			if (hitResult == null || hitResult.DrawOperation == null)
+			IDrawOperation hit = this.QuarinoDocument.TestHit(pf.X,pf.Y);
+			if (hit == null)
 				return;
 			
-			toolModeToolbar.ChangeTool(STICKMAN_TOOL_TYPE.SELECTION);
-			m_drawOrderControl.SelectedDrawOperation = hitResult.DrawOperation;
-			m_variableSetControl.SelectVariable(hitResult.DrawOperation.Tag.Name, true);
+			toolModeToolbar.ChangeTool(QuarinoModeToolbar.TOOL_TYPE.SELECTION);
+			m_drawOrderControl.SelectedDrawOperation = hit;
+			m_variableSetControl.SelectVariable(hit.Tag.Name, true);
 			
 			RefreshSelectedTool();
 		}
@@ -2458,10 +2460,10 @@ namespace IxlaNex.Win32
 			}
 		}
 		
-		private void ChangeToolMode(STICKMAN_TOOL_TYPE toolType)
+		private void ChangeToolMode(QuarinoModeToolbar.TOOL_TYPE toolType)
 		{
 			toolModeToolbar.ChangeTool(toolType);
-			if (toolModeToolbar.ToolType == STICKMAN_TOOL_TYPE.SELECTION)
+			if (toolModeToolbar.ToolType == QuarinoModeToolbar.TOOL_TYPE.SELECTION)
 			{
 				m_drawOrderControl.RefreshData();
 				IDrawOperation op = this.DrawOrderControl.SelectedDrawOperation;
@@ -2475,37 +2477,37 @@ namespace IxlaNex.Win32
 		
 		private void selectionMenuItem_Click(object sender, System.EventArgs e)
 		{
-			ChangeToolMode(STICKMAN_TOOL_TYPE.SELECTION);
+			ChangeToolMode(QuarinoModeToolbar.TOOL_TYPE.SELECTION);
 		}
 		
 		private void controlPointsMenuItem_Click(object sender, System.EventArgs e)
 		{
-			ChangeToolMode(STICKMAN_TOOL_TYPE.CONTROL_POINTS);
+			ChangeToolMode(QuarinoModeToolbar.TOOL_TYPE.POINTS);
 		}
 		
 		private void boneToolMenuItem_Click(object sender, System.EventArgs e)
 		{
-			ChangeToolMode(STICKMAN_TOOL_TYPE.BONES);
+			ChangeToolMode(QuarinoModeToolbar.TOOL_TYPE.BONES);
 		}
 		
 		private void switchesMenuItem_Click(object sender, System.EventArgs e)
 		{
-			ChangeToolMode(STICKMAN_TOOL_TYPE.SWITCHES);
+			ChangeToolMode(QuarinoModeToolbar.TOOL_TYPE.SWITCH);
 		}
 		
 		private void cameraMenuItem_Click(object sender, System.EventArgs e)
 		{
-			ChangeToolMode(STICKMAN_TOOL_TYPE.CAMERA);
+			ChangeToolMode(QuarinoModeToolbar.TOOL_TYPE.CAMERA);
 		}
 		
 		private void placementMenuItem_Click(object sender, System.EventArgs e)
 		{
-			ChangeToolMode(STICKMAN_TOOL_TYPE.PLACEMENT);
+			ChangeToolMode(QuarinoModeToolbar.TOOL_TYPE.PLACING);
 		}
 
 		private void colorToolMenuItem_Click(object sender, System.EventArgs e)
 		{
-			ChangeToolMode(STICKMAN_TOOL_TYPE.COLOR);
+			ChangeToolMode(QuarinoModeToolbar.TOOL_TYPE.COLOR);
 		}
 
 		private void deleteUnusedVariablesMenuItem_Click(object sender, System.EventArgs e)

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
+using Stickman;
 
 namespace IxlaNex.Win32
 {
@@ -331,11 +332,11 @@ namespace IxlaNex.Win32
 			// AnimationInfo must be set before the form loads, because AnimationType is read from
 			// it without a null check. Any type other than the three listed leaves the first tab,
 			// Small Movie, selected.
-			if (m_animationInfo.AnimationType == IxlaNex.AnimationInfo.ANIMATION_TYPE.SmallMovie)
+			if (m_animationInfo.AnimationType == IxlaNex.AnimationInfo.ANIMATION_TYPE.SMALL_MOVIE)
 				this.tabs.SelectedTab = this.smallMovieTabPage;
-			else if (m_animationInfo.AnimationType == IxlaNex.AnimationInfo.ANIMATION_TYPE.Cinema)
+			else if (m_animationInfo.AnimationType == IxlaNex.AnimationInfo.ANIMATION_TYPE.CINEMA)
 				this.tabs.SelectedTab = this.cinemaTabPage;
-			else if (m_animationInfo.AnimationType == IxlaNex.AnimationInfo.ANIMATION_TYPE.WebFlash)
+			else if (m_animationInfo.AnimationType == IxlaNex.AnimationInfo.ANIMATION_TYPE.WEB_CONTENT)
 				this.tabs.SelectedTab = this.webContentTabPage;
 		}
 

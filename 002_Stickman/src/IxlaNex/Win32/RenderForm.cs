@@ -318,13 +318,13 @@ namespace IxlaNex.Win32
       // Any other OutputFormat leaves the previous selection in place.
       switch (m_stickmanRenderInfo.OutputFormat)
       {
-        case RENDER_TYPE.VIDEO:
+        case RENDER_TYPE.AVI:
           formatComboBox.SelectedIndex = 0;
           break;
-        case RENDER_TYPE.VECTOR:
+        case RENDER_TYPE.SWF:
           formatComboBox.SelectedIndex = 1;
           break;
-        case RENDER_TYPE.IMAGE_SEQUENCE:
+        case RENDER_TYPE.SINGLE_FRAMES:
           formatComboBox.SelectedIndex = 2;
           break;
       }
@@ -510,13 +510,13 @@ namespace IxlaNex.Win32
       switch ((string)formatComboBox.SelectedItem)
       {
         case "Video":
-          m_stickmanRenderInfo.OutputFormat = RENDER_TYPE.VIDEO;
+          m_stickmanRenderInfo.OutputFormat = RENDER_TYPE.AVI;
           break;
         case "Vector":
-          m_stickmanRenderInfo.OutputFormat = RENDER_TYPE.VECTOR;
+          m_stickmanRenderInfo.OutputFormat = RENDER_TYPE.SWF;
           break;
         case "Single Frames":
-          m_stickmanRenderInfo.OutputFormat = RENDER_TYPE.IMAGE_SEQUENCE;
+          m_stickmanRenderInfo.OutputFormat = RENDER_TYPE.SINGLE_FRAMES;
           break;
       }
     }
@@ -545,19 +545,19 @@ namespace IxlaNex.Win32
     private void RenderThread()
     {
       string format = (string)formatComboBox.SelectedItem;
-      RENDER_TYPE renderType = RENDER_TYPE.VIDEO;
+      RENDER_TYPE renderType = RENDER_TYPE.AVI;
 
-      // With no match, including a null selection, renderType keeps its VIDEO default.
+      // With no match, including a null selection, renderType keeps its AVI default.
       switch (format)
       {
         case "Video":
-          renderType = RENDER_TYPE.VIDEO;
+          renderType = RENDER_TYPE.AVI;
           break;
         case "Vector":
-          renderType = RENDER_TYPE.VECTOR;
+          renderType = RENDER_TYPE.SWF;
           break;
         case "Single Frames":
-          renderType = RENDER_TYPE.IMAGE_SEQUENCE;
+          renderType = RENDER_TYPE.SINGLE_FRAMES;
           break;
       }
       // These parses have no try because startButton_Click validates the same text boxes before

@@ -484,7 +484,7 @@ namespace IxlaNex.Win32
         /// </summary>
         private void RenderThread()
         {
-            RENDER_TYPE renderingFormat = RENDER_TYPE.PNG;
+            RENDER_TYPE renderingFormat = RENDER_TYPE.SINGLE_FRAMES;
             int startFrame = m_startFrame;
             int endFrame = m_endFrame;
             // int.Parse cannot fail here because startButton_Click starts this thread only after

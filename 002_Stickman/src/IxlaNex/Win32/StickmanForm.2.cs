@@ -206,7 +206,7 @@ namespace IxlaNex.Win32
 			// The names passed to ByName must match those given to AddControl above, and each cast
 			// must match the CONTROL_TYPE used there.
 			m_previewButton = ((Pririnia.Button)m_renderButtonsPririnia.ByName("previewButton"));
-			m_previewButton.Icon = Pririnia.Button.ICON_TYPE.SILVER;
+			m_previewButton.Icon = Pririnia.Button.ICON_TYPE.PLAY;
 			m_previewButton.OverrideBackColor = true;
 			m_previewButton.BackColor = Color.Black;		
 			m_previewButton.Click += new System.EventHandler(this.m_previewButton_Click);
@@ -214,13 +214,13 @@ namespace IxlaNex.Win32
 			m_renderAdvancedButton = ((Pririnia.Button)(m_renderButtonsPririnia.ByName("renderAdvancedButton")));
 			m_renderAdvancedButton.OverrideBackColor = true;
 			m_renderAdvancedButton.BackColor = Color.DarkBlue;
-			m_renderAdvancedButton.Icon = Pririnia.Button.ICON_TYPE.CAMERA;
+			m_renderAdvancedButton.Icon = Pririnia.Button.ICON_TYPE.PREVIEW;
 			m_renderAdvancedButton.Click += new System.EventHandler(this.m_renderAdvancedButton_Click);
 			
 			m_renderEasyButton = ((Pririnia.Button)(m_renderButtonsPririnia.ByName("renderEasyButton")));
 			m_renderEasyButton.OverrideBackColor = true;
 			m_renderEasyButton.BackColor = Color.Green;
-			m_renderEasyButton.Icon = Pririnia.Button.ICON_TYPE.CAMERA;
+			m_renderEasyButton.Icon = Pririnia.Button.ICON_TYPE.PREVIEW;
 			m_renderEasyButton.Click += new System.EventHandler(this.m_renderEasyButton_Click);
 
 			m_renderToolTipLabel = ((Pririnia.Label)(m_renderButtonsPririnia.ByName("renderTooltipLabel")));
@@ -230,19 +230,19 @@ namespace IxlaNex.Win32
 			m_nextFrameButton = ((Pririnia.Button)(m_renderButtonsPririnia.ByName("nextFrameButton")));
 			m_nextFrameButton.OverrideBackColor = true;
 			m_nextFrameButton.BackColor = Color.Black;
-			m_nextFrameButton.Icon = Pririnia.Button.ICON_TYPE.RIGHT;
+			m_nextFrameButton.Icon = Pririnia.Button.ICON_TYPE.NEXT;
 			m_nextFrameButton.Click += new EventHandler(m_nextFrameButton_Click);
 
 			m_addKeyframeButton = ((Pririnia.Button)(m_renderButtonsPririnia.ByName("addKeyframeButton")));
 			m_addKeyframeButton.OverrideBackColor = true;
 			m_addKeyframeButton.BackColor = Color.Black;
-			m_addKeyframeButton.Icon = Pririnia.Button.ICON_TYPE.ADD2;
+			m_addKeyframeButton.Icon = Pririnia.Button.ICON_TYPE.ADD_KEY;
 			m_addKeyframeButton.Click += new EventHandler(m_addKeyFrameButton_Click);
 
 			m_deleteKeyframeButton = ((Pririnia.Button)(m_renderButtonsPririnia.ByName("deleteKeyframeButton")));
 			m_deleteKeyframeButton.OverrideBackColor = true;
 			m_deleteKeyframeButton.BackColor = Color.Black;
-			m_deleteKeyframeButton.Icon = Pririnia.Button.ICON_TYPE.DELETE2;
+			m_deleteKeyframeButton.Icon = Pririnia.Button.ICON_TYPE.DELETE_KEY;
 			m_deleteKeyframeButton.Click += new EventHandler(m_deleteKeyFrameButton_Click);
 
 			m_renderButtonsPririnia.PrepareDrawing += new System.EventHandler(this.m_renderButtonsPririnia_PrepareDrawing);

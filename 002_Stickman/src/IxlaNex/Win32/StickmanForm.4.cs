@@ -101,7 +101,7 @@ public partial class StickmanForm : Form, IStickman, IBaseApp, IFileApp
 			{
 				path = SelectedFigure;
 			}
-			else if (toolType == STICKMAN_TOOL_TYPE.DRAWING_TOOL)
+			else if (toolType == STICKMAN_TOOL_TYPE.DRAWING)
 			{
 				path = ((DrawingToolControl)this.stickmanToolbar.drawingToolControl).SelectedDrawingPath;
 			}
@@ -127,10 +127,10 @@ public partial class StickmanForm : Form, IStickman, IBaseApp, IFileApp
 			// Checked in a fixed order and the first match wins; NONE comes back only when no tool
 			// item is checked.
 			if (colorToolMenuItem.Checked)
-				return STICKMAN_TOOL_TYPE.COLOR;
+				return STICKMAN_TOOL_TYPE.COLOR_TOOL;
 		
 			if (selectToolMenuItem.Checked)
-				return STICKMAN_TOOL_TYPE.SELECT;
+				return STICKMAN_TOOL_TYPE.SELECTING;
 		
 			if (pathToolMenuItem.Checked)
 				return STICKMAN_TOOL_TYPE.PATH;
@@ -145,7 +145,7 @@ public partial class StickmanForm : Form, IStickman, IBaseApp, IFileApp
 				return STICKMAN_TOOL_TYPE.SWITCH;
 			
 			if (designCameraToolMenuItem.Checked)
-				return STICKMAN_TOOL_TYPE.DESIGN_CAMERA;
+				return STICKMAN_TOOL_TYPE.CAMERA_DESIGN;
 			
 			if (cameraToolMenuItem.Checked)
         		return STICKMAN_TOOL_TYPE.CAMERA;
@@ -157,7 +157,7 @@ public partial class StickmanForm : Form, IStickman, IBaseApp, IFileApp
         		return STICKMAN_TOOL_TYPE.VOLUME;
         	
         	if (drawingToolMenuItem.Checked)
-        		return STICKMAN_TOOL_TYPE.DRAWING_TOOL;
+        		return STICKMAN_TOOL_TYPE.DRAWING;
 			
 			return STICKMAN_TOOL_TYPE.NONE;
 		}
@@ -176,19 +176,19 @@ public partial class StickmanForm : Form, IStickman, IBaseApp, IFileApp
 			// hide the later one.
 			this.UncheckToolsMenuItems();
 			
-			if (value == STICKMAN_TOOL_TYPE.SELECT)
+			if (value == STICKMAN_TOOL_TYPE.SELECTING)
 			{
 				selectToolMenuItem.Checked = true;
 				toolModeToolbar.PushSelect();
 				this.stickmanToolbar.ShowPanel(stickmanToolbar.exportPanel);
 			}
-			else if (value == STICKMAN_TOOL_TYPE.DRAWING_TOOL)
+			else if (value == STICKMAN_TOOL_TYPE.DRAWING)
 			{
 				drawingToolMenuItem.Checked = true;
 				toolModeToolbar.PushDrawing();
 				stickmanToolbar.ShowPanel(stickmanToolbar.drawToolPanel);
 			}
-			else if (value == STICKMAN_TOOL_TYPE.COLOR)
+			else if (value == STICKMAN_TOOL_TYPE.COLOR_TOOL)
 			{
 				colorToolMenuItem.Checked = true;
 				toolModeToolbar.PushColor();
@@ -218,7 +218,7 @@ public partial class StickmanForm : Form, IStickman, IBaseApp, IFileApp
 				toolModeToolbar.PushSwitch();
 				this.stickmanToolbar.ShowPanel(stickmanToolbar.animationPanel);
 			}
-			else if (value == STICKMAN_TOOL_TYPE.DESIGN_CAMERA)
+			else if (value == STICKMAN_TOOL_TYPE.CAMERA_DESIGN)
 			{
 				designCameraToolMenuItem.Checked = true;
 				toolModeToolbar.PushDesignCamera();
@@ -790,13 +790,13 @@ public partial class StickmanForm : Form, IStickman, IBaseApp, IFileApp
 					toolManager.StartTool((ITool)null);
 				}
 			}
-			else if (toolType == STICKMAN_TOOL_TYPE.DRAWING_TOOL)
+			else if (toolType == STICKMAN_TOOL_TYPE.DRAWING)
 			{
 				string path2 = ((DrawingToolControl)stickmanToolbar.drawingToolControl).SelectedDrawingPath;
 					
 				if (path2 != (string)null)
 				{
-					CanvasFrameManager canvasFrameManger = (CanvasFrameManager)stickmanDocument.FrameManager(STICKMAN_TOOL_TYPE.DRAWING_TOOL, path2, true);
+					CanvasFrameManager canvasFrameManger = (CanvasFrameManager)stickmanDocument.FrameManager(STICKMAN_TOOL_TYPE.DRAWING, path2, true);
 					timeSlider.KeyFrames = canvasFrameManger.KeyFrames;
 					canvasFrameManger.StartTempKey(time);
 					InfinityCanvas canvas = canvasFrameManger.VariableAt((float)time) as InfinityCanvas;
@@ -833,7 +833,7 @@ public partial class StickmanForm : Form, IStickman, IBaseApp, IFileApp
 					toolManager.StartTool((ITool)null);
 				}
 			}			
-			else if (toolType == STICKMAN_TOOL_TYPE.DESIGN_CAMERA)
+			else if (toolType == STICKMAN_TOOL_TYPE.CAMERA_DESIGN)
 			{
 				// The design camera is not keyed, so no frame manager or selection is needed and
 				// this tool always starts.
@@ -875,13 +875,13 @@ public partial class StickmanForm : Form, IStickman, IBaseApp, IFileApp
 					volumeControl.VolumeKey = mData.VolumeAt((float)time);
 				}
 			}
-			else if (toolType == STICKMAN_TOOL_TYPE.SELECT)
+			else if (toolType == STICKMAN_TOOL_TYPE.SELECTING)
 			{
 				ITool selectTool = new SelectTool(this);
 				toolManager.StartTool(selectTool);
 				renderBox.Focus();
 			}
-			else if (toolType == STICKMAN_TOOL_TYPE.COLOR)
+			else if (toolType == STICKMAN_TOOL_TYPE.COLOR_TOOL)
 			{
 				ColorTool colorToolNew = new ColorTool(this);
 				
@@ -918,19 +918,19 @@ public partial class StickmanForm : Form, IStickman, IBaseApp, IFileApp
 		{
 			AnimationInfo animationInfo = document.AnimationInfo;
 
-			// TV renders at 400x300 (4:3) and HDTV at 640x360 (16:9); WEB leaves the current
+			// A small movie renders at 400x300 (4:3) and cinema at 640x360 (16:9); web content leaves the current
 			// render size as it is.
-			if (animationInfo.AnimationType == AnimationInfo.ANIMATION_TYPE.TV)
+			if (animationInfo.AnimationType == AnimationInfo.ANIMATION_TYPE.SMALL_MOVIE)
 			{
 				renderInfo.RenderWidth = 400;
 				renderInfo.RenderHeight = 300;
 			}
-			else if (animationInfo.AnimationType == AnimationInfo.ANIMATION_TYPE.HDTV)
+			else if (animationInfo.AnimationType == AnimationInfo.ANIMATION_TYPE.CINEMA)
 			{
 				renderInfo.RenderWidth = 640;
 				renderInfo.RenderHeight = 360;
 			}
-			else if (animationInfo.AnimationType == AnimationInfo.ANIMATION_TYPE.WEB)
+			else if (animationInfo.AnimationType == AnimationInfo.ANIMATION_TYPE.WEB_CONTENT)
 			{
 				
 			}
@@ -1037,12 +1037,12 @@ public partial class StickmanForm : Form, IStickman, IBaseApp, IFileApp
 		bool enablePointKeyframes = SelectedControlPointPath != (string)null && toolType == STICKMAN_TOOL_TYPE.CONTROL_POINTS && pointControl.SelectedPointsControl != (ControlPointCollection)null
 		&& pointControl.SelectedPointsControl.GetPoints().Length > 0;
 		bool enableSwitchKeyframes = SelectedSwitchPath != (string)null && toolType == STICKMAN_TOOL_TYPE.SWITCH && switchControl.SelectedSwitchCollection != (SwitchCollection)null
-		&& switchControl.SelectedSwitchCollection.Switch != (Switch)null;
+		&& switchControl.SelectedSwitchCollection.Switch != (SwitchElement)null;
 		bool enableCameraKeyFrames = toolType == STICKMAN_TOOL_TYPE.CAMERA && cameraControl.SelectedCamera != (string)null;
 		bool enableMatrixKeyFrames = toolType == STICKMAN_TOOL_TYPE.MATRIX && SelectedFigure != (string)null;
 		bool enableSpeakerKeyFrames = toolType == STICKMAN_TOOL_TYPE.SPEAKER && SelectedSound != (string)null;
 		bool enableVolumeKeyFrames = toolType == STICKMAN_TOOL_TYPE.VOLUME && SelectedSound != (string)null;
-		bool enableDrawingKeyFrames = toolType == STICKMAN_TOOL_TYPE.DRAWING_TOOL && stickmanToolbar.drawingToolControl.SelectedDrawingPath != (string)null;
+		bool enableDrawingKeyFrames = toolType == STICKMAN_TOOL_TYPE.DRAWING && stickmanToolbar.drawingToolControl.SelectedDrawingPath != (string)null;
 		
 		KeyFrame keyFrame = slider.KeyFrames == (KeyFrameCollection)null ? (KeyFrame)null : slider.KeyFrames.KeyFrameAt(time);
 		KeyFrame nextKeyFrame = slider.KeyFrames == (KeyFrameCollection)null ? (KeyFrame)null : slider.KeyFrames.NextFrameAt(time);
@@ -1064,7 +1064,7 @@ public partial class StickmanForm : Form, IStickman, IBaseApp, IFileApp
 		bool enableOneNav = toolType != STICKMAN_TOOL_TYPE.CONTROL_POINTS
 			&& toolType != STICKMAN_TOOL_TYPE.SWITCH
 			&& toolType != STICKMAN_TOOL_TYPE.CAMERA
-			&& toolType != STICKMAN_TOOL_TYPE.DRAWING_TOOL;
+			&& toolType != STICKMAN_TOOL_TYPE.DRAWING;
 		
 		// Disabled at the last key frame, and when the next key found sits on the current frame.
 		this.m_nextFrameButton.Enabled = (nextKeyFrame != (KeyFrame)null) && (nextKeyFrame.Time != (float)time);

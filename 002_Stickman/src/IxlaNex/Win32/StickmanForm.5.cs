@@ -307,7 +307,7 @@ namespace IxlaNex.Win32 {
       // connection is switched and no keyframes are touched.
       if (!m_isParentStart && SelectedFrame > 0) {
         int now = SelectedFrame;
-        MatrixFrameManager manager = (MatrixFrameManager) StickmanDocument.FrameManager (STICKMAN_TOOL_TYPE.PARENT, name, true);
+        MatrixFrameManager manager = (MatrixFrameManager) StickmanDocument.FrameManager (STICKMAN_TOOL_TYPE.MATRIX, name, true);
         manager.EndTempKey ();
         // Keyframes at now - 1 and now pin the old pose on the frame before and the corrected pose
         // on this frame, so playback moves from one to the other. A key is created only where none
@@ -317,12 +317,12 @@ namespace IxlaNex.Win32 {
         if (prevKeyFrame == null) {
           prevKeyFrame = manager.CreateKeyFrame (manager.MatrixAt (now - 1), now - 1);
           manager.KeyFrames.AddKeyFrame (prevKeyFrame);
-          undo.AddPrevKeyFrame = new AddKeyFrameSubUndo (this, prevKeyFrame, STICKMAN_TOOL_TYPE.PARENT, name);
+          undo.AddPrevKeyFrame = new AddKeyFrameSubUndo (this, prevKeyFrame, STICKMAN_TOOL_TYPE.MATRIX, name);
         }
         if (nowKeyFrame == null) {
           nowKeyFrame = manager.CreateKeyFrame (manager.MatrixAt (now), now);
           manager.KeyFrames.AddKeyFrame (nowKeyFrame);
-          undo.AddNowKeyFrame = new AddKeyFrameSubUndo (this, nowKeyFrame, STICKMAN_TOOL_TYPE.PARENT, name);
+          undo.AddNowKeyFrame = new AddKeyFrameSubUndo (this, nowKeyFrame, STICKMAN_TOOL_TYPE.MATRIX, name);
         }
         // The document is set to this frame before the parent matrix is computed again, so the new
         // matrix reflects the connection just added.
@@ -405,19 +405,19 @@ namespace IxlaNex.Win32 {
         if (!start && SelectedFrame > 0) {
           // Anima o movimento e encaixa na keyframe atual
           int now2 = SelectedFrame;
-          MatrixFrameManager manager = (MatrixFrameManager) StickmanDocument.FrameManager (STICKMAN_TOOL_TYPE.PARENT, oldName, true);
+          MatrixFrameManager manager = (MatrixFrameManager) StickmanDocument.FrameManager (STICKMAN_TOOL_TYPE.MATRIX, oldName, true);
           manager.EndTempKey ();
           KeyFrame prevKeyFrame = manager.KeyFrames [now - 1];
           KeyFrame nowKeyFrame = manager.KeyFrames [now];
           if (prevKeyFrame == null) {
             prevKeyFrame = manager.CreateKeyFrame (manager.MatrixAt (now - 1), now - 1);
             manager.KeyFrames.AddKeyFrame (prevKeyFrame);
-            undo.AddPrevKeyFrame = new AddKeyFrameSubUndo (this, prevKeyFrame, STICKMAN_TOOL_TYPE.PARENT, oldName);
+            undo.AddPrevKeyFrame = new AddKeyFrameSubUndo (this, prevKeyFrame, STICKMAN_TOOL_TYPE.MATRIX, oldName);
           }
           if (nowKeyFrame == null) {
             nowKeyFrame = manager.CreateKeyFrame (manager.MatrixAt (now), now);
             manager.KeyFrames.AddKeyFrame (nowKeyFrame);
-            undo.AddNowKeyFrame = new AddKeyFrameSubUndo (this, nowKeyFrame, STICKMAN_TOOL_TYPE.PARENT, oldName);
+            undo.AddNowKeyFrame = new AddKeyFrameSubUndo (this, nowKeyFrame, STICKMAN_TOOL_TYPE.MATRIX, oldName);
           }
           StickmanDocument.SetFrame (now);
           Matrix newParentMatrix = this.StickmanDocument.ParentGraph.ComputeMatrix (oldName, this.StickmanDocument, now).Clone ();

@@ -195,17 +195,17 @@ namespace IxlaNex.Win32 {
         private void designCameraToolMenuItem_Click(object sender, System.EventArgs e)
         {
             if (!SetDate.IsInstallingRefered) new DemoForm().ShowDialog();
-            ToolType = STICKMAN_TOOL_TYPE.DESIGN_CAMERA;
+            ToolType = STICKMAN_TOOL_TYPE.CAMERA_DESIGN;
         }
 
 		private void selectToolMenuItem_Click(object sender, System.EventArgs e) {
             if (!SetDate.IsInstallingRefered) new DemoForm().ShowDialog();
-			ToolType = STICKMAN_TOOL_TYPE.SELECT;
+			ToolType = STICKMAN_TOOL_TYPE.SELECTING;
 		}
 
 		private void colorToolMenuItem_Click(object sender, System.EventArgs e) {
             if (!SetDate.IsInstallingRefered) new DemoForm().ShowDialog();
-			ToolType = STICKMAN_TOOL_TYPE.COLOR;
+			ToolType = STICKMAN_TOOL_TYPE.COLOR_TOOL;
 		}
 
 		private void drawingToolMenuItem_Click(object sender, System.EventArgs e) {
@@ -602,7 +602,7 @@ namespace IxlaNex.Win32 {
             // A tool can be absent until a canvas exists or a figure is selected, so a message is
             // shown instead of the help.
             if (m_toolManager.Tool != null) {
-                HelpLib.ObjectBrowserData content = m_toolManager.Tool.ObjectBrowserData();
+                HelpLib.IObjectBrowserData content = m_toolManager.Tool.ObjectBrowserData();
                 HelpLib.ObjectBrowserForm obForm = new HelpLib.ObjectBrowserForm();
                 obForm.ObjectBrowserData = content;
                 obForm.Text = m_toolManager.Tool.Title;

@@ -427,7 +427,7 @@ namespace IxlaNex.Win32
 	/// </summary>
 	private void RenderThread()
 	{
-		IxlaNex.RENDER_TYPE format = IxlaNex.RENDER_TYPE.PNG;
+		IxlaNex.RENDER_TYPE format = IxlaNex.RENDER_TYPE.SINGLE_FRAMES;
 
 		int startFrame = m_startFrame;
 		int endFrame = m_endFrame;

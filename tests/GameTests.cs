@@ -1,0 +1,129 @@
+using System;
+using System.IO;
+using Game;
+using PhysicsLib;
+using Xunit;
+
+namespace IxlaNex.Tests
+{
+	/// <summary>Game scripts read by the game parser, and the physics rules.</summary>
+	public class GameTests
+	{
+		private static GameParser ParseGame(string text)
+		{
+			string fileName = Path.GetTempFileName();
+			try
+			{
+				File.WriteAllText(fileName, text);
+				return new GameParser(fileName);
+			}
+			finally
+			{
+				File.Delete(fileName);
+			}
+		}
+
+		[Fact]
+		public void ScriptLevelRunsItsStatementsEachStep()
+		{
+			GameParser parser = ParseGame(
+				"# counts up by the level's step\n" +
+				"script counter\n" +
+				"\tnumber step 2\n" +
+				"\tvariable count number 1\n" +
+				"\tvariable big number 0\n" +
+				"\tdoNextStep\n" +
+				"\t\tcount = count + step\n" +
+				"\t\tif count > 5\n" +
+				"\t\t\tbig = 1\n" +
+				"\t\tend\n" +
+				"\tend\n" +
+				"end\n" +
+				"level counter \"Counting\"\n" +
+				"\tstep 3\n" +
+				"end\n");
+			Assert.Equal("Counting", parser.CurrentLevelTitle());
+			ScriptGameLogic logic = (ScriptGameLogic) parser.StartGame();
+			logic.LoadLevel(null, null, -1);
+			logic.DoNextStep(null, null);
+			Assert.Equal(4f, Convert.ToSingle(logic.GetVariable("count")));
+			Assert.Equal(0f, Convert.ToSingle(logic.GetVariable("big")));
+			logic.DoNextStep(null, null);
+			Assert.Equal(7f, Convert.ToSingle(logic.GetVariable("count")));
+			Assert.Equal(1f, Convert.ToSingle(logic.GetVariable("big")));
+		}
+
+		[Fact]
+		public void ParserRejectsBadScriptsWithTheLine()
+		{
+			// A statement using an undeclared variable fails validation.
+			Exception e = Assert.ThrowsAny<Exception>(() => ParseGame(
+				"script s\n\tdoNextStep\n\t\tif missing > 1\n\t\t\treturn\n\t\tend\n\tend\nend\nlevel s \"S\"\nend\n"));
+			Assert.Contains("missing", e.Message);
+			// A fish level without its required files is incomplete.
+			e = Assert.ThrowsAny<Exception>(() => ParseGame("level fish \"Sea\"\n\tspeed 4\nend\n"));
+			Assert.StartsWith("Line 3:", e.Message);
+		}
+
+		[Fact]
+		public void NextLevelGoesOnAndStartsOverAfterTheLast()
+		{
+			GameParser parser = ParseGame(
+				"script s\nend\nlevel s \"One\"\nend\nlevel s \"Two\"\nend\n");
+			Assert.IsType<ScriptGameLogic>(parser.NextLevel());
+			Assert.Equal("Two", parser.CurrentLevelTitle());
+			parser.NextLevel();
+			Assert.Equal("One", parser.CurrentLevelTitle());
+		}
+
+		private static ThingBase Thing(float x, float y, float mass)
+		{
+			ThingBase thing = new ThingBase();
+			thing.PosX = x;
+			thing.PosY = y;
+			thing.Settings = new Settings();
+			thing.Settings.Radius = 2;
+			thing.Settings.Mass = mass;
+			return thing;
+		}
+
+		[Fact]
+		public void GravityPushesEachThingAndItMovesByItsVelocity()
+		{
+			ThingBase a = Thing(0, 0, 1);
+			ThingBase b = Thing(10, 0, 3);
+			Gravity gravity = new Gravity();
+			gravity.Things = new object[] { a, b };
+			gravity.Angle = (float) (Math.PI / 2);
+			gravity.Magnitude = 1;
+			gravity.MoveInternal();
+			// Half the push (Elastic 0.5) moves the position, all of it goes to the velocity.
+			Assert.Equal(0.5f, a.PosY, 3);
+			Assert.Equal(1f, b.VelY, 3);
+			a.MoveInternal();
+			Assert.Equal(1.5f, a.PosY, 3);
+		}
+
+		[Fact]
+		public void CollisionPushesOverlappingThingsApartByMass()
+		{
+			// Radii 2 and 2 at distance 3 overlap by 1; the lighter thing takes 3/4 of the push.
+			ThingBase light = Thing(0, 0, 1);
+			ThingBase heavy = Thing(3, 0, 3);
+			CollideEachOther collide = new CollideEachOther();
+			collide.Things = new object[] { light, heavy };
+			collide.MoveInternal();
+			Assert.Equal(-0.375f, light.PosX, 3);
+			Assert.Equal(-0.75f, light.VelX, 3);
+			Assert.Equal(3.125f, heavy.PosX, 3);
+			Assert.Equal(0.25f, heavy.VelX, 3);
+			// Things that share one Settings never collide.
+			ThingBase other = Thing(3, 0, 1);
+			other.Settings = light.Settings;
+			collide.Things = new object[] { light, other };
+			float before = other.PosX;
+			collide.MoveInternal();
+			Assert.Equal(before, other.PosX);
+		}
+	}
+}
