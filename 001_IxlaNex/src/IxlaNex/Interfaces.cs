@@ -165,6 +165,11 @@ namespace IxlaNex
 		{
 			get;
 		}
+		Bitmap BackBuffer
+		{
+			get;
+		}
+		void NewElement(IVariable var, string type);
 	}
 
 	public interface IQuarinoAction

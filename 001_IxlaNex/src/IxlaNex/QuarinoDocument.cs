@@ -125,7 +125,7 @@ namespace IxlaNex
 		};
 
 
-		public const int QUARINO_VERSION = 27;
+		public const int QUARINO_VERSION = 24;
 
 
 
@@ -1753,7 +1753,7 @@ namespace IxlaNex
 			ShapeDrawOperation geom = drawOperation as ShapeDrawOperation;
 			// Shape draw operations are written as plain SHAPE entries, without children, whenever
 			// the save version is 23 or below; the matching read side returns a ShapeDrawOperation
-			// without reading children for those versions too.
+			// without reading children for any version below QUARINO_VERSION.
 			bool shapeNoLongerExist = ( geom != null && version <= 23 );
 
 			// A collection is written with its tag name, child count and children recursively. A
@@ -1811,7 +1811,7 @@ namespace IxlaNex
 				{
 					// Must mirror SaveDrawOperations: shape operations from older files have no
 					// child count, so nothing more is read for them.
-					if ( version <= 23
+					if ( version < QUARINO_VERSION
 						&& retV is ShapeDrawOperation ) // geom no longer exist
 					{
 						return retV;
