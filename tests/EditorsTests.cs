@@ -9,7 +9,8 @@ namespace IxlaNex.Tests
 {
 	/// <summary>
 	/// The figure editor and the render dialog as the program runs them: a figure edited through
-	/// QuarinoForm is saved and opened again, and the render dialog's start button writes a video.
+	/// QuarinoForm is saved and opened again, and the render dialog's start button writes a figure's
+	/// frames to a video.
 	/// </summary>
 	public class EditorsTests
 	{
@@ -39,21 +40,37 @@ namespace IxlaNex.Tests
 			Assert.Single(opened.QuarinoDocument.DrawOrderManager.GetChildren());
 		}
 
-		[Fact]
-		public void TheRenderDialogWritesTheFramesToAVideoInItsFolder()
+		/// <summary>
+		/// Renders frames 0 to 9 of a figure, a sky blue rectangle larger than the whole picture,
+		/// at 64 x 48 into folder with the render dialog's start button, in the format at the given
+		/// index of its list.
+		/// </summary>
+		private static RenderForm Render(string folder, int format, int framesPerSecond)
 		{
-			string folder = Path.GetDirectoryName(TempPath("unused"));
 			StickmanRenderInfo info = new StickmanRenderInfo();
 			info.RenderWidth = 64;
 			info.RenderHeight = 48;
+			info.FramesPerSecond = framesPerSecond;
+			StickmanDocument doc = new StickmanDocument();
+			QuarinoDocument figure = doc.CreateQuarinoDocument(null);
+			RectangleElement rectangle = new RectangleElement();
+			rectangle.Name = "r";
+			rectangle.X = -2000;
+			rectangle.Y = -2000;
+			rectangle.Width = 4000;
+			rectangle.Height = 4000;
+			figure.Calculator.AddNew(rectangle);
+			figure.DrawOrderManager.AddChild(DrawOrderManager.GetStandardDrawOperation(rectangle));
+			AddFigureAction.AddStickman(doc, "man", "", figure);
 			RenderForm form = new RenderForm();
-			form.StickmanDocument = new StickmanDocument();
+			form.StickmanDocument = doc;
 			form.StickmanRenderInfo = info;
 			form.DesignCamera = new MatrixElement();
 			form.StartFrame = 0;
 			form.EndFrame = 9;
 			form.OutputFolder = folder;
 			form.Show();
+			form.formatComboBox.SelectedIndex = format;
 			form.startButton.PerformClick();
 			// The render runs on its own thread and updates the dialog through its message loop.
 			DateTime until = DateTime.Now.AddSeconds(60);
@@ -63,14 +80,40 @@ namespace IxlaNex.Tests
 				Thread.Sleep(10);
 			}
 			form.Close();
+			return form;
+		}
+
+		[Fact]
+		public void TheRenderDialogWritesTheFramesToAVideoInItsFolder()
+		{
+			string folder = Path.GetDirectoryName(TempPath("unused"));
+			RenderForm form = Render(folder, 0, 25);
 
 			string file = Path.Combine(folder, "Animation.avi");
 			Assert.Equal(file, form.LastRenderedFile);
 			byte[] bytes = File.ReadAllBytes(file);
 			Assert.Equal("RIFF", System.Text.Encoding.ASCII.GetString(bytes, 0, 4));
 			Assert.Equal("AVI ", System.Text.Encoding.ASCII.GetString(bytes, 8, 4));
-			// Ten frames of 64 x 48 pixels, three bytes each.
+			// Ten frames of 64 x 48 pixels, three bytes each; the middle of the first is the figure's.
 			Assert.True(bytes.Length > 10 * 64 * 48 * 3);
+			int pixel = System.Text.Encoding.ASCII.GetString(bytes).IndexOf("00db") + 8 + (24 * 64 + 32) * 3;
+			Assert.Equal(new byte[] { 235, 206, 135 }, new byte[] { bytes[pixel], bytes[pixel + 1], bytes[pixel + 2] });
+		}
+
+		[Fact]
+		public void SingleFramesAreNumberedPicturesAtTheChosenRate()
+		{
+			string folder = Path.GetDirectoryName(TempPath("unused"));
+			// Ten frames of the 25 a second timeline at 50 a second give twenty pictures.
+			RenderForm form = Render(folder, 2, 50);
+
+			Assert.Equal(Path.Combine(folder, "Animation_0000.png"), form.LastRenderedFile);
+			Assert.Equal(20, Directory.GetFiles(folder, "Animation_*.png").Length);
+			using (System.Drawing.Bitmap last = new System.Drawing.Bitmap(Path.Combine(folder, "Animation_0019.png")))
+			{
+				Assert.Equal(64, last.Width);
+				Assert.Equal(System.Drawing.Color.FromArgb(135, 206, 235).ToArgb(), last.GetPixel(32, 24).ToArgb());
+			}
 		}
 	}
 }

@@ -10,7 +10,10 @@ PICTURES = {name: (32, 32) for name in (
     "leftmouse.png", "middlemouse.png", "rightmouse.png", "matrix-tool.png", "path-tool.png",
     "select.png", "speaker.png", "switch-tool.png", "volume.png",
     "MatrixMove.ico", "MatrixRotate.ico", "MatrixScale.ico", "MatrixFlipX.ico", "MatrixFlipY.ico",
-    "Draw.ico", "RectangleDraw.ico", "PointMove.ico", "PointSet.ico")}
+    "Draw.ico", "RectangleDraw.ico", "PointMove.ico", "PointSet.ico",
+    "BonesAddBone.ico", "BonesAddPoint.ico", "BonesDelete.ico", "BonesMovePoint.ico",
+    "CurveAddBetween.ico", "CurveAddEnd.ico", "CurveDelete.ico", "CurveMove.ico",
+    "Erase.ico", "LineDraw.ico", "LineMove.ico", "RectangleMove.ico")}
 PICTURES["startupbackground.jpg"] = (640, 480)
 
 

@@ -21,7 +21,7 @@ class Program
 			foreach (string file in Directory.GetFiles(dir, "*.cs", SearchOption.AllDirectories))
 			{
 				string text = File.ReadAllText(file);
-				Match manager = Regex.Match(text, @"ResourceManager\(typeof\(([\w.]+)\)\)");
+				Match manager = Regex.Match(text, @"ResourceManager\s*\(\s*typeof\s*\(\s*([\w.]+)\s*\)\s*\)");
 				if (!manager.Success) continue;
 				string name = manager.Groups[1].Value;
 				if (!name.Contains("."))

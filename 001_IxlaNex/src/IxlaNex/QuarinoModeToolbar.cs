@@ -73,9 +73,15 @@ namespace IxlaNex
 		public QuarinoModeToolbar()
 		{
 			InitializeComponent();
+			// The host docks this bar at the left of the work area: the buttons stack in columns,
+			// and the modes of the active tool take the rest of the width.
+			Width = 180;
+			toolBar.AutoSize = true;
+			toolBar.Dock = DockStyle.Left;
 			toolModeControl1 = new ToolModeControl();
-			toolModeControl1.Dock = DockStyle.Bottom;
+			toolModeControl1.Dock = DockStyle.Fill;
 			Controls.Add(toolModeControl1);
+			toolModeControl1.BringToFront();
 
 			newFileButton.ToolTipText = Language.Menu.NEW;
 			openFileButton.ToolTipText = Language.Menu.OPEN;
