@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using MusicKeyboard;
+using MusicKeyboard.Functions;
 using SoundLib;
 using Xunit;
 
@@ -102,11 +104,13 @@ namespace IxlaNex.Tests
 		[Fact]
 		public void GuitarAccordSoundsItsNotes()
 		{
-			// C major: C3 E3 G3 C4 E4 from the strings; A minor adds the open A2 string.
+			// The script's GuitarAccord: C major sounds C3 E3 G3 C4 E4 from the strings; A minor
+			// adds the open A2 string.
+			GuitarAccordFunction accord = new GuitarAccordFunction(new MusicKeyboardDocument());
 			float[] c = new float[88200];
-			((FloatStream)Tones.CreateAccordStream(GuitarAccords.ACCORD_C, 0.02f, 0, CD, Instruments.ELECTRONIC_PIANO)).ReadFloats(c, 0, c.Length);
+			((FloatStream)accord.Run(new object[] { "C" })).ReadFloats(c, 0, c.Length);
 			float[] am = new float[88200];
-			((FloatStream)Tones.CreateAccordStream(GuitarAccords.ACCORD_Am, 0.02f, 0, CD, Instruments.ELECTRONIC_PIANO)).ReadFloats(am, 0, am.Length);
+			((FloatStream)accord.Run(new object[] { "Am" })).ReadFloats(am, 0, am.Length);
 
 			foreach (string note in new string[] { "C3", "E3", "G3" }) Assert.True(Strength(c, Tones.KEYS[Tones.KeyIndex(note)]) > 200, note);
 			Assert.True(Strength(c, Tones.KEYS[Tones.KeyIndex("A2")]) < 50);

@@ -41,6 +41,11 @@ namespace Browser
 			//
 			InitializeComponent();
 
+			// Slot 0 holds the folder icon from the resources' image list; where that art is
+			// missing, a blank picture stands in for it.
+			if (images.Images.Count == 0)
+				images.Images.Add(new Bitmap(16, 16));
+
 			m_refreshGraph = new RefreshGraph();
 			m_startupScreen = new StartupScreenForm();
 			
@@ -579,7 +584,7 @@ namespace Browser
 			{
 				string programPath = Application.ExecutablePath; 
 
-				Process.Start(programPath, "\"-figurecreator\"" );
+				Process.Start(programPath, "\"-quarino\"" );
 			}
 			catch (System.Exception ex)
 			{

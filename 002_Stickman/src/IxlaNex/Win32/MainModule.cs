@@ -186,7 +186,7 @@ namespace IxlaNex.Win32
 
 				else if (Directory.Exists(filename))
 				{
-					BrowserForm frm = new BrowserForm();
+					Browser.BrowserForm frm = new Browser.BrowserForm();
 					frm.RootFolder = filename;
                     Application.Run(frm);
 				}
