@@ -340,7 +340,7 @@ namespace Documentation
 			// Without a file, the user is asked to create one; if the dialog is cancelled or the
 			// file fails to load, the document stays unconnected and the form closes.
 			if ( !m_document.IsConnectedToFile ) Save ();
-			if ( !m_document.IsConnectedToFile ) Close ();
+			if ( !m_document.IsConnectedToFile ) { Close (); return; }
 
 			// if we are readonly the disable the tree right-click menu
 			if ( m_document.IsReadOnly ) m_tree.ContextMenu = null;
@@ -577,8 +577,9 @@ namespace Documentation
 			m_titleLabel.Text = m_selectedTutorial.Title;
 			m_navigationLabel.Text = CreateNavigationText ( m_currentSlide, m_selectedTutorial.SlideCount );
 			
-			// get text from slide
+			// get text from slide; a tutorial without slides shows one empty slide
 			Tutorial.Slide slide = m_selectedTutorial.SlideAt ( m_currentSlide );
+			if ( slide == null ) slide = new Tutorial.Slide ();
 
 			// get animation
 			if ( slide.AnimationOID != -1 )

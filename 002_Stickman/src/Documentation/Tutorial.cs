@@ -72,16 +72,17 @@ namespace Documentation
 
 			xtw.WriteStartElement("Title");
 			xtw.WriteString(m_title);
-			xtw.WriteEndElement();
+			xtw.WriteFullEndElement();
 
 			foreach (Slide slide in m_slides)
 			{
 				xtw.WriteStartElement("Slide");
 				xtw.WriteStartElement("Text");
-				// Whitespace-only text is saved as an empty element.
+				// Whitespace-only text is saved as an empty element, written in full so that
+				// ReadFromOdb finds its end tag.
 				if (slide.Text.Trim() != "")
 					xtw.WriteString(slide.Text);
-				xtw.WriteEndElement();
+				xtw.WriteFullEndElement();
 				xtw.WriteStartElement("Animation");
 				xtw.WriteString(slide.AnimationOID.ToString());
 				xtw.WriteEndElement();

@@ -610,7 +610,7 @@ namespace MovieEditor
 			string[] filenames = strip.GetFiles();
 			string dir = Path.GetDirectoryName(filename);
 			foreach (string fn in filenames) {
-				if (fn.StartsWith(dir)) sw.WriteLine(fn.Substring(dir.Length));
+				if (fn.StartsWith(dir)) sw.WriteLine("\\" + fn.Substring(dir.Length).TrimStart(Path.DirectorySeparatorChar));
 				else sw.WriteLine(fn);
 			}
 			sw.WriteLine("END SEQUENCE");
@@ -642,7 +642,7 @@ namespace MovieEditor
 						// SaveDocument, so the project folder is joined back on. Blank lines are
 						// skipped.
 						if ((line != "")&&(line.StartsWith("\\"))) {
-							strip.AddMovie(dir+line);
+							strip.AddMovie(Path.Combine(dir, line.Substring(1)));
 						} else if ((line != "")&&(line != "END SEQUENCE")) {
 							strip.AddMovie(line);
 						}

@@ -1,0 +1,176 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Documentation;
+using IxlaNex.Win32;
+using MovieEditor;
+using Stickman;
+using Xunit;
+
+namespace IxlaNex.Tests
+{
+	/// <summary>
+	/// The documentation viewer and the movie editor as the start opens them from their files, and
+	/// the easy render dialog's web content and Flash movie.
+	/// </summary>
+	public class ScreensTests
+	{
+		/// <summary>
+		/// Runs Main behind the trial check on its own STA thread; each form it shows is handed to
+		/// look, then closed.
+		/// </summary>
+		private static void RunMain(string file, Action<Form> look)
+		{
+			Assert.True(DemoProtection.Protection(true));
+			Exception error = null;
+			Thread thread = new Thread(delegate()
+			{
+				EventHandler onIdle = delegate(object s, EventArgs e)
+				{
+					foreach (Form form in new System.Collections.ArrayList(Application.OpenForms))
+						if (form.Visible && !form.InvokeRequired)
+						{
+							try { look(form); }
+							catch (Exception ex) { if (error == null) error = ex; }
+							form.Close();
+						}
+				};
+				Application.Idle += onIdle;
+				try { MainModule.Main(new string[] { file }); }
+				catch (Exception e) { error = e; }
+				Application.Idle -= onIdle;
+			});
+			thread.SetApartmentState(ApartmentState.STA);
+			thread.Start();
+			Assert.True(thread.Join(60000), "Main did not return");
+			Assert.Null(error);
+		}
+
+		private static T Find<T>(Control parent) where T : Control
+		{
+			foreach (Control control in parent.Controls)
+			{
+				T found = control as T ?? Find<T>(control);
+				if (found != null)
+					return found;
+			}
+			return null;
+		}
+
+		[Fact]
+		public void ADocumentationFileShowsItsTutorials()
+		{
+			string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".stdoc");
+			DocumentationDocument doc = new DocumentationDocument();
+			doc.Load(file, false);
+			// A tutorial left without a title is kept as an empty element, and opens too.
+			foreach (string title in new string[] { "Drawing", "" })
+			{
+				Tutorial tutorial = new Tutorial();
+				tutorial.Title = title;
+				tutorial.AddSlide(new Tutorial.Slide());
+				doc.AddTutorial(tutorial, doc.RootNode);
+			}
+			doc.Close();
+
+			string[] titles = null;
+			string shown = null;
+			RunMain(file, delegate(Form form)
+			{
+				// What a click on the second tutorial in the tree does: its title replaces the hint.
+				BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+				Pririnia.TreeView tree = (Pririnia.TreeView)typeof(DocumentationForm).GetField("m_tree", flags).GetValue(form);
+				titles = Array.ConvertAll(tree.Root.GetNodes(), delegate(Pririnia.TreeView.Node n) { return n.Text; });
+				tree.SelectedNode = tree.Root.GetNodes()[1];
+				typeof(DocumentationForm).GetMethod("m_tree_AfterSelect", flags).Invoke(form, new object[] { tree, EventArgs.Empty });
+				shown = ((Pririnia.Label)typeof(DocumentationForm).GetField("m_titleLabel", flags).GetValue(form)).Text;
+			});
+			Assert.Equal(new string[] { "Drawing", "" }, titles);
+			Assert.Equal("", shown);
+			File.Delete(file);
+		}
+
+		[Fact]
+		public void AMovieProjectShowsItsClipsAndSavesThemBack()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+			Directory.CreateDirectory(folder);
+			string clip = Path.Combine(folder, "clip.avi");
+			AviFile.AviManager avi = new AviFile.AviManager(clip, false);
+			AviFile.VideoStream video = avi.AddVideoStream(false, 10, new Bitmap(32, 24), null);
+			for (int i = 0; i < 9; i++)
+				video.AddFrame(new Bitmap(32, 24));
+			avi.Close();
+			string file = Path.Combine(folder, "movie.stmov");
+			File.WriteAllText(file, "STICKMAN MOVIE PROJECT\r\nBEGIN SEQUENCE\r\n\\clip.avi\r\nEND SEQUENCE\r\n");
+
+			string[] clips = null;
+			string saved = Path.Combine(folder, "saved.stmov");
+			RunMain(file, delegate(Form form)
+			{
+				clips = Find<MovieStripControl>(form).GetFiles();
+				((MovieEditorForm)form).SaveDocument(saved);
+			});
+			Assert.Equal(new string[] { clip }, clips);
+			// The clip has its preview, drawn by the converter beside the program.
+			Assert.True(File.Exists(clip + ".gif"));
+			Assert.Equal(File.ReadAllLines(file), File.ReadAllLines(saved));
+			Directory.Delete(folder, true);
+		}
+
+		/// <summary>
+		/// Starts the render of the tab's control and waits for it to end; the easy dialog's tabs
+		/// write into the personal folder.
+		/// </summary>
+		private static string Render(RenderEasyForm form, IRenderActionForm control, Button start)
+		{
+			TabControl tabs = Find<TabControl>(form);
+			tabs.SelectedTab = (TabPage)((Control)control).Parent;
+			start.PerformClick();
+			DateTime until = DateTime.Now.AddSeconds(60);
+			while ((control.LastRenderedFile == null || !start.Enabled) && DateTime.Now < until)
+			{
+				Application.DoEvents();
+				Thread.Sleep(10);
+			}
+			return control.LastRenderedFile;
+		}
+
+		[Fact]
+		public void TheEasyRenderDialogWritesWebContentAndAFlashMovie()
+		{
+			Assert.True(DemoProtection.Protection(true));
+			StickmanDocument doc = new StickmanDocument();
+			StickmanRenderInfo info = new StickmanRenderInfo();
+			info.RenderWidth = 64;
+			info.RenderHeight = 48;
+			RenderEasyForm form = new RenderEasyForm();
+			form.AnimationInfo = doc.AnimationInfo;
+			form.StickmanDocument = doc;
+			form.StickmanRenderInfo = info;
+			form.DesignCamera = new MatrixElement();
+			form.StartFrame = 0;
+			form.EndFrame = 4;
+			form.Show();
+
+			WebContentRenderControl web = Find<WebContentRenderControl>(form);
+			string first = Render(form, web, web.startButton);
+			string personal = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+			Assert.Equal(Path.Combine(personal, "Animation_0000.png"), first);
+			using (Bitmap last = new Bitmap(Path.Combine(personal, "Animation_0004.png")))
+				Assert.Equal(new Size(64, 48), last.Size);
+			for (int i = 0; i < 5; i++)
+				File.Delete(Path.Combine(personal, "Animation_000" + i + ".png"));
+
+			SmallMovieRenderControl small = Find<SmallMovieRenderControl>(form);
+			string swf = Render(form, small, small.startButton);
+			Assert.Equal(Path.Combine(personal, "Animation.swf"), swf);
+			Assert.Equal("FWS", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(swf), 0, 3));
+			File.Delete(swf);
+			form.Close();
+		}
+	}
+}
