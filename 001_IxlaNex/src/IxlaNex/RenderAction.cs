@@ -56,7 +56,8 @@ namespace IxlaNex
 		#region Render
 		/// <summary>
 		/// Renders the frames startFrame to endFrame of the form's animation (25 frames a second)
-		/// at framesPerSecond into one file: an AVI video, a SWF movie or numbered PNG pictures.
+		/// at framesPerSecond into one file: an AVI video, a SWF movie with its HTML page, or
+		/// numbered PNG pictures.
 		/// output is the file to write, or a folder (none: the personal folder) that gets
 		/// "Animation" with the format's extension. Runs on the caller's thread; the form's
 		/// progress, preview and buttons are updated on the owner's thread, and clearing
@@ -135,6 +136,7 @@ namespace IxlaNex
 				if (avi != null) avi.Close();
 				if (swf != null) swf.StopGenerate();
 			}
+			if (swf != null) GenerateFlashHtml(file, width, height);
 			form.LastRenderedFile = firstFile;
 			form.LastRenderedFormat = type;
 			form.LastRenderedResolutionWidth = width;

@@ -652,7 +652,7 @@ namespace Stickman
             
             startButton.Enabled = false;
             cancelRenderButton.Enabled = true;
-            IxlaNex.RenderAction.Render(this, FindForm(), startFrame, endFrame, formatId, width, height, framesPerSecond, Environment.GetFolderPath(Environment.SpecialFolder.Personal), camera);
+            IxlaNex.RenderAction.Render(this, FindForm(), startFrame, endFrame, formatId, width, height, framesPerSecond, m_outputFolder, camera);
 
             startButton.Enabled = true;
             cancelRenderButton.Enabled = false;

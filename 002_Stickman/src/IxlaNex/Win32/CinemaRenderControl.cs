@@ -559,10 +559,9 @@ namespace IxlaNex.Win32
 			// afterwards.
 			startButton.Enabled = false;
 			cancelRenderButton.Enabled = true;
-			string		soundFile = null;
 			bool		compress = compressCheckBox.Checked;
 			RenderAction.Render(this, this.FindForm(), renderStart, renderEnd, renderType, renderWidth, renderHeight, renderFPS, 
-				soundFile, renderCamera, compress);
+				m_outputFolder, renderCamera, compress);
 			startButton.Enabled = true;
 			cancelRenderButton.Enabled = false;
 		}

@@ -495,10 +495,9 @@ namespace IxlaNex.Win32
             string camera = m_selectedCamera;
             startButton.Enabled = false;
             cancelRenderButton.Enabled = true;
-            string destFile = null;
-            // destFile is passed as null and the format is always PNG. The resulting file name is
+            // The format is always PNG. The pictures go into the output folder; their names are
             // decided by RenderAction.
-            RenderAction.Render(this, FindForm(), startFrame, endFrame, renderingFormat, resW, resH, renderingFps, destFile, camera, true);
+            RenderAction.Render(this, FindForm(), startFrame, endFrame, renderingFormat, resW, resH, renderingFps, m_outputFolder, camera, true);
             startButton.Enabled = true;
             cancelRenderButton.Enabled = false;
         }

@@ -444,10 +444,9 @@ namespace IxlaNex.Win32
 		this.startButton.Enabled = false;
 		this.cancelRenderButton.Enabled = true;
 		
-		string logoFile = null;
 		// Blocks this thread until the render ends or ContinueRender is cleared; the buttons are
 		// restored afterwards either way.
-		IxlaNex.RenderAction.Render(this, this.FindForm(), startFrame, endFrame, format, width, height, framesPerSecond, logoFile, camera, true);
+		IxlaNex.RenderAction.Render(this, this.FindForm(), startFrame, endFrame, format, width, height, framesPerSecond, m_outputFolder, camera, true);
 
 		this.startButton.Enabled = true;
 		this.cancelRenderButton.Enabled = false;
