@@ -115,6 +115,9 @@ namespace IxlaNex
 
 		public IDrawOperation FindByPath(string path)
 		{
+			// PathOf gives null for no selection; it finds no operation.
+			if (path == null)
+				return null;
 			string[] parts = path.Split('\\');
 			DrawOperationCollection coll = this;
 			IDrawOperation op = null;

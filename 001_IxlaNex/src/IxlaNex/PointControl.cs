@@ -8,7 +8,7 @@ namespace IxlaNex
 	/// <summary>
 	/// Caption and tree of a figure's control point collections. Path is the backslash path of the
 	/// selected collection from "Root" ("Root\Arm\Hand"); a collection without points of its own
-	/// is shown but cannot be chosen.
+	/// is shown but cannot be chosen, apart from the root, which is chosen while no other is.
 	/// </summary>
 	public class PointControl : UserControl
 	{
@@ -126,6 +126,8 @@ namespace IxlaNex
 			}
 			pointsTreeView.EndUpdate();
 			TreeNode selected = FindNode(pointsTreeView.Nodes, oldPath);
+			if (selected == null && pointsTreeView.Nodes.Count > 0)
+				selected = pointsTreeView.Nodes[0];
 			pointsTreeView.SelectedNode = selected;
 			m_refreshing = false;
 			m_path = selected == null ? null : (string)selected.Tag;
@@ -136,8 +138,8 @@ namespace IxlaNex
 		private TreeNode AddNode(TreeNodeCollection nodes, ControlPointCollection coll, string path)
 		{
 			TreeNode node = new TreeNode(Utils.ToEasyName(coll.Name));
-			// Only a collection with points of its own can be chosen.
-			node.Tag = coll.GetPoints().Length > 0 ? path : null;
+			// Only the root and a collection with points of its own can be chosen.
+			node.Tag = coll.GetPoints().Length > 0 || nodes == pointsTreeView.Nodes ? path : null;
 			if (node.Tag == null)
 				node.ForeColor = SystemColors.GrayText;
 			nodes.Add(node);

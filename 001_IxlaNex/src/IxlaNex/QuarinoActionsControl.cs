@@ -158,6 +158,9 @@ namespace IxlaNex
             // action list, and the insert position goes back to just past the action list. Pushed
             // controls stay on the control stack.
             this.columnsPanel.Controls.Clear();
+            // The lists are fitted again to the panel's inside, so a column re-added under a
+            // scroll bar does not hang below it and grow the scrolled area at each reset.
+            m_stackControl.Height = m_actionsControl.Height = columnsPanel.ClientSize.Height - 8;
             this.columnsPanel.Controls.Add(m_stackControl);
             // With a 100 pixel wide list at 0, the action list sits at 108 and new columns start
             // at 108 plus its width plus 8.

@@ -53,6 +53,13 @@ namespace IxlaNex {
 		ListViewItem m_item;
 
 
+		/// <summary>
+		/// Builds the toolbox with its four lists; the elements list shows first.
+		/// </summary>
+		public QuarinoToolbar() {
+			InitializeComponent();
+		}
+
 		/// <summary> 
 		/// Clean up any resources being used.
 		/// </summary>

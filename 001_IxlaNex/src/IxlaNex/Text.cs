@@ -32,7 +32,7 @@ namespace IxlaNex
             }
         }
         
-        private QuarinoBrush m_brush;
+        private QuarinoBrush m_brush = new QuarinoSolidBrush(Color.Black);
         
         [Editor(typeof(BrushEditor), typeof(UITypeEditor))]
         public QuarinoBrush Brush
@@ -50,7 +50,9 @@ namespace IxlaNex
             }
         }
         
-        private Font m_font;
+        // A new element is saved and drawn before any brush or font is chosen: it starts with
+        // black and a plain font.
+        private Font m_font = new Font("Verdana", 14);
         public Font Font
         {
             get

@@ -18,8 +18,10 @@ namespace IxlaNex
 	public class TextBorderElement : IOptimizable, I2DDraw, IRectangle, IStreamSave, IElementTestHit, ICompability, IVariable, IBorder
 	{
 		private string m_text;
-		private Pen m_pen;
-		private Font m_font;
+		// A new element is saved and drawn before any pen or font is chosen: it starts with the
+		// default border pen and a plain font.
+		private Pen m_pen = ElementDrawing.DefaultPen();
+		private Font m_font = new Font("Verdana", 14);
 		private RectangleF m_rectangle;
 		private StringAlignment m_alignment;
 		private StringAlignment m_verticalAlignment;

@@ -1349,8 +1349,8 @@ namespace IxlaNex.Win32
 				RefreshDrawOperationTool();
 			}
 			// Attaching graphics to a skeleton is only offered by the bone and control point
-			// tools.
-			attachGraphicsToSkeletonMenuItem.Enabled = (toolType == QuarinoModeToolbar.TOOL_TYPE.BONES || toolType == QuarinoModeToolbar.TOOL_TYPE.POINTS);
+			// tools, once a point collection is chosen: the action works on its points.
+			attachGraphicsToSkeletonMenuItem.Enabled = (toolType == QuarinoModeToolbar.TOOL_TYPE.BONES || toolType == QuarinoModeToolbar.TOOL_TYPE.POINTS) && m_pointControl.SelectedPointsControl != null;
 			RefreshWorkAreaTitle();
 			RefreshGraphics();
 		}
