@@ -1,6 +1,10 @@
 using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Threading;
 using System.Windows.Forms;
 using HelpLib;
+using IxlaNex.Win32;
 using Xunit;
 
 namespace IxlaNex.Tests
@@ -30,6 +34,7 @@ namespace IxlaNex.Tests
 		[Fact]
 		public void QuarinoReferenceNestsEachNodesActionsUnderIt()
 		{
+			Assert.True(global::DemoProtection.Protection(true));
 			ObjectBrowserForm form = new ObjectBrowserForm();
 			form.ObjectBrowserData = new QuarinoObjectBrowserData();
 			TreeView tree = Tree(form);
@@ -50,6 +55,7 @@ namespace IxlaNex.Tests
 		[Fact]
 		public void SearchPicksATopicByTitleBeforeText()
 		{
+			Assert.True(global::DemoProtection.Protection(true));
 			ObjectBrowserForm form = new ObjectBrowserForm();
 			form.ObjectBrowserData = new StickmanBrowserData();
 			form.Show();
@@ -67,6 +73,148 @@ namespace IxlaNex.Tests
 			form.searchTextBox.Text = "no such words here";
 			Assert.Equal("Story", tree.SelectedNode.Text);
 			form.Close();
+		}
+
+		/// <summary>
+		/// Runs test on an STA thread with a shown animation editor holding one figure, a red
+		/// rectangle of 200 x 200; a timer answers each dialog of type T with answer and OK, and
+		/// any other dialog with Cancel.
+		/// </summary>
+		private static void RunWithAnswer<T>(Action<T> answer, Action<StickmanForm, RectangleElement> test) where T : Form
+		{
+			Assert.True(global::DemoProtection.Protection(true));
+			List<string> errors = new List<string>();
+			int answered = 0;
+			Thread thread = new Thread(delegate()
+			{
+				StickmanForm form = new StickmanForm();
+				ThreadExceptionEventHandler onError = delegate(object s, ThreadExceptionEventArgs e) { errors.Add(e.Exception.ToString()); };
+				Application.ThreadException += onError;
+				System.Windows.Forms.Timer answerer = new System.Windows.Forms.Timer();
+				answerer.Interval = 100;
+				answerer.Tick += delegate
+				{
+					List<Form> open = new List<Form>();
+					foreach (Form f in Application.OpenForms)
+						open.Add(f);
+					foreach (Form f in open)
+					{
+						if (f == form || !f.Visible || f.InvokeRequired)
+							continue;
+						if (f is T)
+						{
+							answer((T)f);
+							answered++;
+							((Button)f.AcceptButton).PerformClick();
+						}
+						else
+						{
+							f.DialogResult = DialogResult.Cancel;
+							f.Close();
+						}
+					}
+				};
+				answerer.Start();
+				try
+				{
+					form.Show();
+					QuarinoDocument figure = form.StickmanDocument.CreateQuarinoDocument(null);
+					RectangleElement rectangle = new RectangleElement();
+					rectangle.Name = "r";
+					rectangle.Rectangle = new RectangleF(0, 0, 200, 200);
+					rectangle.Brush = new QuarinoSolidBrush(Color.Red);
+					figure.Calculator.AddNew(rectangle);
+					figure.DrawOrderManager.AddChild(DrawOrderManager.GetStandardDrawOperation(rectangle));
+					AddFigureAction.AddStickman(form, "man", "", figure);
+					Application.DoEvents();
+					test(form, rectangle);
+				}
+				catch (Exception e)
+				{
+					errors.Add(e.ToString());
+				}
+				answerer.Stop();
+				Application.ThreadException -= onError;
+				form.Dispose();
+			});
+			thread.SetApartmentState(ApartmentState.STA);
+			thread.Start();
+			Assert.True(thread.Join(120000), "the editor did not finish");
+			Assert.Empty(errors);
+			Assert.Equal(1, answered);
+		}
+
+		private static MenuItem FindItem(Menu.MenuItemCollection items, string text)
+		{
+			foreach (MenuItem item in items)
+			{
+				if (item.Text == text)
+					return item;
+				MenuItem found = FindItem(item.MenuItems, text);
+				if (found != null)
+					return found;
+			}
+			return null;
+		}
+
+		[Fact]
+		public void InsertKeySpaceMovesTheKeyFramesFromTheSelectedFrameByTheQuantityAsked()
+		{
+			RunWithAnswer<InsertKeySpaceForm>(delegate(InsertKeySpaceForm dialog)
+			{
+				dialog.Quantity = 7;
+				dialog.KeyFramesType = InsertKeySpaceForm.KEY_FRAMES_TYPE.ALL_FIGURES;
+			}, delegate(StickmanForm form, RectangleElement rectangle)
+			{
+				IFrameManager matrix = form.StickmanDocument.FrameManager(STICKMAN_TOOL_TYPE.MATRIX, "man", true);
+				matrix.AddKey(0);
+				matrix.AddKey(10);
+				matrix.AddKey(20);
+				form.SelectedFrame = 10;
+
+				FindItem(form.Menu.MenuItems, Language.Stickman.INSERT_KEY_SPACE).PerformClick();
+
+				List<int> times = new List<int>();
+				foreach (KeyFrame key in matrix.KeyFrames)
+					times.Add(key.Time);
+				Assert.Equal(new[] { 0, 17, 27 }, times.ToArray());
+			});
+		}
+
+		[Fact]
+		public void TheColorChosenInTheColorToolsEditorIsPaintedOnTheClickedElement()
+		{
+			Color chosen = Color.FromArgb(128, 10, 200, 30);
+			RunWithAnswer<ColorEditorForm>(delegate(ColorEditorForm dialog)
+			{
+				dialog.SelectedColor = chosen;
+			}, delegate(StickmanForm form, RectangleElement rectangle)
+			{
+				ColorTool tool = new ColorTool((IStickman)form);
+				ToolManager manager = form.ToolManager;
+				manager.StartTool(tool);
+				Application.DoEvents();
+				tool.Draw(manager);
+				RectangleF area = manager.WorkArea;
+
+				// The preview circle, 50 wide, stands 25 from the left and 150 above the bottom
+				// of the work area; a click on it opens the colour editor.
+				PointF preview = Unproject(manager, new PointF(area.X + 50, area.Y + area.Height - 125));
+				tool.MouseDown(manager, preview.X, preview.Y, MouseButtons.Left);
+				tool.MouseDown(manager, 100, 100, MouseButtons.Left);
+
+				Assert.Equal(chosen, ((QuarinoSolidBrush)rectangle.Brush).Color);
+			});
+		}
+
+		/// <summary>
+		/// The document point that the tool manager shows at control point p.
+		/// </summary>
+		private static PointF Unproject(ToolManager manager, PointF p)
+		{
+			PointF origin = manager.PointToControl(new PointF(0, 0));
+			PointF unit = manager.PointToControl(new PointF(1, 1));
+			return new PointF((p.X - origin.X) / (unit.X - origin.X), (p.Y - origin.Y) / (unit.Y - origin.Y));
 		}
 	}
 }
