@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
@@ -8,13 +9,15 @@ using Documentation;
 using IxlaNex.Win32;
 using MovieEditor;
 using Stickman;
+using SvenLib;
 using Xunit;
 
 namespace IxlaNex.Tests
 {
 	/// <summary>
-	/// The documentation viewer and the movie editor as the start opens them from their files, and
-	/// the easy render dialog's web content and Flash movie.
+	/// The documentation viewer and the movie editor as the start opens them from their files, the
+	/// character creator on the body parts shipped beside the program, and the easy render dialog's
+	/// web content and Flash movie.
 	/// </summary>
 	public class ScreensTests
 	{
@@ -137,6 +140,41 @@ namespace IxlaNex.Tests
 				Thread.Sleep(10);
 			}
 			return control.LastRenderedFile;
+		}
+
+		[Fact]
+		public void TheCharacterCreatorJoinsTheShippedBodyPartsAtTheirPoints()
+		{
+			QuarinoDocument doc = null;
+			RunMain("-createcharacter", delegate(Form form) { doc = Find<CreateCharacterControl>(form).QuarinoDocument; });
+			Assert.NotNull(doc);
+
+			// Each part's shapes follow the torso's point it is joined at (the head its neck, the arms
+			// its shoulders, the legs its back points), and the hands follow the arms' hand points.
+			List<string> joints = new List<string>();
+			foreach (Reference reference in doc.ReferenceManager.GetReferences())
+				if (reference.ToProp == "Offset")
+				{
+					Assert.Equal(((PointElement)reference.FromElement).Pos, ((MatrixElement)reference.ToElement).Offset);
+					joints.Add(reference.FromElement.Name);
+				}
+			joints.Sort();
+			Assert.Equal(new string[] { "leftBackPoint", "leftHandPoint", "leftShoulderPoint", "neckPoint", "neckPoint",
+				"rightBackPoint", "rightHandPoint", "rightShoulderPoint" }, joints);
+			// The arm moved whole onto the shoulder: its hand point keeps its place along the arm.
+			QuarinoDocument arm = new QuarinoDocument(null, null, null);
+			arm.ReadFromFile(Utils.StickmanFolder() + @"\packages\Offline Library\Body Parts\Arms\Plain.quarino");
+			Func<QuarinoDocument, string, PointF> pos = delegate(QuarinoDocument d, string name) { return ((PointElement)d.Calculator[name]).Pos; };
+			Assert.Equal(Vecmath.Subtract(pos(arm, "leftHandPoint"), pos(arm, "leftShoulderPoint")),
+				Vecmath.Subtract(pos(doc, "leftHandPoint"), pos(doc, "leftShoulderPoint")));
+			// The face parts fill the head's containers, sharing the torso's brushes and pens.
+			foreach (string container in new string[] { "eyes", "nose", "mouth", "hat" })
+				Assert.NotEmpty(((DrawOperationCollection)doc.DrawOrderManager.FindDrawOperations(doc.Calculator[container])[0]).GetChildren());
+			foreach (string shared in new string[] { "skinBrush", "outBorderPen" })
+			{
+				Assert.NotNull(doc.Calculator[shared]);
+				Assert.Null(doc.Calculator[shared + "1"]);
+			}
 		}
 
 		[Fact]
