@@ -41,6 +41,76 @@ namespace IxlaNex.Tests
 		}
 
 		/// <summary>
+		/// Picks the property in the variable panel's Edit Expression menu, as its list's context
+		/// menu shows it, types code into the code window that opens and presses OK; returns the
+		/// window's message when OK leaves it open, which is then cancelled.
+		/// </summary>
+		private static string EnterExpression(VariableSetControl panel, string property, string code)
+		{
+			string message = null;
+			System.Windows.Forms.Timer typist = new System.Windows.Forms.Timer();
+			typist.Interval = 100;
+			typist.Tick += delegate
+			{
+				foreach (Form f in Application.OpenForms)
+				{
+					ExpressionCodeForm window = f as ExpressionCodeForm;
+					if (window == null || !window.Visible)
+						continue;
+					typist.Stop();
+					window.Code = code;
+					foreach (Control c in window.Controls)
+						if (c is Button && c.Text == "OK")
+							((Button)c).PerformClick();
+					if (window.Visible)
+					{
+						message = window.docLabel.Text;
+						window.DialogResult = DialogResult.Cancel;
+					}
+					return;
+				}
+			};
+			ListView list = null;
+			foreach (Control c in panel.Controls)
+				if (c is ListView)
+					list = (ListView)c;
+			foreach (MenuItem menu in list.ContextMenu.MenuItems)
+			{
+				if (menu.Text != "Edit Expression")
+					continue;
+				typeof(MenuItem).GetMethod("OnPopup", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(menu, new object[] { EventArgs.Empty });
+				foreach (MenuItem item in menu.MenuItems)
+				{
+					if (item.Text != property)
+						continue;
+					typist.Start();
+					item.PerformClick();
+					typist.Stop();
+					return message;
+				}
+			}
+			throw new Exception("no menu item for " + property);
+		}
+
+		[Fact]
+		public void AnExpressionTypedForAVariablesPropertyIsKeptOnlyWhenValid()
+		{
+			Assert.True(DemoProtection.Protection(true));
+			QuarinoForm form = new QuarinoForm();
+			form.Show();
+			form.NewElement(new RectangleElement(), "rect");
+			VariableSetControl panel = form.m_variableSetControl;
+			panel.SelectVariable("rect1", true);
+
+			Assert.Null(EnterExpression(panel, "X", "rect1.Width / 4"));
+			Assert.Equal("rect1.Width / 4", form.QuarinoDocument.Calculator.GetExpression("rect1.X"));
+
+			Assert.Equal("A value is missing", EnterExpression(panel, "X", "1 +"));
+			Assert.Equal("rect1.Width / 4", form.QuarinoDocument.Calculator.GetExpression("rect1.X"));
+			form.Dispose();
+		}
+
+		/// <summary>
 		/// Renders frames 0 to 9 of a figure, a sky blue rectangle larger than the whole picture,
 		/// at 64 x 48 into folder with the render dialog's start button, in the format at the given
 		/// index of its list.

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
+using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using ExpressionLib;
@@ -11,7 +12,8 @@ namespace IxlaNex
 	/// <summary>
 	/// The variables of a figure document: a sorted list of names and types, the expressions of the
 	/// selected variable and which variables read it. The variable menu renames the selected
-	/// variable, through QuarinoHelper so the rename is undone as one step.
+	/// variable, through QuarinoHelper so the rename is undone as one step, and opens the code
+	/// window on the expression of one of its properties.
 	/// </summary>
 	public class VariableSetControl : UserControl
 	{
@@ -65,7 +67,10 @@ namespace IxlaNex
 			expressionsTextBox.Height = 80;
 
 			renameMenuItem = new MenuItem("Rename Variable...", new EventHandler(renameMenuItem_Click));
-			variableMenu = new MenuItem("Variable", new MenuItem[] { renameMenuItem });
+			// The placeholder makes it a submenu; its properties are listed when it opens.
+			MenuItem expressionMenuItem = new MenuItem("Edit Expression", new MenuItem[] { new MenuItem("-") });
+			expressionMenuItem.Popup += new EventHandler(expressionMenuItem_Popup);
+			variableMenu = new MenuItem("Variable", new MenuItem[] { renameMenuItem, expressionMenuItem });
 			variableMenu.Popup += new EventHandler(variableMenu_Popup);
 			ContextMenu listMenu = new ContextMenu();
 			listMenu.MergeMenu(variableMenu);
@@ -86,7 +91,7 @@ namespace IxlaNex
 		}
 
 		/// <summary>
-		/// False while the figure runs: then nothing may be renamed.
+		/// False while the figure runs: then nothing may be renamed and no expression changed.
 		/// </summary>
 		public bool ChangeExpressions
 		{
@@ -364,6 +369,58 @@ namespace IxlaNex
 				return;
 			}
 			Rename(null, variable, newName, m_app);
+		}
+
+		/// <summary>
+		/// Lists the properties of the selected variable that the code window offers. The menu
+		/// merged into the form's Tools menu is a copy, so the item that opens is filled.
+		/// </summary>
+		private void expressionMenuItem_Popup(object sender, EventArgs e)
+		{
+			MenuItem menu = (MenuItem)sender;
+			menu.MenuItems.Clear();
+			Calculator calc = CurrentCalculator;
+			IVariable variable = calc == null || SelectedVariable == null ? null : calc.Variable(SelectedVariable);
+			if (variable != null)
+			{
+				ArrayList names = new ArrayList();
+				foreach (PropertyInfo prop in variable.GetType().GetProperties())
+				{
+					if (prop.CanRead && ExpressionCodeForm.IsPropVisible(prop))
+						names.Add(prop.Name);
+				}
+				names.Sort();
+				foreach (string name in names)
+				{
+					MenuItem item = new MenuItem(name, new EventHandler(propertyMenuItem_Click));
+					item.Enabled = m_changeExpressions;
+					menu.MenuItems.Add(item);
+				}
+			}
+			if (menu.MenuItems.Count == 0)
+				menu.MenuItems.Add("-");
+		}
+
+		/// <summary>
+		/// Opens the code window on "variable.Property" with its expression; OK stores it with its
+		/// undo step, and the panel shows it.
+		/// </summary>
+		private void propertyMenuItem_Click(object sender, EventArgs e)
+		{
+			string variable = SelectedVariable;
+			Calculator calc = CurrentCalculator;
+			if (calc == null || variable == null || !m_changeExpressions)
+				return;
+			ExpressionCodeForm form = new ExpressionCodeForm();
+			form.App = m_app;
+			form.Calculator = calc;
+			form.Key = variable + "." + ((MenuItem)sender).Text;
+			string code = calc.GetExpression(form.Key);
+			form.Code = code == null ? "" : code;
+			form.RelativeVariableName = variable;
+			if (form.ShowDialog(this.FindForm()) == DialogResult.OK)
+				RefreshSelectedVariable();
+			form.Dispose();
 		}
 	}
 }
