@@ -161,6 +161,7 @@ namespace IxlaNex.Tests
 
 			string file = Path.Combine(folder, "Animation.avi");
 			Assert.Equal(file, form.LastRenderedFile);
+			Assert.Equal("100 %", form.ProcessLabel.Text);
 			byte[] bytes = File.ReadAllBytes(file);
 			Assert.Equal("RIFF", System.Text.Encoding.ASCII.GetString(bytes, 0, 4));
 			Assert.Equal("AVI ", System.Text.Encoding.ASCII.GetString(bytes, 8, 4));

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using IxlaNex.Win32;
@@ -152,6 +153,50 @@ namespace IxlaNex.Tests
 
 				Assert.Equal(new Pencils().RedColors[0], ((QuarinoSolidBrush)rectangle.Brush).Color);
 				Assert.Equal(1, changes);
+			});
+		}
+
+		/// <summary>
+		/// Drags with the left button on the editor's work area from the tool's origin by dx.
+		/// </summary>
+		private static void Drag(StickmanForm form, float dx)
+		{
+			PointF from = form.ToolManager.PointToControl(new PointF(0, 0));
+			PointF to = form.ToolManager.PointToControl(new PointF(dx, 0));
+			foreach (string name in new string[] { "OnMouseDown", "OnMouseMove", "OnMouseUp" })
+			{
+				PointF at = name == "OnMouseDown" ? from : to;
+				typeof(Control).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form.RenderBox,
+					new object[] { new MouseEventArgs(MouseButtons.Left, 1, (int)at.X, (int)at.Y, 0) });
+			}
+		}
+
+		/// <summary>
+		/// The first drag keys frame 0; the second moves that key, and Undo puts it back at the
+		/// first drag's place.
+		/// </summary>
+		[Fact]
+		public void AMatrixDragOnAKeyFrameIsOneUndoStepThatUndoAndRedoRestore()
+		{
+			RunInForm(delegate(StickmanForm form, List<string> errors)
+			{
+				AddFigure(form);
+				form.SelectedFigure = "man";
+				form.ToolType = STICKMAN_TOOL_TYPE.MATRIX;
+				MatrixFrameManager matrix = (MatrixFrameManager)form.StickmanDocument.FrameManager(STICKMAN_TOOL_TYPE.MATRIX, "man", true);
+				int before = form.UndoManager.TotalActions;
+				Drag(form, 10);
+				Assert.Equal(before + 1, form.UndoManager.TotalActions);
+				float first = matrix.MatrixAt(0).Offset.X;
+				Drag(form, 10);
+				Assert.Equal(before + 2, form.UndoManager.TotalActions);
+				float second = matrix.MatrixAt(0).Offset.X;
+				Assert.NotEqual(first, second);
+
+				form.UndoManager.Undo();
+				Assert.Equal(first, matrix.MatrixAt(0).Offset.X);
+				form.UndoManager.Redo();
+				Assert.Equal(second, matrix.MatrixAt(0).Offset.X);
 			});
 		}
 

@@ -530,6 +530,8 @@ namespace IxlaNex
 						m_oldValue, (MatrixElement)m_matrix.Copy()));
 				}
                 
+                // Reset before Changed: an editor that restarts the tool there finds it idle.
+                m_operation = OPERATION.NONE;
                 if (this.Changed != null)
                     Changed(this, new UndoActionEventArgs(subUndoList));
             }

@@ -128,7 +128,7 @@ namespace IxlaNex
 					form.PreviewBuffer = buffer;
 					if (old != null) old.Dispose();
 					form.PercentDone = (index + 1) * 100 / numOfFrames;
-					OnOwner(owner, new RefreshDelegate(delegate { form.PreviewBox.Refresh(); form.ProcessBox.Refresh(); }));
+					OnOwner(owner, new RefreshDelegate(delegate { form.ProcessLabel.Text = form.PercentDone + " %"; form.PreviewBox.Refresh(); form.ProcessBox.Refresh(); }));
 				}
 			}
 			finally

@@ -737,10 +737,13 @@ namespace IxlaNex.Win32
 			if (name != null)
 				SelectedFigure = name;
 			RefreshSelectedKeyFrames();
+			// The selection may have started the tool on another figure.
+			KeepEditedValue();
 		}
 		
 		private void m_toolManager_BeforeMouseDown(object sender, ToolManager.BeforeMouseDownEventArgs e)
 		{
+			KeepEditedValue();
 			if( !m_preview && !m_toolManager.IsDoingSomething )
 			{
 				// A hit on the snapshot overlay is tested only when no preview is running and no

@@ -74,8 +74,21 @@ namespace IxlaNex.Win32
 		}
 
 		/// <summary>
+		/// A copy of the value the tool edits, taken as a gesture begins: the matrix and camera
+		/// tools edit a key's own value, whose old value the undo of the edit puts back.
+		/// </summary>
+		private IVariable m_editedValue;
+
+		private void KeepEditedValue()
+		{
+			IVariable value = m_toolManager.Manipulated as IVariable;
+			m_editedValue = value == null ? null : value.Copy();
+		}
+
+		/// <summary>
 		/// A finished tool edit. Matrix, camera and switch edits are keyed at the selected frame by
-		/// the tool change helper; any other edit is recorded as it is.
+		/// the tool change helper, which updates a key already there; its old and new value are
+		/// recorded. Any other edit is recorded as it is.
 		/// </summary>
 		private void m_toolManager_Changed(object sender, UndoActionEventArgs evt)
 		{
@@ -83,10 +96,16 @@ namespace IxlaNex.Win32
 			if (toolType == STICKMAN_TOOL_TYPE.CAMERA_DESIGN || toolType == STICKMAN_TOOL_TYPE.CAMERA
 				|| toolType == STICKMAN_TOOL_TYPE.MATRIX || toolType == STICKMAN_TOOL_TYPE.SWITCH)
 			{
+				IFrameManager manager = m_stickmanDocument.FrameManager(toolType, SelectedPath, false);
+				KeyFrame key = manager == null ? null : manager.KeyFrames.KeyFrameAt(SelectedFrame);
+				IVariable oldValue = key == null ? null
+					: key.Tag == m_toolManager.Manipulated ? m_editedValue : ((IVariable)key.Tag).Copy();
 				ToolChangeHelper helper = new ToolChangeHelper();
 				helper.Step1_SetApplication(this);
 				helper.Step2_SetUndoAction(evt.UndoAction);
 				helper.Step3_AddUndoAction();
+				if (oldValue != null)
+					evt.UndoAction.AddSubUndo(new UpdateKeyFrameSubUndo(this, manager, SelectedFrame, oldValue, (IVariable)key.Tag));
 			}
 			else
 			{
