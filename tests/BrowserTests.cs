@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Reflection;
 using System.Threading;
@@ -117,6 +118,40 @@ namespace IxlaNex.Tests
 			Assert.Equal(4, nodes.Count);
 			Assert.Contains("run.st5", nodes);
 			Assert.Contains("man.quarino", nodes);
+			Directory.Delete(folder, true);
+		}
+
+		[Fact]
+		public void AFocusedBrowserDrawsItsStartPicture()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+			Directory.CreateDirectory(folder);
+			Stopwatch shown = Stopwatch.StartNew();
+			Exception thrown = null;
+
+			RunBrowser(new string[] { folder }, delegate(Form form)
+			{
+				// As above, the form stays until the news download has given up.
+				if (shown.ElapsedMilliseconds < 6000)
+					return false;
+				// What the start screen's timer draws while the window has the focus (a bare X
+				// server gives none): its background picture box and the rest into its buffer.
+				StartupScreenForm screen = Find<StartupScreenForm>(form);
+				FieldInfo field = typeof(StartupScreenForm).GetField("m_pririnia", BindingFlags.Instance | BindingFlags.NonPublic);
+				Pririnia.Pririnia pririnia = (Pririnia.Pririnia)field.GetValue(screen);
+				try
+				{
+					using (Graphics g = Graphics.FromImage(pririnia.BackBuffer))
+						pririnia.DrawInterface(g);
+				}
+				catch (Exception e)
+				{
+					thrown = e;
+				}
+				return true;
+			});
+
+			Assert.Null(thrown);
 			Directory.Delete(folder, true);
 		}
 

@@ -63,6 +63,16 @@ namespace IxlaNex.Tests
 			return null;
 		}
 
+		/// <summary>
+		/// Sends a press and release at the interface point to the window Pririnia draws in.
+		/// </summary>
+		private static void Press(Pririnia.Pririnia pririnia, float x, float y)
+		{
+			MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, (int)(x * pririnia.Zoom), (int)(y * pririnia.Zoom), 0);
+			foreach (string name in new string[] { "OnMouseMove", "OnMouseDown", "OnMouseUp" })
+				typeof(Control).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(pririnia.Control, new object[] { e });
+		}
+
 		[Fact]
 		public void ADocumentationFileShowsItsTutorials()
 		{
@@ -70,28 +80,45 @@ namespace IxlaNex.Tests
 			DocumentationDocument doc = new DocumentationDocument();
 			doc.Load(file, false);
 			// A tutorial left without a title is kept as an empty element, and opens too.
-			foreach (string title in new string[] { "Drawing", "" })
+			foreach (string title in new string[] { "Drawing", "", "Lines" })
 			{
 				Tutorial tutorial = new Tutorial();
 				tutorial.Title = title;
 				tutorial.AddSlide(new Tutorial.Slide());
-				doc.AddTutorial(tutorial, doc.RootNode);
+				doc.AddTutorial(tutorial, title == "Lines" ? doc.RootNode.GetNodes()[0] : doc.RootNode);
 			}
 			doc.Close();
 
 			string[] titles = null;
+			bool expanded = false;
+			Pririnia.TreeView.Node second = null, selected = null;
 			string shown = null;
 			RunMain(file, delegate(Form form)
 			{
-				// What a click on the second tutorial in the tree does: its title replaces the hint.
 				BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+				Pririnia.Pririnia pririnia = (Pririnia.Pririnia)typeof(DocumentationForm).GetField("m_pririnia", flags).GetValue(form);
 				Pririnia.TreeView tree = (Pririnia.TreeView)typeof(DocumentationForm).GetField("m_tree", flags).GetValue(form);
 				titles = Array.ConvertAll(tree.Root.GetNodes(), delegate(Pririnia.TreeView.Node n) { return n.Text; });
-				tree.SelectedNode = tree.Root.GetNodes()[1];
-				typeof(DocumentationForm).GetMethod("m_tree_AfterSelect", flags).Invoke(form, new object[] { tree, EventArgs.Empty });
+				// One frame, as the window draws while it has the focus, lays out the rows.
+				float row;
+				using (Bitmap frame = new Bitmap(pririnia.Control.Width, pririnia.Control.Height))
+				using (Graphics g = Graphics.FromImage(frame))
+				{
+					pririnia.DrawInterface(g);
+					row = g.MeasureString("A", tree.Font).Height;
+				}
+				// The first tutorial's "+" opens it, so the second tutorial moves to the third row;
+				// a click there selects it and its title replaces the hint.
+				Press(pririnia, tree.Left + 3, tree.Top + row / 2);
+				expanded = tree.Root.GetNodes()[0].Collapsed;
+				Press(pririnia, tree.Left + 40, tree.Top + row * 2.5f);
+				second = tree.Root.GetNodes()[1];
+				selected = tree.SelectedNode;
 				shown = ((Pririnia.Label)typeof(DocumentationForm).GetField("m_titleLabel", flags).GetValue(form)).Text;
 			});
 			Assert.Equal(new string[] { "Drawing", "" }, titles);
+			Assert.True(expanded);
+			Assert.Same(second, selected);
 			Assert.Equal("", shown);
 			File.Delete(file);
 		}

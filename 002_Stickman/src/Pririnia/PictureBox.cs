@@ -30,7 +30,7 @@ namespace Pririnia
         TOOL_MODE m_toolMode = TOOL_MODE.MOVE;
 
         PointF m_offset;
-        float m_scale;
+        float m_scale = 1;
         float m_circulateRadius;
         bool m_circulate = false;
         bool m_showBorder = false;

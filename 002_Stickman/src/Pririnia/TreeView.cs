@@ -630,6 +630,47 @@ namespace Pririnia
 			set { m_selectedNode = value; }
 		}
 		public event System.EventHandler AfterSelect;
+
+		public override void MouseDown(Pririnia pririnia, MouseEventArgs e)
+		{
+			base.MouseDown(pririnia, e);
+
+			if(Visible && e.Button == MouseButtons.Left)
+			{
+				m_mouseDown = true;
+
+				// A press on the thumb starts scrolling; MouseMove measures from this point.
+				if(SubHScrollbar.HitScrollTest(ScrollRect(), m_oldScrollValue, m_minScroll, m_maxScroll, e.X, e.Y))
+				{
+					m_scrolling = true;
+					m_newScrollValue = m_oldScrollValue;
+					m_scrollDownPos = new PointF(e.X, e.Y);
+					return;
+				}
+
+				Node hit = HitTest(e.X, e.Y);
+
+				if(hit == null)
+					return;
+
+				// The "+ " or "- " in front of a node with children is its expand box. It stands at
+				// the node's indent, shifted by the horizontal scroll like the drawn text.
+				float box = Left + XScrollHit(e.X, e.Y) - m_xScroll;
+
+				if(hit.NodeCount > 0 && e.X >= box && e.X < box + 10)
+				{
+					hit.Collapsed = !hit.Collapsed;
+					return;
+				}
+
+				// A press on a node selects it and arms the drag that MouseMove starts.
+				m_selectedNode = hit;
+				m_dragNode = hit;
+
+				if(AfterSelect != null)
+					AfterSelect(this, new EventArgs());
+			}
+		}
 		
 		public override void MouseUp(Pririnia pririnia, MouseEventArgs e)
 		{
