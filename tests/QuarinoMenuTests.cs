@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Reflection;
 using System.Threading;
@@ -189,6 +190,67 @@ namespace IxlaNex.Tests
 			Assert.True(errors.Count == 0, string.Join("\n", errors.ToArray()));
 			Assert.Equal("Hello 14 Hello", text);
 			File.Delete(file);
+		}
+
+		/// <summary>
+		/// The middle of the bottom right handle drawn in yellow on the work area as it shows, or
+		/// no point when no handle shows.
+		/// </summary>
+		private static Point LastHandle(Control renderBox)
+		{
+			List<Point> yellow = new List<Point>();
+			Point last = Point.Empty;
+			using (Bitmap shot = new Bitmap(renderBox.Width, renderBox.Height))
+			{
+				renderBox.DrawToBitmap(shot, new Rectangle(0, 0, shot.Width, shot.Height));
+				for (int i = 0; i < shot.Width; i++)
+					for (int j = 0; j < shot.Height; j++)
+					{
+						Color c = shot.GetPixel(i, j);
+						if (c.R > 200 && c.G > 200 && c.B < 80)
+							yellow.Add(new Point(i, j));
+					}
+			}
+			foreach (Point p in yellow)
+				if (p.X + p.Y > last.X + last.Y)
+					last = p;
+			int count = 0, x = 0, y = 0;
+			foreach (Point p in yellow)
+				if (Math.Abs(p.X - last.X) < 8 && Math.Abs(p.Y - last.Y) < 8)
+				{
+					count++;
+					x += p.X;
+					y += p.Y;
+				}
+			return count == 0 ? last : new Point((int)Math.Round((double)x / count), (int)Math.Round((double)y / count));
+		}
+
+		[Fact]
+		public void ACurveCornerIsDraggedWhereItIsDrawnAndUndone()
+		{
+			Point[] handles = new Point[3];
+			List<string> errors = RunOnForm(delegate(QuarinoForm form, Action<string> done)
+			{
+				DoubleClickToolboxItem(form, "curve");
+				done("add curve");
+				handles[0] = LastHandle(form.RenderBox);
+				// The mouse is pressed on the handle as drawn and dragged 40 right and 25 down.
+				BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+				Point p = handles[0];
+				typeof(Control).GetMethod("OnMouseDown", flags).Invoke(form.RenderBox, new object[] { new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0) });
+				for (int i = 1; i <= 5; i++)
+					typeof(Control).GetMethod("OnMouseMove", flags).Invoke(form.RenderBox, new object[] { new MouseEventArgs(MouseButtons.Left, 0, p.X + 8 * i, p.Y + 5 * i, 0) });
+				typeof(Control).GetMethod("OnMouseUp", flags).Invoke(form.RenderBox, new object[] { new MouseEventArgs(MouseButtons.Left, 1, p.X + 40, p.Y + 25, 0) });
+				done("drag");
+				handles[1] = LastHandle(form.RenderBox);
+				form.undoMenuItem.PerformClick();
+				done("undo");
+				handles[2] = LastHandle(form.RenderBox);
+			});
+			Assert.True(errors.Count == 0, string.Join("\n", errors.ToArray()));
+			Assert.InRange(handles[1].X - handles[0].X, 39, 41);
+			Assert.InRange(handles[1].Y - handles[0].Y, 24, 26);
+			Assert.Equal(handles[0], handles[2]);
 		}
 	}
 }

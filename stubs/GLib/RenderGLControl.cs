@@ -6,7 +6,7 @@ using System.Windows.Forms;
 namespace GLib
 {
 	/// <summary>
-	/// A render surface that paints the buffer given to DrawBuffer over its client area.
+	/// A render surface that paints the buffer given to DrawBuffer fitted inside it.
 	/// </summary>
 	public class RenderGLControl : UserControl
 	{
@@ -45,17 +45,19 @@ namespace GLib
 		}
 
 		/// <summary>
-		/// Shows the buffer at once, stretched over the client area as a GL texture would be.
+		/// Shows the buffer at once, fitted inside the control and centred as the program's other
+		/// render controls show it, where the tool manager maps the mouse.
 		/// </summary>
 		public void DrawBuffer(Bitmap buffer)
 		{
 			if (buffer == null)
 				return;
+			RectangleF rect = IxlaNex.Utils.ComputeRenderRect(buffer.Width, buffer.Height, Width, Height);
 			if (m_paintGraphics != null)
-				m_paintGraphics.DrawImage(buffer, ClientRectangle);
+				m_paintGraphics.DrawImage(buffer, rect);
 			else if (IsHandleCreated)
 				using (Graphics g = CreateGraphics())
-					g.DrawImage(buffer, ClientRectangle);
+					g.DrawImage(buffer, rect);
 		}
 	}
 }

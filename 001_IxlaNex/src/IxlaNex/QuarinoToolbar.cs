@@ -534,6 +534,11 @@ namespace IxlaNex {
 			// handler calls PerformClick and so re-enters this method. The flag stays set until
 			// the end so that handler ignores those changes.
 			m_changingLists = true;
+			// Under Mono anchoring sizes only the visible list, and a list hidden while the toolbar
+			// is first laid out keeps its designer size; every list takes the place of the one shown.
+			Rectangle bounds = (elementsListView.Visible ? elementsListView : nodesListView.Visible ? nodesListView : effectsListView.Visible ? effectsListView : miscListView).Bounds;
+			foreach(ListView list in new ListView[] { elementsListView, nodesListView, effectsListView, miscListView })
+				list.Bounds = bounds;
 			if(button==elementsButton) {
 				categoryComboBox.SelectedItem = Language.Quarino.ELEMENTS;
 				elementsListView.Visible = true;
