@@ -23,26 +23,28 @@ namespace IxlaNex.Tests
 	{
 		/// <summary>
 		/// Runs Main behind the trial check on its own STA thread; each form it shows is handed to
-		/// look, then closed.
+		/// look, then closed. A dialog that look opens is handed to look in turn.
 		/// </summary>
-		private static void RunMain(string file, Action<Form> look)
+		private static void RunMain(string[] args, Action<Form> look)
 		{
 			Assert.True(DemoProtection.Protection(true));
 			Exception error = null;
+			List<Form> looked = new List<Form>();
 			Thread thread = new Thread(delegate()
 			{
 				EventHandler onIdle = delegate(object s, EventArgs e)
 				{
 					foreach (Form form in new System.Collections.ArrayList(Application.OpenForms))
-						if (form.Visible && !form.InvokeRequired)
+						if (form.Visible && !form.InvokeRequired && !looked.Contains(form))
 						{
+							looked.Add(form);
 							try { look(form); }
 							catch (Exception ex) { if (error == null) error = ex; }
 							form.Close();
 						}
 				};
 				Application.Idle += onIdle;
-				try { MainModule.Main(new string[] { file }); }
+				try { MainModule.Main(args); }
 				catch (Exception e) { error = e; }
 				Application.Idle -= onIdle;
 			});
@@ -93,8 +95,11 @@ namespace IxlaNex.Tests
 			bool expanded = false;
 			Pririnia.TreeView.Node second = null, selected = null;
 			string shown = null;
-			RunMain(file, delegate(Form form)
+			List<string> emptied = new List<string>();
+			RunMain(new string[] { file, "-edit" }, delegate(Form form)
 			{
+				// The new tutorial's dialog is answered OK.
+				if (!(form is DocumentationForm)) { ((Button)form.AcceptButton).PerformClick(); return; }
 				BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
 				Pririnia.Pririnia pririnia = (Pririnia.Pririnia)typeof(DocumentationForm).GetField("m_pririnia", flags).GetValue(form);
 				Pririnia.TreeView tree = (Pririnia.TreeView)typeof(DocumentationForm).GetField("m_tree", flags).GetValue(form);
@@ -114,13 +119,59 @@ namespace IxlaNex.Tests
 				Press(pririnia, tree.Left + 40, tree.Top + row * 2.5f);
 				second = tree.Root.GetNodes()[1];
 				selected = tree.SelectedNode;
-				shown = ((Pririnia.Label)typeof(DocumentationForm).GetField("m_titleLabel", flags).GetValue(form)).Text;
+				Pririnia.Label title = (Pririnia.Label)typeof(DocumentationForm).GetField("m_titleLabel", flags).GetValue(form);
+				shown = title.Text;
+				// New Tutorial and Deselect on a selected tutorial each leave none shown, so Next
+				// does nothing.
+				Pririnia.Label next = (Pririnia.Label)typeof(DocumentationForm).GetField("m_nextLabel", flags).GetValue(form);
+				foreach (string item in new string[] { "m_newTutorialMenuItem", "m_deselectMenuItem" })
+				{
+					Press(pririnia, tree.Left + 40, tree.Top + row / 2);
+					((Pririnia.MenuItem)typeof(DocumentationForm).GetField(item, flags).GetValue(form)).ProcessClicked(EventArgs.Empty);
+					Press(pririnia, next.Left + next.Width / 2, next.Top + next.Height / 2);
+					emptied.Add(title.Text);
+				}
 			});
 			Assert.Equal(new string[] { "Drawing", "" }, titles);
 			Assert.True(expanded);
 			Assert.Same(second, selected);
 			Assert.Equal("", shown);
+			Assert.Equal(new string[] { "Select a tutorial from the left menu", "Select a tutorial from the left menu" }, emptied);
 			File.Delete(file);
+		}
+
+		[Fact]
+		public void AWebExportAfterAMoveLinksTheNewOrder()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+			Directory.CreateDirectory(folder);
+			string file = Path.Combine(folder, "guide.stdoc");
+			DocumentationDocument doc = new DocumentationDocument();
+			doc.Load(file, false);
+			foreach (string title in new string[] { "Drawing", "Lines" })
+			{
+				Tutorial tutorial = new Tutorial();
+				tutorial.Title = title;
+				doc.AddTutorial(tutorial, doc.RootNode);
+			}
+			int drawing = doc.RootNode.GetNodes()[0].Id, lines = doc.RootNode.GetNodes()[1].Id;
+			doc.Close();
+
+			RunMain(new string[] { file, "-edit" }, delegate(Form form)
+			{
+				// The folder dialog is answered OK: the export goes beside the file.
+				if (!(form is DocumentationForm)) { ((Button)form.AcceptButton).PerformClick(); return; }
+				BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+				System.Windows.Forms.MenuItem export = (System.Windows.Forms.MenuItem)typeof(DocumentationForm).GetField("exportToWebMenuItem", flags).GetValue(form);
+				Pririnia.TreeView tree = (Pririnia.TreeView)typeof(DocumentationForm).GetField("m_tree", flags).GetValue(form);
+				export.PerformClick();
+				tree.SelectedNode = tree.Root.GetNodes()[0];
+				((Pririnia.MenuItem)typeof(DocumentationForm).GetField("m_moveDownMenuItem", flags).GetValue(form)).ProcessClicked(EventArgs.Empty);
+				export.PerformClick();
+			});
+			// Lines now comes first, so its page leads on to Drawing.
+			Assert.Contains("<a href=\"" + drawing + ".html\">Next</a>", File.ReadAllText(Path.Combine(folder, lines + ".html")));
+			Directory.Delete(folder, true);
 		}
 
 		[Fact]
@@ -139,7 +190,7 @@ namespace IxlaNex.Tests
 
 			string[] clips = null;
 			string saved = Path.Combine(folder, "saved.stmov");
-			RunMain(file, delegate(Form form)
+			RunMain(new string[] { file }, delegate(Form form)
 			{
 				clips = Find<MovieStripControl>(form).GetFiles();
 				((MovieEditorForm)form).SaveDocument(saved);
@@ -173,7 +224,7 @@ namespace IxlaNex.Tests
 		public void TheCharacterCreatorJoinsTheShippedBodyPartsAtTheirPoints()
 		{
 			QuarinoDocument doc = null;
-			RunMain("-createcharacter", delegate(Form form) { doc = Find<CreateCharacterControl>(form).QuarinoDocument; });
+			RunMain(new string[] { "-createcharacter" }, delegate(Form form) { doc = Find<CreateCharacterControl>(form).QuarinoDocument; });
 			Assert.NotNull(doc);
 
 			// Each part's shapes follow the torso's point it is joined at (the head its neck, the arms

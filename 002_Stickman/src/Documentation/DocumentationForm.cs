@@ -437,6 +437,7 @@ namespace Documentation
 					m_document.AddTutorial ( form.Tutorial, parentNode );
 				}
 				RefreshData ();
+				RefreshTutorial ();
 			}
 			else
 				trans.Rollback ();
@@ -737,6 +738,8 @@ namespace Documentation
 		private void m_deselectMenuItem_Clicked(object sender, System.EventArgs e)
 		{
 			m_tree.SelectedNode = null;
+			m_selectedTutorial = null;
+			RefreshTutorial ();
 		}
 
 		private void m_deleteMenuItem_Clicked(object sender, System.EventArgs e)

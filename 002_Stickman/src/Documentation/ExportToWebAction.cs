@@ -162,6 +162,7 @@ namespace Documentation
 				// Flattens the tree depth-first in document order into structure. Prev/Next links
 				// on each page come from neighbours in this list. Children are pushed in reverse
 				// so they pop in order.
+				structure.Clear();
 				Stack s = new Stack();
 				for (int i = nodes.Length - 1; i >= 0; i--) 
 					s.Push(nodes[i]);
@@ -169,8 +170,6 @@ namespace Documentation
 				while (s.Count > 0)
 				{
 					DocumentationDocument.TutorialNode node = (DocumentationDocument.TutorialNode)s.Pop();
-					// structure is static and is never cleared, so a second export in the same
-					// process appends the nodes again. IndexOf then finds the first copy.
 					structure.Add(node);
 					DocumentationDocument.TutorialNode[] subNodes = node.GetNodes();
 					for (int i = subNodes.Length - 1; i >= 0; i--) 
