@@ -34,9 +34,11 @@ namespace IxlaNex
 			Panel partsPanel = new Panel();
 			partsPanel.Dock = DockStyle.Left;
 			partsPanel.Width = 160;
+			partsPanel.AutoScroll = true;
 
 			randomButton = new Button();
 			randomButton.Dock = DockStyle.Top;
+			randomButton.Height = 22;
 			randomButton.FlatStyle = FlatStyle.Flat;
 			randomButton.Text = "Random";
 			randomButton.Click += new EventHandler(randomButton_Click);
