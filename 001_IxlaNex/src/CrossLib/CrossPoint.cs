@@ -347,7 +347,7 @@ namespace CrossLib
 
 					// fix precision
 					if(Math.Abs(curAng-Math.PI)<0.000001)
-						curAng=(float)Math.PI;
+						curAng=(float)-Math.PI;
 					// This mirrors GetRightMostPath with the opposite sign: -pi marks a reversal
 					// here.
 					if(Math.Abs(curAng+Math.PI)<0.000001 && selectedPath!=-1)
@@ -360,7 +360,7 @@ namespace CrossLib
 					{
 						CrossPath cur2=(CrossPath)Paths[selectedPath];
 						if(cur2.Polygon!=inP.Polygon)
-							mostAng=float.MinValue;
+							mostAng=float.MaxValue;
 					}
 
 					if(curAng<mostAng)
