@@ -43,9 +43,8 @@ namespace ExpressionLib
 					else if(dir_ == -1 && en_ > st_)
 						en_ -= pts_.Count;
 
-					// The loop only ends for direction 1; with -1, n_ decreases while the test
-					// stays n_ <= en_.
-					for(int n_ = st_; n_ <= en_; n_ += dir_)
+					// With direction 1, n_ rises to en_; with -1, n_ falls to en_.
+					for(int n_ = st_; dir_ < 0 ? n_ >= en_ : n_ <= en_; n_ += dir_)
 					{
 						// C# % keeps the sign of n_, so negative remainders are shifted back into
 						// 0..Count-1.
@@ -108,7 +107,7 @@ namespace ExpressionLib
 					else if(dir_ == -1 && en_ > st_)
 						en_ -= pts_.Count;
 
-					for(int n_ = st_; n_ <= en_; n_ += dir_)
+					for(int n_ = st_; dir_ < 0 ? n_ >= en_ : n_ <= en_; n_ += dir_)
 					{
 						int ind_ = n_ % pts_.Count;
 						if(ind_ < 0)
