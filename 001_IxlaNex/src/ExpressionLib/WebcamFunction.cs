@@ -35,8 +35,8 @@ namespace ExpressionLib {
 			return DefaultBitmap();
 		}
 		/// <summary>
-		/// The lock pairs with the clone in Run so a frame is not replaced while it is being
-		/// copied. Assigning through m_bmp disposes the previous frame.
+		/// The lock pairs with the clone in DefaultBitmap so a frame is not replaced while it is
+		/// being copied. Assigning through m_bmp disposes the previous frame.
 		/// </summary>
 		void Camera_OnImageCaptured(object sender, CameraEventArgs e) {
 			try {
@@ -54,12 +54,14 @@ namespace ExpressionLib {
 		/// one arrives.
 		/// </summary>
 		private Bitmap DefaultBitmap() {
-			if (m_bmp.Item == null) {
-				m_bmp.Item = new Bitmap(320, 240);
-				Graphics g = Graphics.FromImage(m_bmp.Item);
-				g.Clear(Color.Lime); // Use to indicate that this expression must be updated for clean rendering
+			lock (m_dummy) {
+				if (m_bmp.Item == null) {
+					m_bmp.Item = new Bitmap(320, 240);
+					Graphics g = Graphics.FromImage(m_bmp.Item);
+					g.Clear(Color.Lime); // Use to indicate that this expression must be updated for clean rendering
+				}
+				return (Bitmap) m_bmp.Item.Clone();
 			}
-			return (Bitmap) m_bmp.Item.Clone();
 		}
 		#endregion
 
@@ -82,7 +84,7 @@ namespace ExpressionLib {
 					}
 				}
 				lock (m_dummy) {
-					return (Bitmap) m_bmp.Item.Clone();
+					return DefaultBitmap();
 				}
 			} else {
 				return DefaultBitmap();
