@@ -22,6 +22,7 @@ namespace FlashLib.Actions
 		public void Write(Swf swf)
 		{
 			swf.Write(0x9E, 8);
+			swf.WriteUInt16(0);
 		}
 	}
 }
