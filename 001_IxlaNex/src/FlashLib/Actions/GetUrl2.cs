@@ -35,6 +35,7 @@ namespace FlashLib.Actions
 		public void Write(Swf swf)
 		{
 			swf.Write(0x9A, 8);
+			swf.WriteUInt16(1);
 
 			// flags
 			swf.Write((int) m_sendVarsMethod,		2);
