@@ -22,6 +22,7 @@ namespace FlashLib.Actions
 		public void Write(Swf swf)
 		{
 			swf.Write(0x9F,		8);
+			swf.WriteUInt16(m_sceneBias == 0 ? 1 : 3);
 
 			// reserved bits
 			swf.Write(0,		6);
