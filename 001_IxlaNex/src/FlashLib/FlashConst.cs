@@ -24,8 +24,8 @@ namespace FlashLib
 
 	public enum CODEC : byte
 	{
-		SORENSEN_H263 = 6,
-		SCREEN_VIDEO = 7
+		SORENSEN_H263 = 2,
+		SCREEN_VIDEO = 3
 	}
 
 	/// <summary>
