@@ -28,6 +28,11 @@ namespace HtmlLib
                         sLinks = true;
                         break;
                     case ']':
+                        if (!sLinks)
+                        {
+                            normalText += curChar;
+                            break;
+                        }
                         if (links.Length > 0)
                         {
                             // Trim removes only the outer spaces. Inner runs of spaces give empty
