@@ -86,7 +86,7 @@ namespace ImageLib
 			int maskW = mask.Width;
 			int maskH = mask.Height;
 			BitmapData maskData = mask.LockBits(new System.Drawing.Rectangle(0,0,maskW, maskH), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
-			BitmapData imgData = image.LockBits(new System.Drawing.Rectangle(0,0,imgW, imgH), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
+			BitmapData imgData = image.LockBits(new System.Drawing.Rectangle(0,0,imgW, imgH), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
 			float [] elements = transform.Elements;
 			for (int i = 0; i < imgW; i++){
 				for (int j = 0; j < imgH; j++){
