@@ -436,6 +436,28 @@ namespace ImageLib
 			get { return m_groupsFound; }
 		}
 
+		/// <summary>
+		/// Points window cells holding removedId at targetId and moves ids above removedId down by
+		/// one. targetId must already use the numbering after the removal.
+		/// </summary>
+		private static void RenumberWindowGroupIds(GroupBuffer buffer, int removedId, int targetId)
+		{
+			for (int x = 0; x < buffer.w; x++)
+			{
+				for (int y = 0; y < buffer.h; y++)
+				{
+					if (buffer.mask[x,y] == removedId)
+					{
+						buffer.mask[x,y] = targetId;
+					}
+					else if (buffer.mask[x,y] > removedId)
+					{
+						buffer.mask[x,y]--;
+					}
+				}
+			}
+		}
+
 
 		/// <summary>
 		/// Splits the picture into groups of similar colour in one top-to-bottom, left-to-right
@@ -619,7 +641,6 @@ namespace ImageLib
 												group2.mask[xActual-group2.minX,yActual-group2.minY])
 											{
 												buffer.mask[xPixel,yPixel] = existingGroupIndex;
-												break;
 											}
 										}
 
@@ -785,7 +806,7 @@ namespace ImageLib
 											    	// pointing at the removed id is redirected before
 											    	// the list entry disappears. Otherwise they would
 											    	// point at a different group after the shift.
-											    	buffer.Replace(groupIndexOfNeighbor, pageBasedGroupID);
+											    	RenumberWindowGroupIds(buffer, groupIndexOfNeighbor, pageBasedGroupID);
 											    	
 											    	
 											    	for (checkingGroup = 0; checkingGroup < 766; checkingGroup++)
@@ -797,8 +818,8 @@ namespace ImageLib
 											    	}
 											    	
 											    	// Removal happens only after all ids were rewritten.
-											    	// Ids above the removed one are not renumbered in
-											    	// the window or cache, which is why cache hits are
+											    	// Ids above the removed one are renumbered in the
+											    	// window but not in the cache, which is why cache hits are
 											    	// rechecked against the mask.
 											    	groups.RemoveAt(groupIndexOfNeighbor);
 											    }
@@ -819,7 +840,7 @@ namespace ImageLib
 											    	
 											    	groupIndex--;
 											    	
-											    	buffer.Replace(pageBasedGroupID, groupIndexOfNeighbor);
+											    	RenumberWindowGroupIds(buffer, pageBasedGroupID, groupIndexOfNeighbor);
 											    	
 											    	for (checkingGroup = 0; checkingGroup < 766; checkingGroup++)
 											    	{
