@@ -240,8 +240,9 @@ namespace ImageLib
 							fr = (int) ((*p)*n1 + n2*b);
 							fg = (int) (*(p+1)*n1 + n2*g);
 							fb = (int) (*(p+2)*n1 + n2*r);
-							// The alpha sum is cast to byte unclamped, so totals over 255 wrap.
+							// The alpha sum is clamped to 255 before the byte cast.
 							newA  = (*(p+3)) + newA; 
+							newA = newA > 255? 255: newA;
 							fr = fr > 255? 255: fr; 
 							fg = fg > 255? 255: fg; 
 							fb = fb > 255? 255: fb; 
