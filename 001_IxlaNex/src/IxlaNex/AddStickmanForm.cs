@@ -347,12 +347,13 @@ namespace IxlaNex
 		/// </summary>
 		private void RefreshPackage()
 		{
-			if (m_previewThread != null)
+			CultureThread previewThread = m_previewThread;
+			if (previewThread != null)
 			{
 				m_runPreview = false;
 				// The worker reads tree nodes, so it must finish before the library is switched
 				// and the tree rebuilt.
-				m_previewThread.Join();
+				previewThread.Join();
 			}
 
 			try
@@ -388,10 +389,11 @@ namespace IxlaNex
 			m_updating++;
 			
 			// Stop preview, because PreviewRun will access the stickmansTree directly (!!)
-			if (m_previewThread != null)
+			CultureThread previewThread = m_previewThread;
+			if (previewThread != null)
 			{
 				m_runPreview = false;
-				m_previewThread.Join();
+				previewThread.Join();
 			}
 
 			m_updating--;
@@ -440,10 +442,11 @@ namespace IxlaNex
 			m_drawSelectRect = false;
 			
 			// Abort preview, which might be running
-			if (m_previewThread != null)
+			CultureThread previewThread = m_previewThread;
+			if (previewThread != null)
 			{
 				m_runPreview = false;
-				m_previewThread.Join();
+				previewThread.Join();
 			}
 
 			// If preview is running, it waits now for m_updating to become zero. Prepare the preview image:
@@ -651,7 +654,7 @@ namespace IxlaNex
 			if (!m_runPreview)
 				return;
 
-			PreviewBoxRefresh();
+			previewBox.BeginInvoke(new PreviewBoxRefreshDelegate(PreviewBoxRefresh));
 		}
 
 		private void PreviewBoxRefresh()
@@ -682,6 +685,8 @@ namespace IxlaNex
 			catch (Exception e)
 			{
 				MessageBox.Show(e.GetType().FullName+": "+e.Message, Language.Common.ERROR, MessageBoxButtons.OK, MessageBoxIcon.Error);
+				m_selectedFilename = null;
+				m_doc = null;
 				Cursor = Cursors.Default;
 				return;
 			}
@@ -741,10 +746,11 @@ namespace IxlaNex
 		{
 			// The worker opens figures through m_figureLibrary, so it must end before the library
 			// is closed.
-			if (m_previewThread != null)
+			CultureThread previewThread = m_previewThread;
+			if (previewThread != null)
 			{
 				m_runPreview = false;
-				m_previewThread.Join();
+				previewThread.Join();
 			}
 			
 			m_figureLibrary.Close();
@@ -752,10 +758,11 @@ namespace IxlaNex
 
 		private void packageListBox_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
-			if (m_previewThread != null)
+			CultureThread previewThread = m_previewThread;
+			if (previewThread != null)
 			{
 				m_runPreview = false;
-				m_previewThread.Join();
+				previewThread.Join();
 			}
 
 			m_package = (string) packageListBox.SelectedItem;
@@ -778,7 +785,7 @@ namespace IxlaNex
 				
 					if ((location.X >= x && location.Y >= y) && (location.X < (x+m_previewWidth / row) && location.Y < (y+m_previewHeight / row)))
 					{
-						stickmansTree.SelectedNode = stickmansTree.SelectedNode.Nodes[i];
+						stickmansTree.SelectedNode = (TreeNode) m_previewNodes[i];
 						m_drawSelectRect = false;
 						break;
 					}
