@@ -72,7 +72,7 @@ namespace IxlaNex
 			return 0;
 		}
 		/// <summary>
-		/// Draws the container's items in Zorder order, invoking drawEmpty before items with
+		/// Draws the container's items in Zorder order, invoking drawEmpty before the first item with
 		/// positive Zorder, or once after all items when none is positive.
 		/// </summary>
 		public void Draw( object sender, string containerName, IGraphics g, MatrixDrawOperation.DrawEmptyEventHandler drawEmpty, MatrixDrawOperation.DrawEmptyEventArgs evt )
@@ -82,7 +82,7 @@ namespace IxlaNex
 			if( items != null )
 				foreach( AttributeGroup.Attribute.Item item in items )
 				{
-					if( item.Zorder > 0 )
+					if( item.Zorder > 0 && ! containedPositive )
 					{
 						if( drawEmpty != null ) drawEmpty.Invoke( sender, evt );
 						containedPositive = true;
