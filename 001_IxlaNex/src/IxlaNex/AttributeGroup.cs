@@ -128,12 +128,13 @@ namespace IxlaNex
 		}
 		/// <summary>
 		/// Clears ShowIndex when the shown attribute is removed; indices of later attributes shift
-		/// down without ShowIndex following them.
+		/// down and ShowIndex follows them.
 		/// </summary>
 		public void RemoveAttribute( Attribute attribute )
 		{
 			int index = m_attributes.IndexOf( attribute );
 			if( index == m_showIndex ) m_showIndex = -1;
+			else if( index >= 0 && index < m_showIndex ) m_showIndex--;
 			m_attributes.Remove( attribute );
 		}
 		public Attribute[] GetAttributes()
