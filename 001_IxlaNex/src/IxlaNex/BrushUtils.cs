@@ -61,8 +61,11 @@ namespace IxlaNex
 				if (!info.CanRead)
 					return defaultColor;
 
-				// The getter may return null, which would make pen.Color throw.
+				// The getter may return null, in which case defaultColor is returned.
 				Pen pen = ((Pen)var.GetType().InvokeMember(info.Name, BindingFlags.GetProperty, null, var, new object[] {}));
+
+				if (pen == null)
+					return defaultColor;
 
 				return pen.Color;
 			}
