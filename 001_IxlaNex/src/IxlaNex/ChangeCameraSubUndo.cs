@@ -2,7 +2,7 @@ namespace IxlaNex
 {
     /// <summary>
     /// Undo record for a camera change. A keyframed camera is restored through the frame manager at
-    /// the selected frame; any other camera is copied in place.
+    /// the frame selected when it was recorded; any other camera is copied in place.
     /// </summary>
     public class ChangeCameraSubUndo : ISubUndo
     {
@@ -12,6 +12,7 @@ namespace IxlaNex
         private IBaseApp m_app;
         private STICKMAN_TOOL_TYPE m_toolType;
         private string m_cameraName;
+        private int m_frame;
 
         public ChangeCameraSubUndo(IBaseApp app, MatrixElement oldCamera, MatrixElement camera)
         {
@@ -29,6 +30,7 @@ namespace IxlaNex
             if (m_app is IStickman && m_toolType == STICKMAN_TOOL_TYPE.CAMERA)
             {
                 m_cameraName = ((IStickman)m_app).SelectedCamera;
+                m_frame = ((IStickman)m_app).SelectedFrame;
             }
             else
             {
@@ -46,9 +48,8 @@ namespace IxlaNex
                 if (m_toolType == STICKMAN_TOOL_TYPE.CAMERA)
                 {
                     IFrameManager manager = stickman.StickmanDocument.FrameManager(m_toolType, m_cameraName, true);
-                    // Writes to whichever frame is selected when undo runs, not necessarily the
-                    // frame selected when the change was recorded.
-                    manager.UpdateKeyFrame(stickman.SelectedFrame, m_oldCamera);
+                    // Writes to the frame that was selected when the change was recorded.
+                    manager.UpdateKeyFrame(m_frame, m_oldCamera);
                 }
                 else
                 {
@@ -69,7 +70,7 @@ namespace IxlaNex
                 if (m_toolType == STICKMAN_TOOL_TYPE.CAMERA)
                 {
                     IFrameManager manager = stickman.StickmanDocument.FrameManager(m_toolType, m_cameraName, true);
-                    manager.UpdateKeyFrame(stickman.SelectedFrame, m_newCamera);
+                    manager.UpdateKeyFrame(m_frame, m_newCamera);
                 }
                 else
                 {
