@@ -560,11 +560,11 @@ namespace IxlaNex
 		
 		/// <summary>
 		/// Negates every number and swaps Min with Max, for example "Min(1,2)" becomes "Max(-1,-2)"
-		/// and "a-3" becomes "a+3". A comma counts as part of a number.
+		/// and "a-3" becomes "a+3". A comma separates numbers.
 		/// </summary>
 		static string InvertNumbers(string expression)
 		{
-			string digits = "0123456789,";
+			string digits = "0123456789";
 			bool inNumber = false;
 			string result = "";
 			for (int i = 0; i < expression.Length; i++)
