@@ -37,7 +37,7 @@ namespace IxlaNex {
                 if (length * endFactor > minLength) {
                     // For example, an accumulated length of 30 with a minimum of 12.5 inserts 2
                     // evenly spaced points, at 1/2 and 1 of the segment.
-                    int insertNumber = (int)(length / minLength);
+                    int insertNumber = Math.Max(1, (int)(length / minLength));
                     float factor = 0f;
                     for (int k = 1; k <= insertNumber; k++) {
                         factor = (float)k / (float)insertNumber;
