@@ -14,6 +14,8 @@ namespace IxlaNex
 		private ClearTypeStepControl			m_clearStep;
 		private HelpStepControl					m_helpStep;
 
+		private IDrawOperation m_drawOp;
+
 		public ClearQuarinoAction()
 		{
 
@@ -63,9 +65,10 @@ namespace IxlaNex
 			m_clearStep.NextButtonText = Language.Quarino.CLEAR;
 			m_clearStep.NextClicked +=new EventHandler(m_clearStep_ButtonClicked);
 			// The clear step is offered only when the tree selection is this variable's draw
-			// operation. Clear reads that selection again.
+			// operation. Clear uses the selection kept here.
 			if(drawOp != null && drawOp.Tag.Name == m_selectedVariable)
 			{
+				m_drawOp = drawOp;
 				m_actionsControl.PushControl(m_clearStep);
 			}
 			else
@@ -85,7 +88,7 @@ namespace IxlaNex
 		{
 			IQuarino app = m_actionsControl.App;
 			QuarinoDocument doc = app.QuarinoDocument;
-			IDrawOperation selectedDrawOp = app.DrawOrderControl.SelectedDrawOperation;
+			IDrawOperation selectedDrawOp = m_drawOp;
 			// The cast throws unless the selected draw operation is a collection.
 			DrawOperationCollection groupQuariNop = (DrawOperationCollection) selectedDrawOp;
 
