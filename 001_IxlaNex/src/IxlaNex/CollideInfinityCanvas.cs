@@ -84,8 +84,8 @@ namespace IxlaNex
 					// Outside points are projected onto a circle of radius size/2 around the tile
 					// middle, then clamped to a valid cell. With size 16, a direction of (1,0)
 					// gives cell (15,8) after the clamp of 16 to 15.
-					xDiff = x - t.Pos.X + m_size / 2.0f;
-					yDiff = y - t.Pos.Y + m_size / 2.0f;
+					xDiff = x - t.Pos.X - m_size / 2.0f;
+					yDiff = y - t.Pos.Y - m_size / 2.0f;
 
 					float absolute = Vecmath.Sqrt(xDiff * xDiff + yDiff * yDiff);
 					xDiff /=absolute;
