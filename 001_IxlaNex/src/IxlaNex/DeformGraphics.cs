@@ -92,6 +92,7 @@ namespace IxlaNex
 					m_graphics.DrawImage(sender, bmp, location.X, location.Y);
 					
 					m_graphics.SetTransform(this, transform);
+					bmp.Dispose();
 				}
 			}
 			else

@@ -124,6 +124,7 @@ namespace IxlaNex
 				m_r.SetTransform(this, new Matrix());
 				m_r.DrawImage(sender, bmp, location.X, location.Y);
 				m_r.SetTransform(this, transform);
+				bmp.Dispose();
 			}
 		}
 	}
