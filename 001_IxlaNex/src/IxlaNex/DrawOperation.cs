@@ -260,7 +260,11 @@ namespace IxlaNex
 
             set
             {
+                if (m_emitter != null)
+                    m_emitter.DrawParticle -= m_emitter_DrawParticle;
                 m_emitter = value;
+                if (m_emitter != null)
+                    m_emitter.DrawParticle += m_emitter_DrawParticle;
             }
         }
         public override void Draw(IGraphics g)
@@ -277,7 +281,7 @@ namespace IxlaNex
 
             set
             {
-                m_emitter = (EmitterElement)value;
+                Emitter = (EmitterElement)value;
             }
         }
         public virtual IDrawOperation Copy(ExpressionLib.Calculator calc)
