@@ -534,7 +534,8 @@ namespace IxlaNex {
                 else if (node.Tag is IAbsolute) {
                     IAbsolute abs = (IAbsolute)node.Tag;
                     if (abs.Absolute) {
-                        absoluteTest.Clear();
+                        isAbsolute = true;
+                        break;
                     }
                     isAbsolute = true;
                 }
