@@ -263,9 +263,9 @@ namespace IxlaNex
                         DrawItem node0 = relation;
                         while (Object.ReferenceEquals(node0.Previous.Child, node0) == false)
                             node0 = node0.Previous;
-                        // This overwrites the node found by the walk above, so the node spliced
-                        // here is always relation.Previous.
-                        node0 = relation.Previous;
+                        // This steps from the first child found by the walk above to the node
+                        // that owns its sibling chain, which is the node spliced here.
+                        node0 = node0.Previous;
 
                         if (Object.ReferenceEquals(node0.Previous.Child, node0))
                             node0.Previous.Child = node0.Next;
@@ -273,9 +273,12 @@ namespace IxlaNex
                             node0.Previous.Next = node0.Next;
                         if (node0.Next != null)
                             node0.Next.Previous = node0.Previous;
-                        // This is always written to Next, even if the item was its parent's first
-                        // child.
-                        item.Previous.Next = node0;
+                        // node0 takes over the item's incoming link, whether that link is a
+                        // parent's Child or a sibling's Next.
+                        if (Object.ReferenceEquals(item.Previous.Child, item))
+                            item.Previous.Child = node0;
+                        else
+                            item.Previous.Next = node0;
 
                         node0.Previous = item.Previous;
                         node0.Next = item.Next;
