@@ -397,7 +397,7 @@ namespace IxlaNex
     /// </summary>
     public void SelectFigure(string name)
     {
-      for (int i = 0; i < drawOrderListBox.SelectedIndices.Count; i++)
+      for (int i = drawOrderListBox.SelectedIndices.Count - 1; i >= 0; i--)
       {
         drawOrderListBox.SetSelected(drawOrderListBox.SelectedIndices[i], false);
       }
