@@ -672,6 +672,7 @@ namespace IxlaNex
 			helper.Step5_SetWorkAreaFillControl();
 			helper.Step6_SetToolMatrix(m_toolManager);
 			m_toolManager.Draw(pGDIGraphics);
+			g2.Dispose();
 			e.Graphics.DrawImage(m_backBuffer,0,0);
 
 
