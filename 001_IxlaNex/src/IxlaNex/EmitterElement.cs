@@ -279,9 +279,9 @@ namespace IxlaNex
 						p.LifeTime += m_step;
 						p.Speed += p.Accelerate * m_step;
 						p.Rotate += m_step * p.Turn;
-						// Movement is Speed per call, not Speed times m_step, so the distance
-						// travelled depends on how finely Time is stepped.
-						p.Position = Vecmath.Add(p.Position, new PointF((float)Math.Cos(p.Direction) * p.Speed, (float)Math.Sin(p.Direction) * p.Speed));
+						// Movement is Speed times m_step, so the distance travelled follows the
+						// time advanced.
+						p.Position = Vecmath.Add(p.Position, new PointF((float)Math.Cos(p.Direction) * p.Speed * m_step, (float)Math.Sin(p.Direction) * p.Speed * m_step));
 					}
 				}
 			}
