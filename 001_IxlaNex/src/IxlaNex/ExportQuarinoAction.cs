@@ -16,6 +16,7 @@ namespace IxlaNex
 		private QuarinoActionsControl m_actionsControl;
 		private HelpStepControl m_helpStep;
 		private ButtonStepControl m_exportStep;
+		private IDrawOperation m_selectedDraw;
 
 		public ExportQuarinoAction()
 		{
@@ -51,8 +52,9 @@ namespace IxlaNex
 
 			// Export is offered only when the selected drawing belongs to the selected variable;
 			// otherwise a hint is shown.
-			if(selectedDraw != null && selectedDraw.Tag.Name == m_selectedVariable)
+			if(selectedDraw != null && selectedDraw.Tag.Name == m_selectedVariable && selectedDraw is DrawOperationCollection)
 			{
+				m_selectedDraw = selectedDraw;
 				m_exportStep = new ButtonStepControl();
 				m_exportStep.ButtonText = Language.Menu.EXPORT;
 				m_exportStep.ButtonClicked += new EventHandler(m_exportStep_ButtonClicked);
@@ -129,7 +131,7 @@ namespace IxlaNex
 			
 			// Only copy the selected variable
 			QuarinoDocument newDoc = doc.Copy();
-			IDrawOperation selectedDraw = app.DrawOrderControl.SelectedDrawOperation;
+			IDrawOperation selectedDraw = m_selectedDraw;
 			DrawOperationCollection selectedDoc = (DrawOperationCollection)selectedDraw;
 			Hashtable isUsed = DeleteUnusedVariablesAction.GetUsedVariables(selectedDoc, newDoc);
 			newDoc.DrawOrderManager.Clear();
