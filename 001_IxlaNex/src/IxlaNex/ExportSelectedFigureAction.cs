@@ -20,11 +20,12 @@ namespace IxlaNex
             dlg.Filter = FileFilter.QUARINO_FILTER;
             if (dlg.ShowDialog() == DialogResult.OK)
             {
-                // GetFigure can return null here, and that is not checked.
+                // GetFigure can return null here, in which case nothing is saved.
                 QuarinoDocument doc
                 = app.StickmanDocument.GetFigure(figure);
 
-                doc.SaveToFile(dlg.FileName);
+                if (doc != null)
+                    doc.SaveToFile(dlg.FileName);
             }
         }
     }
