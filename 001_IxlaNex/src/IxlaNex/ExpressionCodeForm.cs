@@ -2755,7 +2755,7 @@ namespace IxlaNex
 						if (row >= rect.Y)
 						{
 							if (row == rect.Y)
-								column -= Math.Min(preLine.Length, column);
+								column += preLine.Length;
 
 							row -= 1;
 						}
