@@ -118,7 +118,7 @@ namespace IxlaNex
                 g.FillRectangle(
                     new SolidBrush(m_selectColorBackground), r.X, r.Y, r.Width * colEnd, r.Height);
 
-                str = str.Substring(colStart, str.Length - colStart);
+                str = str.Substring(Math.Min(colStart, str.Length));
                 g.DrawString(str, m_textFont, new SolidBrush(m_selectColorForeground), r.X, r.Y);
 
                 // draw middle rows
@@ -159,7 +159,7 @@ namespace IxlaNex
                     new SolidBrush(m_selectColorBackground), r.X - r.Width * colEnd, r.Y, r.Width * colEnd, r.Height);
 
                 // On the last row only the text before the end column is selected.
-                str = str.Substring(0, colEnd);
+                str = str.Substring(0, Math.Min(colEnd, str.Length));
                 g.DrawString(str, m_textFont, new SolidBrush(m_selectColorForeground), r.X - r.Width * colEnd, r.Y);
             }
 
