@@ -1116,6 +1116,11 @@ namespace IxlaNex
       {
         RefreshDrawingImages(newOffset, oldOffset);
       }
+      else if ((m_selectedView != null) && (m_selectedView.KeyFrames != null))
+      {
+        m_selectedView.Offset = newOffset;
+        m_selectedView.NumberOfItems = Math.Min(m_selectedView.KeyFrames.Count - newOffset, renderBox.Width / RenderHeight + 1);
+      }
     }
     
     private void RefreshSwitchImages(int newOffset, int oldOffset)
@@ -1415,9 +1420,9 @@ namespace IxlaNex
       StickmanDocument doc = m_app.StickmanDocument;
       View current = m_selectedView;
       string path = m_app.SelectedPath;
-      if (path != null)
+      if ((path != null) && (current != null))
       {
-        // Unlike the other single-frame refreshes, this one checks the path rather than the
+        // Unlike the other single-frame refreshes, this one checks the path as well as the
         // selected view.
         for (int i = 0; i < current.NumberOfItems; i++)
         {
@@ -1675,6 +1680,10 @@ namespace IxlaNex
       
       int keysCount = current.KeyFrames.Count;
       int index = current.KeyFrames.IndexOf(current.SelectedKeyFrame);
+      if (index < 0)
+      {
+        return;
+      }
       int oldOffset = current.Offset;
       
       // The window moves only as far as needed: left to the selected index if it lies before the
