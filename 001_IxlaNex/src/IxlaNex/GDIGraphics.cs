@@ -354,7 +354,7 @@ namespace IxlaNex {
 							ImageLib.ImageDrawing.DrawImageNice(image, m_backBuffer, newTransform, mask);
 							if (m_maskBuffer == null)
 							{
-								mask = null;
+								mask.Dispose();
 							}
 						}
 					}
@@ -390,7 +390,7 @@ namespace IxlaNex {
 							ImageLib.ImageDrawing.DrawImageFast(image, m_backBuffer, newTransform, mask);
 							if (m_maskBuffer == null)
 							{
-								mask = null;
+								mask.Dispose();
 							}
 						}
 					}
@@ -423,9 +423,9 @@ namespace IxlaNex {
 				newMaskBuffer = true;
 			}
 			Graphics maskGraphics = Graphics.FromImage(maskBuffer);
-			// A reused buffer is only redrawn when the clip changed since the last build;
-			// otherwise its previous contents are still valid.
-			if (m_maskChanged)
+			// A new buffer is always drawn; a reused one only when the clip changed since the
+			// last build, as otherwise its previous contents are still valid.
+			if (m_maskChanged || newMaskBuffer)
 			{
 				// No open region means the whole buffer is unmasked, so it is filled white.
 				if (m_regionStack.Count == 0)
@@ -447,12 +447,6 @@ namespace IxlaNex {
 					maskGraphics.Flush();
 				}
 				m_maskChanged = false;
-			}
-			else if (newMaskBuffer)
-			{
-				// A freshly allocated buffer with an unchanged clip still has to start fully
-				// white.
-				maskGraphics.Clear(Color.White);
 			}
 			maskGraphics = null;
 
