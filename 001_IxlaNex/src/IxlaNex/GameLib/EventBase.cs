@@ -43,7 +43,7 @@ namespace IxlaNex.GameLib
 
                 foreach (var k in dict.Keys)
                 {
-                    builder.Append(ToXml(k));
+                    builder.Append(ToXml(k).Replace(", ", ","));
                     builder.Append(" ");
                     builder.Append(dict[k]);
                     builder.Append(" ");
