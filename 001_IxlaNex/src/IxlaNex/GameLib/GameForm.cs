@@ -97,7 +97,7 @@ namespace IxlaNex.GameLib {
                         newState = newState.Update(0, this);
                     }
                     // Null states are dropped, which removes the figure from play.
-                    gameStates.Add(newState);
+                    if (newState != null) gameStates.Add(newState);
                 }
             }
 
@@ -130,11 +130,14 @@ namespace IxlaNex.GameLib {
 
             // The camera transform applies only to DrawMiddle; the background is drawn in pixel
             // space.
-            Matrix original = g.Transform.Clone();
+            Matrix original = g.Transform;
             Matrix cameraTransform = this.CameraTransform;
             g.Transform = cameraTransform;
             m_game.DrawMiddle(m_bmp, g);
             g.Transform = original;
+            original.Dispose();
+            cameraTransform.Dispose();
+            g.Dispose();
 
             // Figures are rendered into m_bmp after the ground is drawn, so they appear over it.
             helper.Step9_Render();
