@@ -69,7 +69,7 @@ namespace IxlaNex.GameLib
         public static PointF VecToParentPoint(PointF pos, Matrix mat)
         {
             PointF[] ps = new PointF[] { pos };       
-            mat.TransformPoints(ps);
+            mat.TransformVectors(ps);
             return ps[0];
         }
 
