@@ -513,6 +513,7 @@ namespace IxlaNex
             if (this.shapesListBox.SelectedIndex != -1)
             {
                 shapesListBox.Items.RemoveAt(this.shapesListBox.SelectedIndex);
+                okButton.Enabled = shapesListBox.Items.Count > 0;
             }
         }
 
