@@ -51,8 +51,10 @@ namespace IxlaNex
 			set
 			{
 				if (value != m_x)
+				{
+					m_x = value;
 					RaiseMyPropertyChange("X");
-				m_x = value;
+				}
 			}
 		}
 
@@ -69,8 +71,10 @@ namespace IxlaNex
 			set
 			{
 				if (value != m_y)
+				{
+					m_y = value;
 					RaiseMyPropertyChange("Y");
-				m_y = value;
+				}
 			}
 		}
 
@@ -349,9 +353,11 @@ namespace IxlaNex
 	            // Only the position is applied; the width and height of the assigned value are
 	            // ignored.
 	            if (m_x != value.X || m_y != value.Y)
+	            {
+	                m_x = value.X;
+	                m_y = value.Y;
 	                RaiseMyPropertyChange("Rectangle");
-	            m_x = value.X;
-	            m_y = value.Y;
+	            }
 	        }
 	    }
 
