@@ -28,7 +28,7 @@ namespace IxlaNex
 
                 try
                 {
-                    using (FileStream stream = new FileStream(ofd.FileName, FileMode.Open))
+                    using (FileStream stream = new FileStream(ofd.FileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                     {
                         SwitchElement sw = new SwitchElement();
                         sw.Name = doc.Calculator.GenerateNewName("switch");
