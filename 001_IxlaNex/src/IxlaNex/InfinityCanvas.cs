@@ -1003,6 +1003,13 @@ namespace IxlaNex
 
 				int key = (int)source_horizontal.Key;
 
+				Hashtable sourceIsCopied_vertical = from.m_isCopiedHash [key] as Hashtable;
+
+				if (sourceIsCopied_vertical == null) {
+					sourceIsCopied_vertical = new Hashtable ();
+					from.m_isCopiedHash [key] = sourceIsCopied_vertical;
+				}
+
 				foreach (DictionaryEntry pair in source_vertical) {
 					int sourceKey = (int)pair.Key;
 
@@ -1013,8 +1020,9 @@ namespace IxlaNex
 
 					// Every image is shared by reference with the source canvas and marked as
 					// copied, so the first writable ByRect on either side clones it. The source's
-					// own marks are not set here.
+					// own marks are set as well.
 					isCopied_vertical [sourceKey] = true;
+					sourceIsCopied_vertical [sourceKey] = true;
 				}
 
 
