@@ -559,8 +559,13 @@ namespace IxlaNex
 			{
 				string keyName = keyTextBox.Text;
 				KeyControlManager.ControlPointPose pose = m_current.KeyControlManager.GetPose(m_controlPointPath, keyName);
-				// The rule in RefreshButtonEnable means the pose exists here. It is cleared first
-				// so that points no longer in the collection do not stay in the pose.
+				// The key text may have changed since the buttons were refreshed, so the pose can
+				// be missing. It is cleared first so that points no longer in the collection do
+				// not stay in the pose.
+				if(pose == null)
+				{
+					return;
+				}
 				pose.Clear();
 
 				ControlPointsTool controlPointsTool = (ControlPointsTool)m_toolManager.Tool;
