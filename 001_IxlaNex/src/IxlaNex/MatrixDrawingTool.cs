@@ -644,6 +644,9 @@ namespace IxlaNex
 				// Clearing the action on cancel keeps the caller from recording a step that has
 				// just been undone.
 				evt.UndoAction = null;
+				m_quarinoApp.ToolManager.StartTool(this);
+				m_subTool.Changed -= new ChangedEventHandler(m_subTool_Changed);
+				m_subTool = null;
 				return;
 			}
 			if(m_toolModeManager.SelectedMode==MODE_DRAW_CURVE)
