@@ -40,12 +40,12 @@ namespace IxlaNex
         }
 
         /// <summary>
-        /// This stores a PointF. The indexer and GetNumbers cast to float, so reading that element
-        /// throws InvalidCastException.
+        /// This stores the X and Y of the PointF as two floats, so the indexer and GetNumbers
+        /// can read them.
         /// </summary>
         public void InsertVariable(int index, PointF p)
         {
-            m_numbers.Insert(index, p);
+            m_numbers.InsertRange(index, new float[] { p.X, p.Y });
         }
 
         public float this[int index]
