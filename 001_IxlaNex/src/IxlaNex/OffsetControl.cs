@@ -126,7 +126,7 @@ namespace IxlaNex
 			// Example: 0.25 with the 5000 default length selects frame 1250.
 			set {
 				float length = this.DocumentLength;
-				int new_offset = (int)Math.Round(value * length);
+				int new_offset = (int)Math.Round(value * length) + ((m_app.StickmanDocument == null) ? 0 : m_app.StickmanDocument.AnimationInfo.Start);
 				StickmanHelper sh = new StickmanHelper(m_app, null);
 				sh.SelectFrame(new_offset);
 				sh.Refresh();
