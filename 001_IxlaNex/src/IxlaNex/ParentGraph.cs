@@ -183,6 +183,8 @@ namespace IxlaNex
     /// </summary>
     private bool SubIsRecursive(string name, string parent, int t)
     {      
+      if(parent == name)
+        return true;
       ParentGraphNode pNode = (ParentGraphNode)m_nodes[parent];
       if(pNode == null)
         return false; // this happens when a new figure is being added
