@@ -68,10 +68,8 @@ namespace IxlaNex {
                 if (culture == null) {
                     culture = CultureInfo.CurrentCulture;
                 }
-                // Output joins with the culture's list separator plus a space, whereas ConvertFrom
-                // splits only on ';'. Round-tripping therefore works only when the list separator
-                // is ';'.
-                string separator = culture.TextInfo.ListSeparator + " ";
+                // Output joins with ';', matching the separator that ConvertFrom splits on.
+                string separator = ";";
                 TypeConverter converter = System.ComponentModel.TypeDescriptor.GetConverter(typeof(Color));
                 TypeConverter converter2 = System.ComponentModel.TypeDescriptor.GetConverter(typeof(float));
                 string[] aStr = new string[5];
@@ -93,13 +91,10 @@ namespace IxlaNex {
                 Type[] types = new Type[] {
                                               typeof(Color),
                                               typeof(float)};
-                ConstructorInfo info = typeof(PointF).GetConstructor(types);
+                ConstructorInfo info = typeof(Pen).GetConstructor(types);
                 if (info != null) {
                     object[] objArray = new object[] {
-                                                         pen.Color.R,
-                                                         pen.Color.G,
-                                                         pen.Color.B,
-                                                         pen.Color.A,
+                                                         pen.Color,
                                                          pen.Width};
                     return new InstanceDescriptor(info, objArray);
                 }
