@@ -70,7 +70,7 @@ namespace IxlaNex
 			IVariable var = doc.Calculator[m_selectedVariable];
 			IDrawOperation[] drawOperations = doc.DrawOrderManager.FindDrawOperations(var);
 			// If the selected draw operation belongs to the variable, only that one is wrapped.
-			if (selectedDrawOperation.Tag == var) 
+			if (selectedDrawOperation != null && selectedDrawOperation.Tag == var) 
 			{
 				drawOperations = new IDrawOperation[] {selectedDrawOperation};
 			}
