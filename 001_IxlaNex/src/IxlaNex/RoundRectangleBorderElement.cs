@@ -90,10 +90,6 @@ namespace IxlaNex
             }
         }
 
-        /// <summary>
-        /// Setting RX or RY raises no PropertyChanged, although InnerRectangle is listed as
-        /// depending on them.
-        /// </summary>
         public float RX
         {
             get
@@ -102,6 +98,8 @@ namespace IxlaNex
             }
             set
             {
+                if (m_rx != value && PropertyChanged != null)
+                    PropertyChanged(this, new PropertyChangedEventArgs("RX"));
                 m_rx = value;
             }
         }
@@ -114,6 +112,8 @@ namespace IxlaNex
             }
             set
             {
+                if (m_ry != value && PropertyChanged != null)
+                    PropertyChanged(this, new PropertyChangedEventArgs("RY"));
                 m_ry = value;
             }
         }

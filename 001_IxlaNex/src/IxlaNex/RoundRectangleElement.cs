@@ -94,6 +94,8 @@ namespace IxlaNex
             }
             set
             {
+                if (m_rx != value && PropertyChanged != null)
+                    PropertyChanged(this, new PropertyChangedEventArgs("RX"));
                 m_rx = value;
             }
         }
@@ -106,6 +108,8 @@ namespace IxlaNex
             }
             set
             {
+                if (m_ry != value && PropertyChanged != null)
+                    PropertyChanged(this, new PropertyChangedEventArgs("RY"));
                 m_ry = value;
             }
         }
