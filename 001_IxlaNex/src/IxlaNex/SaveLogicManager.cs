@@ -124,22 +124,24 @@ namespace IxlaNex
                         fd.Filter = m_app.Filter;
                         if (fd.ShowDialog() == DialogResult.OK)
                         {
-                            // Filename is only updated when the write succeeds, yet true is still
-                            // returned on failure so the calling operation goes ahead.
-                            if(m_app.SaveDocument(fd.FileName))
+                            // Filename is only updated when the write succeeds, and the outcome is
+                            // returned so the calling operation stops when the write fails.
+                            bool saved = m_app.SaveDocument(fd.FileName);
+                            if(saved)
                                 m_app.Filename = fd.FileName;
                             m_app.RefreshTitle();
-                            return true;
+                            return saved;
                         }
                         else
                             return false;
                     }
                     else
                     {
-                        if(m_app.SaveDocument(local_filename))
+                        bool saved = m_app.SaveDocument(local_filename);
+                        if(saved)
                             m_app.Filename = local_filename;
                         m_app.RefreshTitle();
-                        return true;
+                        return saved;
                     }
                 case DialogResult.No:
                     return true;
