@@ -242,6 +242,7 @@ namespace IxlaNex
 			QuarinoHelper helper = new QuarinoHelper(quarino, action);
             //Variables and properties
 			string[] variables = this.m_selectPointsStep.SelectedPoints;
+			if (variables.Length == 0) return;
 			string expressionString = "PointVariables(";
 			foreach(string str in variables) expressionString += str + ";";
 			// Drops the trailing ';' and closes the call. For points A and B this gives
@@ -279,6 +280,7 @@ namespace IxlaNex
 			QuarinoHelper helper = new QuarinoHelper(quarino, action);
             //Variables and properties
 			string[] variables = this.m_selectPointsStep.SelectedPoints;
+			if (variables.Length == 0) return;
 			string expressionString = "PointVariables(";
 			foreach(string str in variables) expressionString += str + ";";
 			expressionString = expressionString.Substring(0, expressionString.Length-1) + ")";
