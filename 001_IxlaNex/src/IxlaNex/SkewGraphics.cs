@@ -329,9 +329,9 @@ namespace IxlaNex
 		
 		public void RotateTransform(object sender, float angle)
 		{
-			// The angle comes in degrees and is passed on in radians. For example, 90 becomes
-			// about 1.5708.
-			m_realTransform.Rotate((float)(angle * Math.PI/180));
+			// The angle comes in degrees and is passed on in degrees. For example, 90 stays
+			// 90.
+			m_realTransform.Rotate(angle);
 		}
 
 		public void PushTransform(object sender)
