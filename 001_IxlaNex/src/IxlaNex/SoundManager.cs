@@ -71,9 +71,9 @@ namespace IxlaNex
 		// Render the whole sound track as the specified portion into a file
 		public void Render(string file, int startFrame, int frameLength)
 		{
-			// OpenOrCreate does not truncate, so when rendering over a longer existing file its
+			// Create truncates any existing file, so when rendering over a longer existing file no
 			// old tail bytes remain after the new data.
-			FileStream fs = new FileStream(file, FileMode.OpenOrCreate);
+			FileStream fs = new FileStream(file, FileMode.Create);
 			FrameWriter outWriter = new FrameWriter(fs, m_waveFormat);
 			// The header is written before any data, so the writer must be able to produce it
 			// without the data length known in advance.
