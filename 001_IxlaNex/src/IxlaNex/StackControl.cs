@@ -131,7 +131,9 @@ namespace IxlaNex
         /// </summary>
         public void RefreshAllSelectNone()
         {
+			m_userSelect = false;
 			stackListBox.Items.Clear();
+			m_userSelect = true;
 			object[] items = m_variables.ToArray();
             ArrayList reverseList = new ArrayList();
             for (int i = items.Length-1; i >= 0; i--)
