@@ -39,7 +39,7 @@ namespace IxlaNex
         /// <summary>
         /// Returns the points oldest first plus a guide point that extrapolates P2 by the P1 to P2
         /// step. For example, P1=(0,0) and P2=(1,2) give Guide=(2,4). With a count of 1 all points
-        /// equal P0. With a count of 2, P2 reads a slot that has not been written yet. With a count
+        /// equal P0. With a count of 2, P2 equals P1. With a count
         /// of 0 the result is the default points.
         /// </summary>
         public PointF[] GetLazyCatmullPoints()
@@ -49,7 +49,7 @@ namespace IxlaNex
 
             PointF P0 = m_positions[startPoint];
             PointF P1 = m_posCount == 1 ? P0 : m_positions[(startPoint + 1) % len];
-            PointF P2 = m_posCount == 1 ? P0 : m_positions[(startPoint + 2) % len];
+            PointF P2 = m_posCount <= 2 ? P1 : m_positions[(startPoint + 2) % len];
 
             PointF Guide = new PointF(2 * P2.X - P1.X, 2 * P2.Y - P1.Y);
 
@@ -67,7 +67,7 @@ namespace IxlaNex
 
             float P0 = m_pressure[startPoint];
             float P1 = m_posCount == 1 ? P0 : m_pressure[(startPoint + 1) % len];
-            float P2 = m_posCount == 1 ? P0 : m_pressure[(startPoint + 2) % len];
+            float P2 = m_posCount <= 2 ? P1 : m_pressure[(startPoint + 2) % len];
 
             float Guide = 2 * P2 - P1;
 
