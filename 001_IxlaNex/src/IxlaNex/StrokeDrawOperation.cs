@@ -49,7 +49,7 @@ namespace IxlaNex {
             Matrix baseMatrix = g.GetTransform(this);
             // A clone so the per-segment translate and rotate never change the saved base
             // transform.
-            Matrix addMatrix = g.GetTransform(this).Clone();
+            Matrix addMatrix = baseMatrix == null ? new Matrix() : baseMatrix.Clone();
 
             int n = m_stroke.Points.Count;
             PointCollection points = m_stroke.Points;
