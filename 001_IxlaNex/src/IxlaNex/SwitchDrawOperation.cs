@@ -47,7 +47,7 @@ namespace IxlaNex {
         public IDrawOperation TestHit(float x, float y, ref bool exitTest,
             object doc)
         {
-            if (m_children.Count == 0)
+            if ((m_children.Count == 0) || (m_switch == null))
                 return null;
 
             // Uses the same index rule as Draw so the hit child is the one shown.
