@@ -339,9 +339,8 @@ namespace IxlaNex
 
         public void RotateTransform(object sender, float angle)
         {
-            // The angle is in degrees and is converted to radians here before Matrix.Rotate is
-            // called.
-            m_transform.Rotate((float)(angle*Math.PI/180));
+            // The angle is in degrees and is passed to Matrix.Rotate, which also expects degrees.
+            m_transform.Rotate(angle);
 
             Matrix m = m_transform.Clone();
             m.Invert();
