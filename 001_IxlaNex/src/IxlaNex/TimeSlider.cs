@@ -841,10 +841,13 @@ namespace IxlaNex
                     else if ( newStart + m_length >= m_frameCount )
                         newStart = m_frameCount - m_length;
                     m_start = newStart + m_offset;
-                    // Re-entered with the same event. The bar now lies under the cursor, so
+                    // Re-entered with the same event when the bar now lies under the cursor, so
                     // ControlHit returns SCROLL or a stretch handle and the drag continues from
                     // the new position.
-                    TimeSlider_MouseDown( sender, e );
+                    if ( ControlHit( e.Button ) != CONTROL_HIT.JUMP )
+                        TimeSlider_MouseDown( sender, e );
+                    else
+                        m_controlAction = CONTROL_HIT.NONE;
                 }
                 break;
                 case CONTROL_HIT.KEYFRAME:
