@@ -135,6 +135,11 @@ namespace IxlaNex
 		{
 			ChangeToolMode();
 
+			if (m_app == null)
+			{
+				return;
+			}
+
 			// Redraws the view for the new mode and returns keyboard focus to the render box.
 			m_app.RefreshGraphics();
 
