@@ -268,7 +268,7 @@ namespace IxlaNex
 
 		public override Matrix GetTransform(object sender)
 		{
-			return m_transform;
+			return m_transform.Clone();
 		}
 
 		public void SetClip(object sender, Region region)

@@ -265,7 +265,7 @@ namespace IxlaNex
 
 		public Matrix GetTransform(object sender)
 		{
-			return m_realTransform;
+			return m_realTransform.Clone();
 		}
 
 		public void SetClip(object sender, Region region)

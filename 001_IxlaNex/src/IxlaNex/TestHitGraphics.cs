@@ -278,7 +278,7 @@ namespace IxlaNex
 
         public Matrix GetTransform(object sender)
         {
-            return m_transform;
+            return m_transform.Clone();
         }
 
         public Region GetClip(object sender)

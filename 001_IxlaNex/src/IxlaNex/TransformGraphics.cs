@@ -203,7 +203,7 @@ namespace IxlaNex
 
 		public Matrix GetTransform(object sender)
 		{
-			return m_realTransform;
+			return m_realTransform.Clone();
 		}
 
 		MatrixStack m_matrixStack = new MatrixStack();
@@ -276,9 +276,8 @@ namespace IxlaNex
 
 		public void RotateTransform(object sender, float angle)
 		{
-			// The angle arrives in degrees and is converted to radians before it reaches
-			// Matrix.Rotate.
-			m_realTransform.Rotate((float)((angle*Math.PI)/180.0));
+			// The angle arrives in degrees, which is what Matrix.Rotate expects.
+			m_realTransform.Rotate(angle);
 		}
 
 		public void FillClosedCurve(object sender, QuarinoBrush brush, PointF[] points, FillMode fillMode)
