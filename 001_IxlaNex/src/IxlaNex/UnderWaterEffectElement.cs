@@ -122,8 +122,8 @@ namespace IxlaNex
 				}
 				if (m_waves != value && PropertyChanged != null)
 				{
-					// This property raises its notification under the name "Opacity".
-					PropertyChanged(this, new PropertyChangedEventArgs("Opacity"));
+					// This property raises its notification under the name "Waves".
+					PropertyChanged(this, new PropertyChangedEventArgs("Waves"));
 				}
 				m_waves = value;
 			}
