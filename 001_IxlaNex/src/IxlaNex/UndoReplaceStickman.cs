@@ -130,11 +130,11 @@ namespace IxlaNex
 			}
 			catch ( Exception ex )
 			{
-				// On failure the old name is restored, the error is shown, and Undo rebuilds the
-				// figure from the saved bytes.
+				// On failure the old name is restored, the error is shown, and the saved bytes and
+				// the removed managers are put back.
 				m_item.Filename = m_oldFileName;
 				MessageBox.Show( ex.Message, Language.Common.ERROR, MessageBoxButtons.OK, MessageBoxIcon.Error );
-				Undo();
+				RestoreOriginal( false );
 				return;
 			}
 
@@ -175,6 +175,11 @@ namespace IxlaNex
 
 		public void Undo()
 		{
+			RestoreOriginal( true );
+		}
+
+		private void RestoreOriginal( bool restoreValues )
+		{
 			StickmanDocument doc = m_app.StickmanDocument;
 
 			// 復元
@@ -193,7 +198,7 @@ namespace IxlaNex
 			}
 
 			// 制御点-フレームマネージャーのうち、削除されたものを復元する
-			if ( null != m_controlPointFrameManagersRemoved )
+			if ( restoreValues && null != m_controlPointFrameManagersRemoved )
 			{
 				foreach ( DictionaryEntry entry in m_controlPointFrameManagersRemoved )
 				{
@@ -202,7 +207,7 @@ namespace IxlaNex
 			}
 
 			// 値を復元
-			if ( null != m_removedPointValues )
+			if ( restoreValues && null != m_removedPointValues )
 			{
 				foreach ( ControlPointValue v in m_removedPointValues )
 				{
@@ -212,7 +217,7 @@ namespace IxlaNex
 					collection.Add( v.Name, v.Value );
 				}
 			}
-			if ( null != m_addedPointValues )
+			if ( restoreValues && null != m_addedPointValues )
 			{
 				foreach ( ControlPointValue v in m_addedPointValues )
 				{
