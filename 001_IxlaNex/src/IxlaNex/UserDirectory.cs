@@ -16,11 +16,9 @@ namespace IxlaNex
         {
             string path = PATH;
             string key = KEY;
-            // The first open also creates the key if it is missing. The key is then reopened
-            // writable, because CreateSubKey's result is replaced.
-            RegistryKey r = Registry.LocalMachine.OpenSubKey(path, true);
-            if (r == null) r = Registry.LocalMachine.CreateSubKey(path);
-            r = Registry.LocalMachine.OpenSubKey(path, true);
+            // The key is opened read-only. A missing key means there is no override.
+            RegistryKey r = Registry.LocalMachine.OpenSubKey(path, false);
+            if (r == null) return null;
 
             string[] names = r.GetValueNames();
 
