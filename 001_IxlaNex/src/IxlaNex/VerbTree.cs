@@ -154,12 +154,16 @@ namespace IxlaNex
 			// acts on the nodes that stay in the view.
 			existingNodes.Clear();
 
-			foreach( TreeNode n in newNodes ) 
+			TreeNode[] movedNodes = new TreeNode[newNodes.Count];
+			newNodes.CopyTo( movedNodes, 0 );
+
+			foreach( TreeNode n in movedNodes ) 
 			{
+				n.Remove();
 				existingNodes.Add( n );
 			}
 
-			RebuildTree( newNodes );
+			RebuildTree( existingNodes );
 		}
 
 		public void RebuildTree( TreeNodeCollection newNodes )
@@ -382,7 +386,7 @@ namespace IxlaNex
 
 						if( pContainer.DeactivateIfNotSelected( verbTree, text, tag, node, view ) )
 						{
-							verbTree.Deactivate( node, view );
+							verbTree.Deactivate( parent, view );
 							return true;
 						}
 					}
@@ -443,10 +447,9 @@ namespace IxlaNex
 
 					int slashPos = parent.Text.IndexOf("\\");
 
-					// With no backslash the label becomes "parent\child"; with one, everything up
-					// to the last backslash is kept and a further backslash is added before the
-					// child.
-					parent.Text = ( slashPos == -1 ? parentVerbName : parent.Text.Substring(0, parent.Text.LastIndexOf("\\")+1) ) + "\\" + GetVerbName( node.Text );
+					// With no backslash the label becomes "parent\child"; with one, the whole
+					// label is kept and a further backslash is added before the child.
+					parent.Text = ( slashPos == -1 ? parentVerbName : parent.Text ) + "\\" + GetVerbName( node.Text );
 
 					parent.ImageIndex = aContainer.ChildImageIndex;
 					parent.SelectedImageIndex = aContainer.ChildSelectedImageIndex;
