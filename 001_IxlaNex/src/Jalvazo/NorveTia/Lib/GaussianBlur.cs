@@ -69,10 +69,10 @@ namespace Jalvazo.NorveTia.Lib {
 					int[] g = new int[imgSize];
 					int[] b = new int[imgSize];
 					int[] a = new int[imgSize];
-					int[] tmpr = new int[imgSize];
-					int[] tmpg = new int[imgSize];
-					int[] tmpb = new int[imgSize];
-					int[] tmpa = new int[imgSize];
+					int[] tmpr = _blurType == BlurType.VerticalOnly ? r : new int[imgSize];
+					int[] tmpg = _blurType == BlurType.VerticalOnly ? g : new int[imgSize];
+					int[] tmpb = _blurType == BlurType.VerticalOnly ? b : new int[imgSize];
+					int[] tmpa = _blurType == BlurType.VerticalOnly ? a : new int[imgSize];
 
 					// Cache values and position before calculating
 					int gap = inputBitmap.GetOffset();
@@ -87,6 +87,9 @@ namespace Jalvazo.NorveTia.Lib {
 							g[rowpointer] = *cPosAtPointer; cPosAtPointer++;
 							b[rowpointer] = *cPosAtPointer; cPosAtPointer++;
 							a[rowpointer] = *cPosAtPointer; cPosAtPointer++;
+							if (a[rowpointer] == 0) {
+								r[rowpointer] = g[rowpointer] = b[rowpointer] = 0;
+							}
 						}
 					}
 
@@ -148,7 +151,7 @@ namespace Jalvazo.NorveTia.Lib {
 								}
 
 								//Cache the results
-								if (ks != 0) {
+								if (ks != 0 && asum >= _kernelSum) {
 									tmpr[rowpointer] = rsum / ks;
 									tmpg[rowpointer] = gsum / ks;
 									tmpb[rowpointer] = bsum / ks;
@@ -160,6 +163,7 @@ namespace Jalvazo.NorveTia.Lib {
 									*resptr = (byte) tmpr[rowpointer]; resptr++;
 									*resptr = (byte) tmpg[rowpointer]; resptr++;
 									*resptr = (byte) tmpb[rowpointer]; resptr++;
+									*resptr = (byte) tmpa[rowpointer];
 								}
 								rowpointer++;
 							}
