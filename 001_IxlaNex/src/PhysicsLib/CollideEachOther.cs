@@ -45,9 +45,9 @@ namespace PhysicsLib
 
                                 float dist = Vecmath.Sqrt(dx*dx+dy*dy);
 
-                                // Two things at the same position give dist 0 and divide by zero
-                                // below.
-                                if ( dist < thing1.Settings.Radius + thing2.Settings.Radius )
+                                // Two things at the same position give dist 0 and have no
+                                // direction to be pushed along, so they are skipped.
+                                if ( dist > 0 && dist < thing1.Settings.Radius + thing2.Settings.Radius )
                                 {
                                     // Scales the separation to the overlap depth: radii 3 and 2 at
                                     // distance 4 push apart by 1.
