@@ -68,6 +68,8 @@ namespace PhysicsLib
 
                 g.FillEllipse(brushes[i%brushes.Length], x-thisRad/2f, y-thisRad/2f, thisRad, thisRad);
             }
+            foreach (Brush b in brushes) b.Dispose();
+            g.Dispose();
             return m_bmp;
         }
 
