@@ -182,7 +182,7 @@ namespace PhysicsLib
                         }
 
 
-                        SP[i, j] = tryVel + P[i, j];
+                        SP[i, j] = P[i, j] - tryVel;
                     }
                 }
 
