@@ -17,7 +17,7 @@ namespace PivotLib
 			FileStream f = null;
 			try
 			{
-				f = new FileStream(file, FileMode.Open);
+				f = new FileStream(file, FileMode.Open, FileAccess.Read);
                 doc = PivotReader.FromStream(f);
 			}
 			finally
