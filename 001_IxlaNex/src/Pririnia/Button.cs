@@ -173,7 +173,7 @@ namespace Pririnia
       g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.High;
       float p = 0.3f * r.Width;      
       if (m_image != null)
-        g.DrawImage(m_image, Left + r.X + p, Top + r.Y + p, Width - p * 2, Height - p * 2);
+        g.DrawImage(m_image, Left + r.X + p, Top + r.Y + p, r.Width - p * 2, r.Height - p * 2);
 
       // Sets interpolation back so that later drawing on the shared Graphics keeps the default
       // quality.

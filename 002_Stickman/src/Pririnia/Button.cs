@@ -183,7 +183,7 @@ namespace Pririnia
                 // nothing and raises no error.
                 float imageOff = 0.3f * renderRect.Width;
                 if (m_image != null)
-                    g.DrawImage(m_image, Left + renderRect.X + imageOff, Top + renderRect.Y + imageOff, Width - imageOff * 2.0f, Height - imageOff * 2.0f);
+                    g.DrawImage(m_image, Left + renderRect.X + imageOff, Top + renderRect.Y + imageOff, renderRect.Width - imageOff * 2.0f, renderRect.Height - imageOff * 2.0f);
 
                 g.InterpolationMode = InterpolationMode.Default;
             }
