@@ -214,6 +214,7 @@ namespace Pririnia
                         DrawInterface(g);
 
                         g.Flush();
+                        g.Dispose();
                     }
 
                     m_isDrawing = false;

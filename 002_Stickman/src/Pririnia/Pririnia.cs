@@ -310,6 +310,7 @@ public class Pririnia {
 			    = SmoothingMode.HighQuality;
 			DrawInterface(gBackBuffer);
 			gBackBuffer.Flush();
+			gBackBuffer.Dispose();
 		    }
 
 		    m_isDrawing = false;
