@@ -93,7 +93,7 @@ namespace Pririnia {
 				format.Alignment = System.Drawing.StringAlignment.Near;
 				format.LineAlignment = System.Drawing.StringAlignment.Near;
 				System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath(System.Drawing.Drawing2D.FillMode.Winding);
-        path.AddString(m_text, m_font.FontFamily, (int) m_font.Style, m_font.Size, new System.Drawing.RectangleF(r.X, r.Y, r.Width, r.Height+scrollValue-2), format);
+        path.AddString(m_text, m_font.FontFamily, (int) m_font.Style, m_font.SizeInPoints*g.DpiY/72.0f, new System.Drawing.RectangleF(r.X, r.Y, r.Width, r.Height+scrollValue-2), format);
         g.FillPath(pririnia.TextBrush, path);
 
 				g.TranslateTransform(0, scrollValue);

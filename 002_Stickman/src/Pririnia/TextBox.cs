@@ -130,7 +130,7 @@ namespace Pririnia
                 GraphicsPath path = new GraphicsPath(FillMode.Winding);
                 // The layout rect grows by the scroll amount so that lines moved up by the
                 // translation are still laid out.
-                path.AddString(m_text, m_font.FontFamily, (int)m_font.Style, m_font.Size, new RectangleF(rect.X, rect.Y, rect.Width, rect.Height + scroll-2), format);
+                path.AddString(m_text, m_font.FontFamily, (int)m_font.Style, m_font.SizeInPoints * g.DpiY / 72.0f, new RectangleF(rect.X, rect.Y, rect.Width, rect.Height + scroll-2), format);
                 g.FillPath(pririnia.TextBrush, path);
 
                 // The reverse translation must pair with the earlier one, or later drawing is
