@@ -62,7 +62,6 @@ namespace PsdLib {
       if (originalLength > 0) {
 
         length    -= originalLength;
-        startPos  += (byte) originalLength;
 
         byte value = data[startPos];
 
@@ -75,15 +74,11 @@ namespace PsdLib {
         }
 
         if (allBytesMatch) {
-	        if (value == 0) {
-	          writer.WriteByte(128);	
-          } else {
-            // Subtraction binds before ^, so this is (n - 2) ^ 0xFF. For example, 2 bytes give 255
-            // and 128 bytes give 129, matching the decoder.
-            int countByte = originalLength - 2 ^ 0xFF;
-            writer.WriteByte((byte)countByte);
-            writer.WriteByte(value);
-          }
+          // Subtraction binds before ^, so this is (n - 2) ^ 0xFF. For example, 2 bytes give 255
+          // and 128 bytes give 129, matching the decoder.
+          int countByte = originalLength - 2 ^ 0xFF;
+          writer.WriteByte((byte)countByte);
+          writer.WriteByte(value);
         } else {
 	        writer.WriteByte((byte)(originalLength - 1));
 	        writer.Write(data, (int)startPos, originalLength);
