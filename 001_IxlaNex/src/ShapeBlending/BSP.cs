@@ -261,10 +261,9 @@ namespace ShapeBlending
 			if( tree != null)
 			{	
 				Vector3f point_pos = tree.Splitter.V[0];//on prend le premier point, peut importe
-                // Order depends only on the sign of p.Z, not on the splitter plane; positive Z
-                // visits front subtree first, otherwise back first, with the node itself in
-                // between.
-                if (p.Z > 0)
+                // Order depends on the side of the splitter plane the viewpoint lies on; the far
+                // subtree is visited first, then the node itself, then the near subtree.
+                if (Plane.FromPoints(point_pos, tree.Splitter.V[1], tree.Splitter.V[2]).DistToPlane(p) < 0)
                 {
                     BSPTraverse(p, tree.LChild, handler);
                     handler(tree);
