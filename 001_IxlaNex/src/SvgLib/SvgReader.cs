@@ -63,22 +63,28 @@ namespace SvgLib
 					else if (k.StartsWith("fill:"))
 					{
 						string colorName = k.Substring("fill:".Length);
-						// An unknown name gives a colour with all channels zero, so the fill is
-						// black.
-						Color c = Color.FromName(colorName);
-						s.FillR = c.R;
-						s.FillG = c.G;
-						s.FillB = c.B;
-						s.FillRGB = true;
+						if (colorName != "none")
+						{
+							// An unknown name gives a colour with all channels zero, so the fill is
+							// black.
+							Color c = colorName.StartsWith("#") ? ColorTranslator.FromHtml(colorName) : Color.FromName(colorName);
+							s.FillR = c.R;
+							s.FillG = c.G;
+							s.FillB = c.B;
+							s.FillRGB = true;
+						}
 					}
 					else if (k.StartsWith("stroke:"))
 					{
 						string colorName = k.Substring("stroke:".Length);
-						Color c = Color.FromName(colorName);
-						s.StrokeR = c.R;
-						s.StrokeG = c.G;
-						s.StrokeB = c.B;
-						s.StrokeRGB = true;
+						if (colorName != "none")
+						{
+							Color c = colorName.StartsWith("#") ? ColorTranslator.FromHtml(colorName) : Color.FromName(colorName);
+							s.StrokeR = c.R;
+							s.StrokeG = c.G;
+							s.StrokeB = c.B;
+							s.StrokeRGB = true;
+						}
 					}
 					else if (k.StartsWith("stroke-width:"))
 					{
