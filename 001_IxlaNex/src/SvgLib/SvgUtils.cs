@@ -157,8 +157,8 @@ namespace SvgLib
 
             float rx0 = float.Parse ( rx, c );
             float ry0 = float.Parse(ry, c);
-            // The rotation is multiplied by 2π, so the value is read as turns: 0.25 gives π/2.
-            float rot0 = (float) (float.Parse ( rot, c ) * 2 * Math.PI);
+            // The rotation is given in degrees and converted to radians: 90 gives π/2.
+            float rot0 = (float) (float.Parse ( rot, c ) * Math.PI / 180);
             float sweep0 = (float)float.Parse(sweep, c);
             float large0 = (float)float.Parse(large, c);
             float x00 = float.Parse(x0, c) + relative * currentX;
@@ -226,12 +226,12 @@ namespace SvgLib
                 t0 += 2 * ( float ) Math.PI;
 
             // GraphicsPath.AddArc takes a start angle and a sweep in degrees.
-            path.AddArc(cx - rx0, cy - ry0, 2 * rx0, 2 * ry0, cos0 * 180 / ( float ) Math.PI, (cos0 + t0)*180/(float)Math.PI);
+            path.AddArc(cx - rx0, cy - ry0, 2 * rx0, 2 * ry0, cos0 * 180 / ( float ) Math.PI, t0*180/(float)Math.PI);
 
             currentX = x00;
             currentY = y00;
 
-            i += 7;
+            i += 6;
         }
 
         private static float VecLength(float [] v)
