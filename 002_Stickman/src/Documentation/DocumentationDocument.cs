@@ -79,6 +79,7 @@ namespace Documentation
 
         OdbLib.ODB m_odb;
         private TutorialNode m_root = new TutorialNode();
+        private bool m_newerVersion = false;
 
         public static string FILTER = "Stickman Documentation (*.stdoc)|*.stdoc";
 
@@ -119,7 +120,8 @@ namespace Documentation
         {
             // A non-empty file is expected to hold the structure record at oid 1. An empty file
             // reserves oid 1 first, so GetNewOID never gives that id to a tutorial. A file whose
-            // stored version is newer than VERSION loads with an empty tree.
+            // stored version is newer than VERSION loads with an empty tree and is not written back.
+            m_newerVersion = false;
             if (!m_odb.IsEmpty)
             {
                 m_root.Clear();
@@ -131,6 +133,7 @@ namespace Documentation
                 BinaryReader r = new BinaryReader(stream);
 
                 int version = r.ReadInt32();
+                m_newerVersion = version > VERSION;
 
                 if (version <= VERSION)
                 {
@@ -165,10 +168,13 @@ namespace Documentation
 
         /// <summary>
         /// Rewrites the whole tree into oid 1 on every call, in the same layout ReadStructure
-        /// parses. Zero top-level nodes are written as a count of 0.
+        /// parses, unless the file holds a structure of a newer version. Zero top-level nodes are
+        /// written as a count of 0.
         /// </summary>
         public void WriteStructure()
         {
+            if (m_newerVersion)
+                return;
             const int docStructureOid = 1;
             MemoryStream stream = new MemoryStream();
             BinaryWriter w = new BinaryWriter(stream);
