@@ -98,6 +98,8 @@ namespace Documentation
 			image.Dispose();
 			m_images.RemoveAt(index);
 			m_cursorPositions.RemoveAt(index);
+			if (index < m_insertIndex)
+				m_insertIndex--;
 		}
 
 		public PointF GetCursorPosition(int index)
