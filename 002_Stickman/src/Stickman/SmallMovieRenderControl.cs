@@ -639,23 +639,31 @@ namespace Stickman
             startFrame = this.m_startFrame;
             endFrame = this.m_endFrame;
 
-            int width, height;
-
-            ResolutionListItem rItem = ((ResolutionListItem)resolutionComboBox.SelectedItem);
-
-            width = rItem.Width;
-            height = rItem.Height;
-
-            int framesPerSecond = (int)framesPerSecondNumeric.Value;
+            int width = 0, height = 0;
+            int framesPerSecond = 0;
 
             string camera = this.m_selectedCamera;
             
-            startButton.Enabled = false;
-            cancelRenderButton.Enabled = true;
+            // The controls are read and the buttons set on the UI thread.
+            Invoke(new MethodInvoker(delegate
+            {
+                ResolutionListItem rItem = ((ResolutionListItem)resolutionComboBox.SelectedItem);
+
+                width = rItem.Width;
+                height = rItem.Height;
+
+                framesPerSecond = (int)framesPerSecondNumeric.Value;
+
+                startButton.Enabled = false;
+                cancelRenderButton.Enabled = true;
+            }));
             IxlaNex.RenderAction.Render(this, FindForm(), startFrame, endFrame, formatId, width, height, framesPerSecond, m_outputFolder, camera);
 
-            startButton.Enabled = true;
-            cancelRenderButton.Enabled = false;
+            Invoke(new MethodInvoker(delegate
+            {
+                startButton.Enabled = true;
+                cancelRenderButton.Enabled = false;
+            }));
         }
 		
         private void startButton_Click(object sender, EventArgs e)

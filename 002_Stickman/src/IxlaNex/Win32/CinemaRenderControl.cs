@@ -546,24 +546,32 @@ namespace IxlaNex.Win32
 			RENDER_TYPE		renderType = RENDER_TYPE.AVI;
 			int				renderStart = m_startFrame;
 			int				renderEnd = m_endFrame;
-			int				renderWidth;
-			int				renderHeight;
-			// All settings are read from the controls before Render is called, so the values used
-			// are the ones shown when Start was clicked.
-			ResolutionListItem	res = (ResolutionListItem) resolutionComboBox.SelectedItem;
-			renderWidth = res.Width;
-			renderHeight = res.Height;
-			int				renderFPS = (int) framesPerSecondNumeric.Value;
+			int				renderWidth = 0;
+			int				renderHeight = 0;
+			int				renderFPS = 0;
 			string			renderCamera = this.SelectedCamera;
-			// Start stays disabled and Cancel enabled until Render returns; both are restored
-			// afterwards.
-			startButton.Enabled = false;
-			cancelRenderButton.Enabled = true;
-			bool		compress = compressCheckBox.Checked;
+			bool		compress = false;
+			// All settings are read from the controls, on the UI thread, before Render is called,
+			// so the values used are the ones shown when Start was clicked.
+			Invoke(new MethodInvoker(delegate
+			{
+				ResolutionListItem	res = (ResolutionListItem) resolutionComboBox.SelectedItem;
+				renderWidth = res.Width;
+				renderHeight = res.Height;
+				renderFPS = (int) framesPerSecondNumeric.Value;
+				// Start stays disabled and Cancel enabled until Render returns; both are restored
+				// afterwards.
+				startButton.Enabled = false;
+				cancelRenderButton.Enabled = true;
+				compress = compressCheckBox.Checked;
+			}));
 			RenderAction.Render(this, this.FindForm(), renderStart, renderEnd, renderType, renderWidth, renderHeight, renderFPS, 
 				m_outputFolder, renderCamera, compress);
-			startButton.Enabled = true;
-			cancelRenderButton.Enabled = false;
+			Invoke(new MethodInvoker(delegate
+			{
+				startButton.Enabled = true;
+				cancelRenderButton.Enabled = false;
+			}));
 		}
 
 		private void startButton_Click(object sender, System.EventArgs e)

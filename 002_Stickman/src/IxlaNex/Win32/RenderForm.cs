@@ -538,11 +538,33 @@ namespace IxlaNex.Win32
     }
     #endregion
     #region RenderThread
+    private RENDER_TYPE m_renderType;
+    private int m_renderStartFrame;
+    private int m_renderEndFrame;
+    private int m_renderWidth;
+    private int m_renderHeight;
+    private int m_renderFramesPerSecond;
+    private string m_renderOutputFolder;
+    private string m_renderCamera;
+    private bool m_renderCompress;
     /// <summary>
     /// Reads every setting from the controls, disables Start and enables Cancel, runs the render,
     /// and then restores both buttons.
     /// </summary>
     private void RenderThread()
+    {
+      // Control reads and button changes run on the UI thread; only the render runs here.
+      Invoke(new MethodInvoker(ReadRenderSettings));
+      RenderAction.Render(this, this, m_renderStartFrame, m_renderEndFrame, m_renderType, m_renderWidth, m_renderHeight, m_renderFramesPerSecond, m_renderOutputFolder, m_renderCamera, m_renderCompress);
+      // These lines run only after Render returns, whether it completed or was cancelled.
+      Invoke(new MethodInvoker(RestoreRenderButtons));
+    }
+    private void RestoreRenderButtons()
+    {
+      startButton.Enabled = true;
+      cancelRenderButton.Enabled = false;
+    }
+    private void ReadRenderSettings()
     {
       string format = (string)formatComboBox.SelectedItem;
       RENDER_TYPE renderType = RENDER_TYPE.AVI;
@@ -589,10 +611,15 @@ namespace IxlaNex.Win32
       startButton.Enabled = false;
       cancelRenderButton.Enabled = true;
       bool compress = (bool)compressCheckBox.Checked;
-      RenderAction.Render(this, this, startFrame, endFrame, renderType, resolutionWidth, resolutionHeight, framesPerSecond, outputFolder, camera, compress);
-      // These lines run only after Render returns, whether it completed or was cancelled.
-      startButton.Enabled = true;
-      cancelRenderButton.Enabled = false;
+      m_renderType = renderType;
+      m_renderStartFrame = startFrame;
+      m_renderEndFrame = endFrame;
+      m_renderWidth = resolutionWidth;
+      m_renderHeight = resolutionHeight;
+      m_renderFramesPerSecond = framesPerSecond;
+      m_renderOutputFolder = outputFolder;
+      m_renderCamera = camera;
+      m_renderCompress = compress;
     }
     #endregion
     #region startButton_Click

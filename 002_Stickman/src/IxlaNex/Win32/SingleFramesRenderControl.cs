@@ -487,19 +487,29 @@ namespace IxlaNex.Win32
             RENDER_TYPE renderingFormat = RENDER_TYPE.SINGLE_FRAMES;
             int startFrame = m_startFrame;
             int endFrame = m_endFrame;
-            // int.Parse cannot fail here because startButton_Click starts this thread only after
-            // ValidateFormat has accepted both fields as 1..3000.
-            int resW = int.Parse(this.customX.Text.ToString());
-            int resH = int.Parse(this.customY.Text.ToString());
-            int renderingFps = (int)this.framesPerSecondNumeric.Value;
+            int resW = 0;
+            int resH = 0;
+            int renderingFps = 0;
             string camera = m_selectedCamera;
-            startButton.Enabled = false;
-            cancelRenderButton.Enabled = true;
+            // The controls are read and the buttons set on the UI thread.
+            Invoke(new MethodInvoker(delegate
+            {
+                // int.Parse cannot fail here because startButton_Click starts this thread only after
+                // ValidateFormat has accepted both fields as 1..3000.
+                resW = int.Parse(this.customX.Text.ToString());
+                resH = int.Parse(this.customY.Text.ToString());
+                renderingFps = (int)this.framesPerSecondNumeric.Value;
+                startButton.Enabled = false;
+                cancelRenderButton.Enabled = true;
+            }));
             // The format is always PNG. The pictures go into the output folder; their names are
             // decided by RenderAction.
             RenderAction.Render(this, FindForm(), startFrame, endFrame, renderingFormat, resW, resH, renderingFps, m_outputFolder, camera, true);
-            startButton.Enabled = true;
-            cancelRenderButton.Enabled = false;
+            Invoke(new MethodInvoker(delegate
+            {
+                startButton.Enabled = true;
+                cancelRenderButton.Enabled = false;
+            }));
         }
 
         /// <summary>

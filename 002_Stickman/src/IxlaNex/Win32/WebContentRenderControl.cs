@@ -432,24 +432,35 @@ namespace IxlaNex.Win32
 		int startFrame = m_startFrame;
 		int endFrame = m_endFrame;
 
-		// Parsed again after ValidateFormat, so text typed between the click and this point is not
-		// rechecked.
-		int width = int.Parse(customX.Text.ToString());
-		int height = int.Parse(customY.Text.ToString());
-		
-		int framesPerSecond = (int)framesPerSecondNumeric.Value;
+		int width = 0;
+		int height = 0;
+		int framesPerSecond = 0;
 
 		string camera = this.SelectedCamera;
 
-		this.startButton.Enabled = false;
-		this.cancelRenderButton.Enabled = true;
+		// The controls are read and the buttons set on the UI thread.
+		Invoke(new MethodInvoker(delegate
+		{
+			// Parsed again after ValidateFormat, so text typed between the click and this point is not
+			// rechecked.
+			width = int.Parse(customX.Text.ToString());
+			height = int.Parse(customY.Text.ToString());
+			
+			framesPerSecond = (int)framesPerSecondNumeric.Value;
+
+			this.startButton.Enabled = false;
+			this.cancelRenderButton.Enabled = true;
+		}));
 		
 		// Blocks this thread until the render ends or ContinueRender is cleared; the buttons are
 		// restored afterwards either way.
 		IxlaNex.RenderAction.Render(this, this.FindForm(), startFrame, endFrame, format, width, height, framesPerSecond, m_outputFolder, camera, true);
 
-		this.startButton.Enabled = true;
-		this.cancelRenderButton.Enabled = false;
+		Invoke(new MethodInvoker(delegate
+		{
+			this.startButton.Enabled = true;
+			this.cancelRenderButton.Enabled = false;
+		}));
 	}
 	
 	private void startButton_Click(object sender,EventArgs e)
