@@ -262,7 +262,9 @@ namespace Stickman
 				nowKeyFrame.Tag = me;
 			}
 
-			m_undoManager.AddUndo(undoAction);
+			UndoCustomAction undoCustomAction = new UndoCustomAction(this);
+			undoCustomAction.Action = undoAction;
+			m_undoManager.AddUndo(undoCustomAction);
 
 			this.RefreshSelectedFigure();
 		}

@@ -354,7 +354,9 @@ namespace IxlaNex.Win32 {
         undo.MoveNowKeyFrame = new ChangeCameraSubUndo (this, oldElement, nowElement);
         nowKeyFrame.Tag = nowElement;
       }
-      m_undoManager.AddUndo (undo);
+      UndoCustomAction u = new UndoCustomAction (this);
+      u.Action = undo;
+      m_undoManager.AddUndo (u);
       StickmanDocument.SetFrame (SelectedFrame);
       RefreshSelectedKeyFrames ();
       RefreshSelectedFrame ();
