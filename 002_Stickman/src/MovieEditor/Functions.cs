@@ -49,12 +49,16 @@ namespace MovieEditor
 
 				// The frame rate is the number between the last comma before "tb(r)" and that
 				// marker, e.g. ", 25 tb(r)" gives 25.
-				begin= error.Substring(0, fpsIndex).LastIndexOf(",")+1;
-				string strFPS= error.Substring(begin, fpsIndex-begin);
-				strFPS= strFPS.Trim();
-				// Parsed with the invariant culture so a "29.97" rate reads the same under any
-				// locale.
-				float fps= float.Parse(strFPS, CultureInfo.InvariantCulture);
+				float fps= 0;
+				if(fpsIndex != -1)
+				{
+					begin= error.Substring(0, fpsIndex).LastIndexOf(",")+1;
+					string strFPS= error.Substring(begin, fpsIndex-begin);
+					strFPS= strFPS.Trim();
+					// Parsed with the invariant culture so a "29.97" rate reads the same under any
+					// locale.
+					fps= float.Parse(strFPS, CultureInfo.InvariantCulture);
+				}
 				mi= new MovieInfo(duration, fps);
 			}
 			return mi;	
