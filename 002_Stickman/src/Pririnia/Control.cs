@@ -75,7 +75,7 @@ namespace Pririnia
 		public Control FindChild(string name)
 		{
 			foreach (Control child in m_children)
-				if (child.m_name.Equals(name)) return child;
+				if (string.Equals(child.m_name, name)) return child;
 
 			foreach (Control child in m_children)
 			{
