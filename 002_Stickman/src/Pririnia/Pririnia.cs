@@ -240,7 +240,8 @@ public class Pririnia {
 	int formHeight = m_form.Height;
 	// A zero size drops the buffer; it is rebuilt below at the original size once drawing resumes.
 	if (formWidth == 0 || formHeight == 0) {
-	    m_backBuffer.Dispose();
+	    if (m_backBuffer != null)
+		m_backBuffer.Dispose();
 	    m_backBuffer = null;
 	    
 	    GC.Collect();
