@@ -10,9 +10,8 @@ namespace Pririnia {
 			// An empty or inverted range draws only the track, with no thumb.
 			if(maxValue-minValue > 0) {
 				int   range  = maxValue-minValue;
-				// val is divided by the range without subtracting minValue, so this position is
-				// only correct when minValue is 0.
-				float valRel = ((float)val)/((float)range);
+				// The thumb position is val's fraction of the range, measured from minValue.
+				float valRel = ((float)val-minValue)/((float)range);
 				float height = rect.Width*3;
 				if(scrolling) {
 					g.FillRectangle(pririnia.ButtonSelectedBrush, rect.X, rect.Y + (rect.Height-height)*valRel, rect.Width, height);
@@ -26,7 +25,7 @@ namespace Pririnia {
 		public static bool HitScrollTest(System.Drawing.RectangleF rect, float val, int minValue, int maxValue, float x, float y) {
 			if(maxValue-minValue > 0) {
 				int   range  = maxValue-minValue;
-				float valRel = ((float)val)/((float)range);
+				float valRel = ((float)val-minValue)/((float)range);
 				float height = rect.Width*3;
 				System.Drawing.RectangleF scrollRect = new System.Drawing.RectangleF(rect.X, rect.Y + (rect.Height-height)*valRel, rect.Width, height);
 				if(x >= scrollRect.X && y >= scrollRect.Y && x <= scrollRect.X+scrollRect.Width && y <= scrollRect.Y+scrollRect.Height) {

@@ -23,9 +23,8 @@ namespace Pririnia
             {
                 // draw scrollbar
                 int len = maxValue - minValue;
-                // Thumb position as a fraction of the value range. It is derived from val / len,
-                // so a nonzero minValue is not subtracted.
-                float indScrollbar = val / (float)len;
+                // Thumb position as a fraction of the value range, measured from minValue.
+                float indScrollbar = (val - minValue) / (float)len;
                 float scrollbarMag = rect.Width * 3;
                 if (scrolling)
                     g.FillRectangle(pririnia.ButtonSelectedBrush, rect.X, rect.Y + (rect.Height - scrollbarMag) * indScrollbar, rect
@@ -42,7 +41,7 @@ namespace Pririnia
             if (maxValue - minValue > 0)
             {
                 int len = maxValue - minValue;
-                float indScrollbar = val / (float)len;
+                float indScrollbar = (val - minValue) / (float)len;
                 float scrollbarMag = rect.Width * 3;
                 RectangleF rectScrollbarPos = new RectangleF(rect.X, rect.Y + (rect.Height - scrollbarMag) * indScrollbar, rect
                     .Width, scrollbarMag);
