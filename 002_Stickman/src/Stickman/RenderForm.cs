@@ -62,6 +62,14 @@ public class RenderForm : System.Windows.Forms.Form, IRenderActionForm{
 	private bool m_continueRender = false;
 	internal System.Windows.Forms.Label processLabel;
 	private string m_selectedCamera;
+	private RENDER_TYPE m_renderFormat;
+	private int m_renderStartFrame;
+	private int m_renderEndFrame;
+	private int m_renderWidth;
+	private int m_renderHeight;
+	private int m_renderFramesPerSecond;
+	private string m_renderOutputFolder;
+	private string m_renderCamera;
 
 	public string SelectedCamera {
 		get{return m_selectedCamera;}
@@ -852,11 +860,11 @@ public class RenderForm : System.Windows.Forms.Form, IRenderActionForm{
 	}
 
 	/// <summary>
-	/// Runs on a CultureThread, yet it reads the combo boxes and text boxes and toggles the buttons
-	/// directly; startButton_Click validates first, so every int.Parse here sees text that already
-	/// parsed.
+	/// Runs on the UI thread before the CultureThread starts: it reads the combo boxes and text boxes
+	/// into fields and toggles the buttons; startButton_Click validates first, so every int.Parse
+	/// here sees text that already parsed.
 	/// </summary>
-	private void RenderThread(){
+	private void PrepareRender(){
 		string formatString = (string)formatComboBox.SelectedItem;
 		RENDER_TYPE format = RENDER_TYPE.RENDER_AVI;
 		switch(formatString){
@@ -886,23 +894,39 @@ public class RenderForm : System.Windows.Forms.Form, IRenderActionForm{
 		// Item 0 is the design-camera entry added first by RefreshCameras; a null camera makes
 		// RenderingCamera fall back to the design camera's matrix.
 		if(camera==(string)cameraComboBox.Items[0]) camera = null;
+		m_renderFormat          = format;
+		m_renderStartFrame      = startFrame;
+		m_renderEndFrame        = endFrame;
+		m_renderWidth           = width;
+		m_renderHeight          = height;
+		m_renderFramesPerSecond = framesPerSecond;
+		m_renderOutputFolder    = outputFolder;
+		m_renderCamera          = camera;
 		
 		startButton.Enabled       = false;
 		cancelRenderButton.Enabled = true;
+	}
+
+	private void RenderThread(){
 		// Blocks until RenderAction.Render returns, so Start stays disabled and Cancel stays
 		// enabled for the whole render; the button states are restored only if Render returns
 		// normally.
-		RenderAction.Render(this,this,startFrame,endFrame,format,width,height,framesPerSecond,outputFolder,camera);
+		RenderAction.Render(this,this,m_renderStartFrame,m_renderEndFrame,m_renderFormat,m_renderWidth,m_renderHeight,m_renderFramesPerSecond,m_renderOutputFolder,m_renderCamera);
+		this.Invoke(new MethodInvoker(RestoreRenderButtons));
+	}
+
+	private void RestoreRenderButtons(){
 		startButton.Enabled       = true;
 		cancelRenderButton.Enabled = false;
 	}
 	
 	private void startButton_Click(object sender, System.EventArgs e){
 
-		// Both validators must run before the thread starts because RenderThread parses the same
+		// Both validators must run before the thread starts because PrepareRender parses the same
 		// fields without any error handling.
 		if(!this.ValidateFormat() || !this.ValidateCamera()) return;
 		
+		PrepareRender();
 		CultureThread cultureThread = new CultureThread(new ThreadStart(RenderThread));
 		cultureThread.Start();
 		m_renderThread = cultureThread;
