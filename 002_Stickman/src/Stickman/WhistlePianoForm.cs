@@ -211,9 +211,12 @@ namespace Stickman
 				}
 				catch(Exception ex)
 				{
-					// Only m_recorder is reset here; a file and writer opened before the failure
-					// stay assigned.
+					// A file opened before the failure is closed, and the file, writer and recorder
+					// are reset.
 					MessageBox.Show(this, ex.Message, Language.Common.ERROR, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+					if (m_file != null) m_file.Close();
+					m_file = null;
+					m_writer = null;
 					m_recorder = null;
 				}
 			}
