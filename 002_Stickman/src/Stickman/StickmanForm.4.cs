@@ -389,10 +389,12 @@ namespace Stickman
 				menuItem.RadioCheck = true;
 				menuItem.Click += new EventHandler(PackageMenuItem_Click);
 				packageMenuItem.MenuItems.Add(menuItem);
-				// Selecting the "Offline Library" package clicks it at once, so that package is
-				// checked after every menu rebuild.
-				if (name == "Offline Library")
+				// When no package is selected yet, the "Offline Library" package is clicked at once;
+				// otherwise the selected package stays checked after a menu rebuild.
+				if (name == "Offline Library" && m_selectedPackage == null)
 					menuItem.PerformClick();
+				else if (name == m_selectedPackage && !m_useOnlineLibrary)
+					menuItem.Checked = true;
 			}
 		}
 		public void RefreshSelectedFigure() { m_refreshGraph.Refresh(SELECTED_FIGURE); }
@@ -414,21 +416,19 @@ namespace Stickman
 
 		public void SelectFrame(int frame)
 		{
-			// Only frames that carry a key frame move a visible timeline's selection; any other
-			// frame, or any frame when no timeline is visible, moves the slider.
-			bool hasKeyFrame = slider.KeyFrames != null && slider.KeyFrames[frame] != null;
-
-			if (hasKeyFrame && controlPointsFrameControl.Visible)
+			// A visible timeline takes the selected frame; the slider moves only when no
+			// timeline is visible.
+			if (controlPointsFrameControl.Visible)
 			{
 				controlPointsFrameControl.SelectedFrame = frame;
 				controlPointsFrameControl.Refresh();
 			}
-			else if (hasKeyFrame && switchFrameControl.Visible)
+			else if (switchFrameControl.Visible)
 			{
 				switchFrameControl.SelectedFrame = frame;
 				switchFrameControl.Refresh();
 			}
-			else if (hasKeyFrame && cameraFrameControl.Visible)
+			else if (cameraFrameControl.Visible)
 			{
 				cameraFrameControl.SelectedFrame = frame;
 				cameraFrameControl.Refresh();
