@@ -130,7 +130,7 @@ namespace Stickman
             gfx = renderer.GetGDIGraphics();
             tmpCameraTransform = renderer.GetCameraTransform();
             
-            if (!m_isRendering && this.drawReferencePointsMenuItem.Checked)
+            if (!m_isRendering && this.drawReferencePointsMenuItem.Checked && cameraControl.SelectedCamera != null)
                 Utils.DrawCameraReferencePoints(gfx.Graphics, tmpCameraTransform, ((CameraFrameManager)stickmanDoc.CameraFrameManagers[cameraControl.SelectedCamera]).Color, renderBox);
 
             STICKMAN_TOOL_TYPE toolType = this.ToolType;
