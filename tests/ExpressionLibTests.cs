@@ -147,6 +147,14 @@ namespace IxlaNex.Tests
 		}
 
 		[Fact]
+		public void PointCollectionWalksIndexRangesBackwards()
+		{
+			PointCollection pts = new PointCollection(new PointF[] { new PointF(0, 0), new PointF(1, 0), new PointF(2, 0), new PointF(3, 0) });
+			PointCollection walked = (PointCollection)new PointCollectionFunction().Run(new object[] { pts, 2, 0, -1 });
+			Assert.Equal(new PointF[] { new PointF(2, 0), new PointF(1, 0), new PointF(0, 0) }, walked.GetPoints());
+		}
+
+		[Fact]
 		public void RenamedVariablesAreFoundUnderTheNewName()
 		{
 			Calculator calc = NewCalculator();
