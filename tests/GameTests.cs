@@ -125,5 +125,18 @@ namespace IxlaNex.Tests
 			collide.MoveInternal();
 			Assert.Equal(before, other.PosX);
 		}
+
+		[Fact]
+		public void ThingsAtOneSpotAreNotPushedToNaN()
+		{
+			// Two things spawned at one spot have no direction to be pushed apart along.
+			ThingBase a = Thing(1, 1, 1);
+			ThingBase b = Thing(1, 1, 2);
+			CollideEachOther collide = new CollideEachOther();
+			collide.Things = new object[] { a, b };
+			collide.MoveInternal();
+			Assert.Equal(1f, a.PosX);
+			Assert.Equal(1f, b.PosY);
+		}
 	}
 }
