@@ -126,6 +126,23 @@ namespace IxlaNex.Tests
 		}
 
 		[Fact]
+		public void EmitterDrawsItsChildrenAtEachParticle()
+		{
+			QuarinoDocument doc = new QuarinoDocument(new QuarinoTimeServer(), null, null);
+			EmitterElement emitter = Add(doc, "emitter", new EmitterElement());
+			emitter.Position = new PointF(50, 50);
+			RectangleElement rect = Add(doc, "rect", new RectangleElement());
+			rect.Rectangle = new RectangleF(-10, -10, 20, 20);
+			rect.Brush = new QuarinoSolidBrush(Color.Red);
+			EmitterDrawOperation op = (EmitterDrawOperation)DrawOrderManager.GetStandardDrawOperation(emitter);
+			op.AddChild(DrawOrderManager.GetStandardDrawOperation(rect));
+			doc.DrawOrderManager.AddChild(op);
+			emitter.CreateParticle();
+
+			Assert.True(Near(Draw(doc).GetPixel(50, 50), Color.Red));
+		}
+
+		[Fact]
 		public void DrawOrderFindsOperationsByPathParentAndTag()
 		{
 			DrawOrderManager root = new DrawOrderManager();
