@@ -124,6 +124,44 @@ namespace IxlaNex.Tests
 			Assert.Throws<IOException>(() => new StickmanDocument().Read(new MemoryStream(new byte[] { 3, 65, 66, 67 }), null));
 		}
 
+		private static DrawOrderGraph.DrawItem Figure(string name, params string[] containers)
+		{
+			DrawOrderGraph.DrawItem first = null, prev = null;
+			foreach (string container in containers)
+			{
+				DrawOrderGraph.DrawItem item = new DrawOrderGraph.DrawItem(name + "\\" + container, null);
+				if (prev == null)
+					first = item;
+				else
+				{
+					prev.Next = item;
+					item.Previous = prev;
+				}
+				prev = item;
+			}
+			return new DrawOrderGraph.DrawItem(name, first);
+		}
+
+		[Fact]
+		public void FigureMovesIntoAContainerOfItsOwnNestedFigure()
+		{
+			// a lies inside c's container, b inside a's; then a moves into b's second container,
+			// so b takes a's place inside c.
+			DrawOrderGraph.DrawOrderState state = new DrawOrderGraph.DrawOrderState();
+			state.AddDrawItem(Figure("c", "e"));
+			state.AddDrawItem(Figure("a", "f"));
+			state.AddDrawItem(Figure("b", "g", "h"));
+			state.PerformMoveOperation(new DrawOrderGraph.MoveOperation(0, DrawOrderGraph.MoveOperation.MOVE_TYPE.AFTER, "a", "c\\e"));
+			state.PerformMoveOperation(new DrawOrderGraph.MoveOperation(0, DrawOrderGraph.MoveOperation.MOVE_TYPE.AFTER, "b", "a\\f"));
+			state.PerformMoveOperation(new DrawOrderGraph.MoveOperation(0, DrawOrderGraph.MoveOperation.MOVE_TYPE.AFTER, "a", "b\\h"));
+
+			DrawOrderGraph.DrawItem b = (DrawOrderGraph.DrawItem)state.Items["b"];
+			Assert.Same(b, ((DrawOrderGraph.DrawItem)state.Items["c\\e"]).Child);
+			Assert.Equal(2, b.GetChildren().Length);
+			Assert.Same(state.Items["a"], ((DrawOrderGraph.DrawItem)state.Items["b\\h"]).Child);
+			Assert.Null(((DrawOrderGraph.DrawItem)state.Items["a\\f"]).Child);
+		}
+
 		[Fact]
 		public void AddedKeyIsUndoneAndRedone()
 		{
