@@ -214,5 +214,27 @@ namespace IxlaNex.Tests
 			rigid.Compute();
 			Assert.Equal(0f, rigid.Compute());
 		}
+
+		[Fact]
+		public void SecondClippedImageInOneRegionStaysInsideTheClip()
+		{
+			Bitmap back = new Bitmap(100, 100);
+			Bitmap image = new Bitmap(40, 40);
+			using (Graphics imageGraphics = Graphics.FromImage(image))
+				imageGraphics.Clear(Color.Red);
+			using (Graphics graphics = Graphics.FromImage(back))
+			{
+				graphics.Clear(Color.White);
+				GDIGraphics gdi = new GDIGraphics(graphics, back, null, 1f, null, false, 0, false, new Matrix());
+				gdi.BeginRegion(this, new Region(new RectangleF(0, 0, 50, 100)));
+				gdi.DrawImage(this, image, 0, 0);
+				gdi.DrawImage(this, image, 30, 50);
+				gdi.EndRegion(this);
+			}
+			Assert.True(Near(back.GetPixel(40, 70), Color.Red));
+			// Without a mask buffer the second draw is clipped like the first.
+			Assert.True(Near(back.GetPixel(60, 70), Color.White));
+		}
+
 	}
 }
