@@ -236,5 +236,21 @@ namespace IxlaNex.Tests
 			Assert.True(Near(back.GetPixel(60, 70), Color.White));
 		}
 
+		[Fact]
+		public void CopiedCanvasKeepsItsPictureWhenTheOriginalIsPaintedOver()
+		{
+			Bitmap red = new Bitmap(8, 8);
+			Bitmap blue = new Bitmap(8, 8);
+			using (Graphics g = Graphics.FromImage(red))
+				g.Clear(Color.Red);
+			using (Graphics g = Graphics.FromImage(blue))
+				g.Clear(Color.Blue);
+			InfinityCanvas canvas = new InfinityCanvas();
+			canvas.ProjectBitmap(red, new Matrix());
+			InfinityCanvas copy = (InfinityCanvas)canvas.Copy();
+			canvas.ProjectBitmap(blue, new Matrix());
+			Assert.True(Near(canvas.GetPixel(2, 2), Color.Blue));
+			Assert.True(Near(copy.GetPixel(2, 2), Color.Red));
+		}
 	}
 }
