@@ -108,6 +108,17 @@ namespace IxlaNex.Tests
 		}
 
 		[Fact]
+		public void AHitTestTurnsByTheAngleInDegrees()
+		{
+			// Turned a quarter, the square right of the origin lies under the point below it.
+			TestHitGraphics g = new TestHitGraphics(new PointF(0, 10), null);
+			g.RotateTransform(null, 90);
+			EmptyDrawOperation square = new EmptyDrawOperation();
+			g.FillRectangle(square, null, 5, -5, 10, 10);
+			Assert.Same(square, g.Current);
+		}
+
+		[Fact]
 		public void TimeSliderInvertsOnlyThePartOfTheAreaOnThePicture()
 		{
 			Bitmap bmp = new Bitmap(4, 2, PixelFormat.Format32bppArgb);
