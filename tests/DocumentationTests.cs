@@ -38,6 +38,28 @@ namespace IxlaNex.Tests
 		}
 
 		[Fact]
+		public void AStructureOfANewerVersionIsNotOverwritten()
+		{
+			string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".stdoc");
+			byte[] newer = new byte[] { DocumentationDocument.VERSION + 1, 0, 0, 0, 7, 7 };
+			ODB odb = new ODB(false);
+			odb.Open(file);
+			odb.Write(1, newer);
+			odb.Close();
+
+			DocumentationDocument doc = new DocumentationDocument();
+			doc.Load(file, false);
+			Assert.Empty(doc.RootNode.GetNodes());
+			doc.Close();
+
+			ODB reopened = new ODB(true);
+			reopened.Open(file);
+			Assert.Equal(newer, reopened.Read(1));
+			reopened.Close();
+			File.Delete(file);
+		}
+
+		[Fact]
 		public void RolledBackChangesNeverReachTheFile()
 		{
 			string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".stdoc");
