@@ -40,6 +40,17 @@ namespace IxlaNex.Tests
 			Assert.Single(opened.QuarinoDocument.DrawOrderManager.GetChildren());
 		}
 
+		[Fact]
+		public void AnSvgRectangleWithoutFillImportsOnlyItsBorder()
+		{
+			string file = TempPath("shape.svg");
+			File.WriteAllText(file, "<svg><rect x=\"1\" y=\"2\" width=\"30\" height=\"40\" style=\"fill:none;stroke:rgb(0,0,255)\"/></svg>");
+			QuarinoForm form = new QuarinoForm();
+			SvgLib.SvgReader.Read(file, form);
+			Assert.Single(form.QuarinoDocument.DrawOrderManager.GetChildren());
+			Assert.IsType<RectangleBorderElement>(form.QuarinoDocument.Calculator["rectBorder1"]);
+		}
+
 		/// <summary>
 		/// Picks the property in the variable panel's Edit Expression menu, as its list's context
 		/// menu shows it, types code into the code window that opens and presses OK; returns the
