@@ -202,6 +202,33 @@ namespace IxlaNex.Tests
 		}
 
 		[Fact]
+		public void ACameraChangeIsUndoneAtTheFrameItWasMadeOn()
+		{
+			StickmanDocument doc = new StickmanDocument();
+			CameraFrameManager camera = new CameraFrameManager(720, 576, "cam");
+			MatrixElement straight = new MatrixElement();
+			camera.UpdateKeyFrame(8, straight);
+			doc.AddFrameManager(camera);
+			TestStickman app = new TestStickman(doc);
+			app.ToolType = STICKMAN_TOOL_TYPE.CAMERA;
+			app.SelectedCamera = "cam";
+			app.SelectedFrame = 8;
+			MatrixElement turned = new MatrixElement();
+			turned.Rotate = 0.5f;
+			ChangeCameraSubUndo change = new ChangeCameraSubUndo(app, straight, turned);
+			camera.UpdateKeyFrame(8, turned);
+
+			// Another frame is selected before undo and redo.
+			app.SelectedFrame = 20;
+			change.Undo();
+			Assert.Equal(0f, camera.CameraAt(8).Rotate);
+			Assert.Null(camera.KeyFrames[20]);
+			change.Redo();
+			Assert.Equal(0.5f, camera.CameraAt(8).Rotate);
+			Assert.Null(camera.KeyFrames[20]);
+		}
+
+		[Fact]
 		public void AddedPackageIsListedAndItsFiguresRead()
 		{
 			QuarinoDocument figure = new QuarinoDocument(null, null, null);
