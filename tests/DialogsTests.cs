@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 using HelpLib;
@@ -142,6 +143,61 @@ namespace IxlaNex.Tests
 			Assert.True(thread.Join(120000), "the editor did not finish");
 			Assert.Empty(errors);
 			Assert.Equal(1, answered);
+		}
+
+		[Fact]
+		public void AFigureThatFailsToOpenLeavesNoFigureChosenInTheAddFigureDialog()
+		{
+			string folder = Path.Combine(PackageManager.PackageDirectory(), "t" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+			new QuarinoDocument(null, null, null).SaveToFile(Path.Combine(folder, "a.quarino"));
+			File.Copy(Path.Combine(folder, "a.quarino"), Path.Combine(folder, "b.quarino"));
+			List<string> errors = new List<string>();
+			string before = null, after = "";
+			bool okEnabled = true;
+			Thread thread = new Thread(delegate()
+			{
+				AddStickmanForm form = new AddStickmanForm();
+				form.Package = "[" + Path.GetFileName(folder) + "]";
+				// The error message runs its own message loop, in which this timer closes it.
+				System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer();
+				closer.Interval = 100;
+				closer.Tick += delegate
+				{
+					List<Form> open = new List<Form>();
+					foreach (Form f in Application.OpenForms)
+						open.Add(f);
+					foreach (Form f in open)
+						if (f != form && !f.InvokeRequired)
+							f.Close();
+				};
+				closer.Start();
+				try
+				{
+					form.Show();
+					form.stickmansTree.SelectedNode = Child(form.stickmansTree.Nodes, "a");
+					before = form.SelectedFilename;
+					// b is listed, then its file goes away.
+					File.Delete(Path.Combine(folder, "b.quarino"));
+					form.stickmansTree.SelectedNode = Child(form.stickmansTree.Nodes, "b");
+					after = form.SelectedFilename;
+					okEnabled = form.okButton.Enabled;
+				}
+				catch (Exception e)
+				{
+					errors.Add(e.ToString());
+				}
+				closer.Stop();
+				form.Close();
+			});
+			thread.SetApartmentState(ApartmentState.STA);
+			thread.Start();
+			Assert.True(thread.Join(60000), "the dialog did not finish");
+			Directory.Delete(folder, true);
+			Assert.Empty(errors);
+			Assert.EndsWith("a.quarino", before);
+			Assert.Null(after);
+			Assert.False(okEnabled);
 		}
 
 		private static MenuItem FindItem(Menu.MenuItemCollection items, string text)
