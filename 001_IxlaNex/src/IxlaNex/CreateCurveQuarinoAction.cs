@@ -53,7 +53,7 @@ namespace IxlaNex {
 			curve.Points=FromEllipse(ellipse.Rectangle);
 			// The brush is cloned so that the curve and the ellipse can be recoloured
 			// independently.
-			curve.Brush=(QuarinoBrush)ellipse.Brush.Clone();
+			curve.Brush=ellipse.Brush.Clone();
 			helper.AddVariable(curve);
 			
 			helper.SelectVariable(curve);

@@ -184,7 +184,7 @@ namespace IxlaNex.Win32
 			m_preview = false;
 			if (sender == frameControl)
 				SelectFrame(true);
-			StickmanDocument.SetFrame((float)SelectedFrame);
+			StickmanDocument.SetFrame(SelectedFrame);
 			RefreshSelectedFrame();
 		}
 
@@ -305,7 +305,7 @@ namespace IxlaNex.Win32
 				if (info.HasEnding)
 				{
 					previewStart = info.Start;
-					previewLength = (int)info.End - previewStart + 1;
+					previewLength = info.End - previewStart + 1;
 				}
 				else if (info.Start < previewStart + previewLength)
 				{
@@ -369,7 +369,7 @@ namespace IxlaNex.Win32
 			m_preview = false;
 			m_previewButton.Checked = false;
 			EnableControls(true);
-			m_stickmanDocument.SetFrame((float)SelectedFrame);
+			m_stickmanDocument.SetFrame(SelectedFrame);
 			RefreshSelectedFrame();
 			renderPririniaBox.Refresh();
 		}
@@ -711,7 +711,7 @@ namespace IxlaNex.Win32
 			m_oldSelectedFigure = null;
 			m_toolManager.EndTool();
 			slider.KeyFrames = null;
-			m_stickmanDocument.SetFrame((float)SelectedFrame);
+			m_stickmanDocument.SetFrame(SelectedFrame);
 
 			RefreshFigures();
 			RefreshCameraControl();
