@@ -8,7 +8,9 @@ namespace ImageLib
 		private partial class GroupBuffer
 		{
 			/// <summary>
-			/// Points every cell that holds the group id oldId at newId, when two groups merge.
+			/// Points every cell that holds the group id oldId at newId, when two groups merge, and
+			/// moves ids above oldId down by one, as oldId leaves the list. newId must already use
+			/// the numbering after the removal.
 			/// </summary>
 			public void Replace(int oldId, int newId)
 			{
@@ -18,6 +20,8 @@ namespace ImageLib
 					{
 						if (mask[x, y] == oldId)
 							mask[x, y] = newId;
+						else if (mask[x, y] > oldId)
+							mask[x, y]--;
 					}
 				}
 			}

@@ -436,28 +436,6 @@ namespace ImageLib
 			get { return m_groupsFound; }
 		}
 
-		/// <summary>
-		/// Points window cells holding removedId at targetId and moves ids above removedId down by
-		/// one. targetId must already use the numbering after the removal.
-		/// </summary>
-		private static void RenumberWindowGroupIds(GroupBuffer buffer, int removedId, int targetId)
-		{
-			for (int x = 0; x < buffer.w; x++)
-			{
-				for (int y = 0; y < buffer.h; y++)
-				{
-					if (buffer.mask[x,y] == removedId)
-					{
-						buffer.mask[x,y] = targetId;
-					}
-					else if (buffer.mask[x,y] > removedId)
-					{
-						buffer.mask[x,y]--;
-					}
-				}
-			}
-		}
-
 
 		/// <summary>
 		/// Splits the picture into groups of similar colour in one top-to-bottom, left-to-right
@@ -806,7 +784,7 @@ namespace ImageLib
 											    	// pointing at the removed id is redirected before
 											    	// the list entry disappears. Otherwise they would
 											    	// point at a different group after the shift.
-											    	RenumberWindowGroupIds(buffer, groupIndexOfNeighbor, pageBasedGroupID);
+											    	buffer.Replace(groupIndexOfNeighbor, pageBasedGroupID);
 											    	
 											    	
 											    	for (checkingGroup = 0; checkingGroup < 766; checkingGroup++)
@@ -840,7 +818,7 @@ namespace ImageLib
 											    	
 											    	groupIndex--;
 											    	
-											    	RenumberWindowGroupIds(buffer, pageBasedGroupID, groupIndexOfNeighbor);
+											    	buffer.Replace(pageBasedGroupID, groupIndexOfNeighbor);
 											    	
 											    	for (checkingGroup = 0; checkingGroup < 766; checkingGroup++)
 											    	{
