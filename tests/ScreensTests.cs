@@ -141,6 +141,18 @@ namespace IxlaNex.Tests
 		}
 
 		[Fact]
+		public void PririniaMakesAListBoxInsideAPanel()
+		{
+			using (Form form = new Form())
+			{
+				Pririnia.Pririnia pririnia = new Pririnia.Pririnia(form);
+				pririnia.AddControl(Pririnia.Pririnia.CONTROL_TYPE.PANEL, "panel", null, 0, 0, 100, 100);
+				pririnia.AddControl(Pririnia.Pririnia.CONTROL_TYPE.LISTBOX, "list", "panel", 10, 10, 80, 80);
+				Assert.NotNull(pririnia.ByName("list"));
+			}
+		}
+
+		[Fact]
 		public void AWebExportAfterAMoveLinksTheNewOrder()
 		{
 			string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());

@@ -184,11 +184,11 @@ public class Pririnia {
 	    c = new PictureBox();
 	} else if (control == CONTROL_TYPE.TEXTBOX) {
 	    c = new TextBox();
-	} else if (control == CONTROL_TYPE.TREEVIEW) {
+	} else if (control == CONTROL_TYPE.TREEVIEW || control == CONTROL_TYPE.LISTBOX) {
 	    c = new TreeView();
 	} else if (control == CONTROL_TYPE.CONTEXT_MENU) {
 	    c = new ContextMenu();
-	} else if (control == CONTROL_TYPE.GROUP) {
+	} else if (control == CONTROL_TYPE.GROUP || control == CONTROL_TYPE.PANEL) {
 	    c = new Group();
 	} else if (control == CONTROL_TYPE.BUTTON) {
 	    c = new Button();
