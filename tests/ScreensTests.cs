@@ -153,6 +153,23 @@ namespace IxlaNex.Tests
 		}
 
 		[Fact]
+		public void APririniaControlRemovedByNameIsNoLongerClicked()
+		{
+			using (Form form = new Form())
+			{
+				Pririnia.Pririnia pririnia = new Pririnia.Pririnia(form);
+				pririnia.AddControl(Pririnia.Pririnia.CONTROL_TYPE.LABEL, "label", null, 10, 10, 50, 20);
+				int clicks = 0;
+				pririnia.ByName("label").Click += delegate { clicks++; };
+				Press(pririnia, 20, 20);
+				pririnia.RemoveControl("label");
+				Press(pririnia, 20, 20);
+				Assert.Null(pririnia.ByName("label"));
+				Assert.Equal(1, clicks);
+			}
+		}
+
+		[Fact]
 		public void AWebExportAfterAMoveLinksTheNewOrder()
 		{
 			string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());

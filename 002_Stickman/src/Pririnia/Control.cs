@@ -69,6 +69,16 @@ namespace Pririnia
 		}
 
 		/// <summary>
+		/// Takes the node out of this control's children and out of every deeper level.
+		/// </summary>
+		public void RemoveChild(Control node)
+		{
+			m_children.Remove(node);
+			foreach (Control child in m_children)
+				child.RemoveChild(node);
+		}
+
+		/// <summary>
 		/// Direct children are checked before any grandchild, so a direct child wins over a deeper
 		/// control with the same name. Returns null if none matches.
 		/// </summary>

@@ -223,7 +223,10 @@ public class Pririnia {
     }
 
     public void RemoveControl(string name) {
-	m_controls.Remove(name);
+	Control c = m_root.FindChild(name);
+	m_root.RemoveChild(c);
+	if (m_inputControl == c)
+	    m_inputControl = null;
     }
 
     public Control ByName(string name) {
