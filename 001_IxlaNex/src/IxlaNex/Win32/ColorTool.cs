@@ -216,15 +216,15 @@ namespace IxlaNex.Win32
 											System.Reflection.PropertyInfo [] referenceInfos = referenceObject.GetType().GetProperties();
 
 											QuarinoBrush referenceObjectBrush = (QuarinoBrush)referenceObject.GetType().InvokeMember(reference.FromProp, System.Reflection.BindingFlags.GetProperty, null, referenceObject, new Object[] { });
-											var1 = ((IVariable)referenceObject).Copy();
+											IVariable referenceVar1 = ((IVariable)referenceObject).Copy();
 
 											// Read-only linked properties are skipped and get no
 											// undo entry.
 											if(referenceObject.GetType().GetProperty(reference.FromProp).CanWrite)
 											{
 												referenceObject.GetType().InvokeMember(reference.FromProp, System.Reflection.BindingFlags.SetProperty, null, referenceObject, new Object[] { col });
-												var2 = ((IVariable)referenceObject).Copy();
-												undoa.AddSubUndo(new ChangeVariableSubUndo(m_app, var1, var2));
+												IVariable referenceVar2 = ((IVariable)referenceObject).Copy();
+												undoa.AddSubUndo(new ChangeVariableSubUndo(m_app, referenceVar1, referenceVar2));
 											}
 										}
 									}
