@@ -176,5 +176,21 @@ namespace IxlaNex.Tests
 			// Not activated: the link stays to register later.
 			Assert.True(offered);
 		}
+
+		[Fact]
+		public void TheStartScreenReadsEveryNewsItemPastAnUnknownElement()
+		{
+			string xml = "<NewsList><News><Date>2007-05-01</Date><Link>x</Link><Body>a</Body><Category>Program</Category></News>"
+				+ "<News><Date>2007-05-02</Date><Body>b</Body><Category>Program</Category></News></NewsList>";
+			StartupScreenForm screen = new StartupScreenForm();
+			screen.ReadNews(new System.Xml.XmlTextReader(new StringReader(xml)));
+
+			FieldInfo field = typeof(StartupScreenForm).GetField("newsTree", BindingFlags.Instance | BindingFlags.NonPublic);
+			Pririnia.TreeView.Node[] categories = ((Pririnia.TreeView)field.GetValue(screen)).GetNodes();
+			Assert.Single(categories);
+			Assert.Equal("Program", categories[0].Text);
+			Assert.Equal(2, categories[0].GetNodes().Length);
+			screen.Dispose();
+		}
 	}
 }

@@ -259,7 +259,7 @@ public class StartupScreenForm : Panel
 		while (r.IsStartElement()) 
 		{
 			// Date, Body, Category and Picture may come in any order. A missing one stays null,
-			// and an element with any other name is passed to ReadString.
+			// and an element with any other name is skipped.
 			if (r.Name == "News") 
 			{
 				r.ReadStartElement();
@@ -304,7 +304,7 @@ public class StartupScreenForm : Panel
 						r.ReadEndElement();
 					}
 					else
-						r.ReadString();
+						r.Skip();
 				}
 
 				// DateTime.Parse throws when Date is missing or unreadable. The exception ends the
