@@ -178,10 +178,10 @@ namespace IxlaNex.Tests
 		}
 
 		[Fact]
-		public void TheStartScreenReadsEveryNewsItemPastAnUnknownElement()
+		public void TheStartScreenReadsEveryNewsItemPastUnknownElements()
 		{
 			string xml = "<NewsList><News><Date>2007-05-01</Date><Link>x</Link><Body>a</Body><Category>Program</Category></News>"
-				+ "<News><Date>2007-05-02</Date><Body>b</Body><Category>Program</Category></News></NewsList>";
+				+ "<Ad>y</Ad><News><Date>2007-05-02</Date><Body>b</Body><Category>Program</Category></News></NewsList>";
 			StartupScreenForm screen = new StartupScreenForm();
 			screen.ReadNews(new System.Xml.XmlTextReader(new StringReader(xml)));
 

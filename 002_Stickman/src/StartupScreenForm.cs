@@ -249,7 +249,7 @@ public class StartupScreenForm : Panel
 	
 	/// <summary>
 	/// Expects the reader on the root element. Each child named News becomes one item, and any
-	/// other child is passed to ReadString. On return the heading switches from the loading text to
+	/// other child is skipped. On return the heading switches from the loading text to
 	/// the last-news caption.
 	/// </summary>
 	public void ReadNews(XmlReader r) 
@@ -318,7 +318,7 @@ public class StartupScreenForm : Panel
 				r.ReadEndElement();
 			}
 			else
-				r.ReadString();
+				r.Skip();
 		}
 
 		r.ReadEndElement();
