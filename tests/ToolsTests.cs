@@ -210,6 +210,29 @@ namespace IxlaNex.Tests
 		}
 
 		[Fact]
+		public void HelpIconWithCombinedButtonsDrawsTheFirstButtonsBitmap()
+		{
+			Bitmap left = new Bitmap(32, 32);
+			using (Graphics graphics = Graphics.FromImage(left))
+				graphics.Clear(Color.Red);
+			HelpLib.HelpIconManager.SetIcons(left, new Bitmap(32, 32), new Bitmap(32, 32));
+			ToolManager manager = new ToolManager(new TestApp(), false);
+			manager.Control = new Control();
+			// The cursor maps far off the icons, so they are drawn in full.
+			Matrix matrix = new Matrix();
+			matrix.Translate(100000, 100000);
+			manager.Matrix = matrix;
+			HelpLib.HelpIcon[] icons = { new HelpLib.HelpIcon(HelpLib.HelpIcon.HELP_ICON.LEFT_DOWN | HelpLib.HelpIcon.HELP_ICON.RIGHT_DOWN, "Drag") };
+
+			Bitmap bitmap = new Bitmap(200, 150);
+			using (Graphics graphics = Graphics.FromImage(bitmap))
+				HelpLib.HelpIconManager.DrawIcons(new GDIGraphics(graphics, bitmap, null, 1f, null, false, 0, false, new Matrix()), icons, manager);
+
+			// The first slot's bitmap covers 34 to 66 across and 75 to 107 down.
+			Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(50, 90).ToArgb());
+		}
+
+		[Fact]
 		public void EndingAToolFinishesItsDrag()
 		{
 			TestApp app = new TestApp();

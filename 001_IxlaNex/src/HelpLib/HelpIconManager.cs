@@ -164,10 +164,11 @@ namespace HelpLib
 					{
 						Bitmap b = null;
 
-						// Convert help icon to bitmap
-						if (icon.Icon == HelpIcon.HELP_ICON.LEFT_DOWN) b = m_leftDownBitmap;
-						else if (icon.Icon == HelpIcon.HELP_ICON.RIGHT_DOWN) b = m_rightDownBitmap;
-						else if (icon.Icon == HelpIcon.HELP_ICON.MIDDLE_DOWN) b = m_middleDownBitmap;
+						// Convert help icon to bitmap; a combined value shows its first flag in the
+						// order left, right, middle, as each slot holds one bitmap.
+						if ((icon.Icon & HelpIcon.HELP_ICON.LEFT_DOWN) != 0) b = m_leftDownBitmap;
+						else if ((icon.Icon & HelpIcon.HELP_ICON.RIGHT_DOWN) != 0) b = m_rightDownBitmap;
+						else if ((icon.Icon & HelpIcon.HELP_ICON.MIDDLE_DOWN) != 0) b = m_middleDownBitmap;
 
 						// Draw bitmap
 						g.DrawImage(null, b, posX - m_leftDownBitmap.Width - 4, posY);
