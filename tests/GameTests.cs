@@ -1,6 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Windows.Forms;
+using System.Xml;
 using Game;
+using IxlaNex.GameLib;
 using PhysicsLib;
 using Xunit;
 
@@ -74,6 +78,35 @@ namespace IxlaNex.Tests
 			Assert.Equal("Two", parser.CurrentLevelTitle());
 			parser.NextLevel();
 			Assert.Equal("One", parser.CurrentLevelTitle());
+		}
+
+		[Fact]
+		public void KeyActionsToFigureNamesWithSpacesLoadBackAsSaved()
+		{
+			SettingsForFigure settings = new SettingsForFigure(null, "Hero");
+			settings.OnKey.Actions[Keys.A | Keys.Shift] = "Big jump";
+			settings.OnKey.Actions[Keys.B] = "Run 50%";
+			StringWriter text = new StringWriter();
+			settings.Save(new XmlTextWriter(text));
+			XmlDocument xml = new XmlDocument();
+			xml.LoadXml(text.ToString());
+			SettingsForFigure read = new SettingsForFigure();
+			read.Read(xml.DocumentElement);
+			Assert.Equal("Big jump", read.OnKey.Actions[Keys.A | Keys.Shift]);
+			Assert.Equal("Run 50%", read.OnKey.Actions[Keys.B]);
+
+			// Figure-to-figure actions keep spaces in both names.
+			Dictionary<string, string> figures = new Dictionary<string, string>();
+			figures["Hero one"] = "Wall two";
+			figures = (Dictionary<string, string>) EventBase.FromXml(EventBase.ToXml(figures), typeof(Dictionary<string, string>));
+			Assert.Equal("Wall two", figures["Hero one"]);
+
+			// Files written before read as they did.
+			xml.LoadXml("<Figure Name=\"Hero\" OnKeyActions=\"A,Shift Jump B Run\" />");
+			read = new SettingsForFigure();
+			read.Read(xml.DocumentElement);
+			Assert.Equal("Jump", read.OnKey.Actions[Keys.A | Keys.Shift]);
+			Assert.Equal("Run", read.OnKey.Actions[Keys.B]);
 		}
 
 		private static ThingBase Thing(float x, float y, float mass)

@@ -45,7 +45,7 @@ namespace IxlaNex.GameLib
                 {
                     builder.Append(ToXml(k).Replace(", ", ","));
                     builder.Append(" ");
-                    builder.Append(dict[k]);
+                    builder.Append(dict[k].Replace("%", "%25").Replace(" ", "%20"));
                     builder.Append(" ");
                 }
 
@@ -65,9 +65,9 @@ namespace IxlaNex.GameLib
 
                 foreach (var k in dict.Keys)
                 {
-                    builder.Append(k);
+                    builder.Append(k.Replace("%", "%25").Replace(" ", "%20"));
                     builder.Append(" ");
-                    builder.Append(dict[k]);
+                    builder.Append(dict[k].Replace("%", "%25").Replace(" ", "%20"));
                     builder.Append(" ");
                 }
 
@@ -88,13 +88,13 @@ namespace IxlaNex.GameLib
             {
                 var d = new Dictionary<Keys, string>();
                 var split = xml.Split(' ');
-                // Tokens are read in pairs; an odd trailing token is ignored. Because values are
-                // split on single spaces, a value containing a space shifts every later pair.
+                // Tokens are read in pairs; an odd trailing token is ignored. ToXml writes a space
+                // inside a name as %20 (and % as %25), so it does not split a pair.
                 // Empty input gives one empty token and so an empty dictionary.
                 for (int i = 0; i < split.Length - 1; i += 2)
                 {
                     var key = (Keys)FromXml(split[i], typeof(Keys));
-                    var kvalue = split[i + 1];
+                    var kvalue = split[i + 1].Replace("%20", " ").Replace("%25", "%");
                     // The indexer is used instead of Add, so a repeated key keeps its last value
                     // instead of throwing.
                     d[key] = kvalue;
@@ -107,8 +107,8 @@ namespace IxlaNex.GameLib
                 var split = xml.Split(' ');
                 for (int i = 0; i < split.Length - 1; i += 2)
                 {
-                    var key = split[i];
-                    var value = split[i + 1];
+                    var key = split[i].Replace("%20", " ").Replace("%25", "%");
+                    var value = split[i + 1].Replace("%20", " ").Replace("%25", "%");
                     d[key] = value;
                 }
                 return d;
