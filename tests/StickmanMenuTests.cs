@@ -200,6 +200,24 @@ namespace IxlaNex.Tests
 			});
 		}
 
+		[Fact]
+		public void AResetOfTheDesignCameraIsOneUndoStepThatUndoAndRedoRestore()
+		{
+			RunInForm(delegate(StickmanForm form, List<string> errors)
+			{
+				form.DesignCamera.Offset = new PointF(10, 20);
+				int before = form.UndoManager.TotalActions;
+				ResetCameraAction.ResetSelectedCamera(form);
+				Assert.Equal(new PointF(360, 288), form.DesignCamera.Offset);
+				Assert.Equal(before + 1, form.UndoManager.TotalActions);
+
+				form.UndoManager.Undo();
+				Assert.Equal(new PointF(10, 20), form.DesignCamera.Offset);
+				form.UndoManager.Redo();
+				Assert.Equal(new PointF(360, 288), form.DesignCamera.Offset);
+			});
+		}
+
 		/// <summary>
 		/// The document point that the tool manager shows at control point p.
 		/// </summary>

@@ -26,12 +26,12 @@ namespace IxlaNex
 			}
 			else  // set design camera
 			{
-				// This branch never adds the undo list to the undo manager.
 				helper.SetDesignCamera(m);
 			}
 
 			// refresh graphics
 			helper.Refresh();
+			app.UndoManager.AddUndo(undo);
 		}
 	}
 }
