@@ -26,6 +26,15 @@ namespace IxlaNex.Tests
 		}
 
 		[Fact]
+		public void CleaningAShapeDropsAStraightPointButKeepsTheCornerAfterIt()
+		{
+			PointCollection shape = new PointCollection(new PointF[] { new PointF(0, 0), new PointF(5, 0), new PointF(10, 0), new PointF(10, 10), new PointF(0, 10) });
+			CleanShapeHelper.Clean(shape, 1f, 0.1f);
+			// (5,0) lies on the edge and goes; the corner (10,0) after it stays.
+			Assert.Equal(new PointF[] { new PointF(0, 0), new PointF(10, 0), new PointF(10, 10), new PointF(0, 10) }, shape.GetPoints());
+		}
+
+		[Fact]
 		public void DistanceIsMeasuredToTheSegmentNotTheLine()
 		{
 			PointF a = new PointF(0, 0), b = new PointF(10, 0);

@@ -83,12 +83,9 @@ namespace IxlaNex {
                     float angle = Vecmath.AngleBetween(new PointF(p2.X - p1.X, p2.Y - p1.Y), new PointF(p3.X - p2.X, p3.Y - p2.Y));
 
                     // Angle near 0 means straight continuation and angle near PI means a reversal;
-                    // both remove two points here.
+                    // both remove the middle point here.
                     if (Math.Abs(angle) > ((float)Math.PI - angleMargin) || Math.Abs(angle) < angleMargin) {
                         shape.RemovePointAt(i);
-                        if (i < shape.Count) {
-                            shape.RemovePointAt(i);
-                        }
                         i--;
                         pointsCount = shape.Count;
                     }
