@@ -24,7 +24,7 @@ namespace IxlaNex
 
 		private Hashtable m_horizontalHash;
 		private int m_size;
-		private int m_minusOffset;
+		private int m_minusOffset = 1000000;
 
 		public int SizeOfTile
 		{
@@ -160,7 +160,7 @@ namespace IxlaNex
 
 		/// <summary>
 		/// Negative indices map above m_minusOffset so they do not share keys with positive ones;
-		/// FromHashKey reverses it. With an offset of 1000, -3 becomes 1003.
+		/// FromHashKey reverses it. With the offset of 1000000, -3 becomes 1000003.
 		/// </summary>
 		private int HashKey(int val)
 		{
