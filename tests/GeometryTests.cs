@@ -35,6 +35,15 @@ namespace IxlaNex.Tests
 		}
 
 		[Fact]
+		public void ACollisionCanvasWithoutTilesHasNoNearestPixel()
+		{
+			CollideInfinityCanvas canvas = new CollideInfinityCanvas();
+			canvas.SizeOfTile = 16;
+			PointF nearest = canvas.GetNearestPixel(5, 5, 10);
+			Assert.True(float.IsNaN(nearest.X) && float.IsNaN(nearest.Y));
+		}
+
+		[Fact]
 		public void DistanceIsMeasuredToTheSegmentNotTheLine()
 		{
 			PointF a = new PointF(0, 0), b = new PointF(10, 0);

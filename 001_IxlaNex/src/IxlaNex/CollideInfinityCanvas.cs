@@ -22,7 +22,7 @@ namespace IxlaNex
 			public PointF Pos;
 		}
 
-		private Hashtable m_horizontalHash;
+		private Hashtable m_horizontalHash = new Hashtable();
 		private int m_size;
 		private int m_minusOffset = 1000000;
 
