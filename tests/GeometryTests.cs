@@ -171,5 +171,17 @@ namespace IxlaNex.Tests
 			ImageDrawing.DrawImageFastOverwrite(image, buffer, m);
 			Assert.Equal(128, buffer.GetPixel(2, 1).A);
 		}
+
+		[Fact]
+		public void RasterizerTransformsTheQueuedRectangleCorners()
+		{
+			RenderLib.Program prog = new RenderLib.Program();
+			Matrix m = new Matrix();
+			m.Translate(10, 20);
+			RenderLib.Rasterizer.TransformRectangle(prog, m, 1, 2, 3, 4);
+			RenderLib.Rasterizer.Execute(prog);
+			PointF[] corners = (PointF[])prog.Variables.Pop();
+			Assert.Equal(new PointF[] { new PointF(11, 22), new PointF(14, 22), new PointF(11, 26), new PointF(14, 26) }, corners);
+		}
 	}
 }

@@ -21,10 +21,10 @@ namespace RenderLib
 
             if (curInstr == OP_TRANSFORM_RECTANGLE)
             {
-                // Pops the rectangle first because TransformRectangle pushed it first and the
-                // matrix last.
-                RectangleF r = ( RectangleF )prog.Variables.Pop();
+                // Pops the matrix first because TransformRectangle pushed it last, after the
+                // rectangle.
                 Matrix matrix = ( Matrix ) prog.Variables.Pop();
+                RectangleF r = ( RectangleF )prog.Variables.Pop();
 
                 // Corners in order top-left, top-right, bottom-left, bottom-right; the array is
                 // pushed back as the result.
