@@ -171,5 +171,22 @@ namespace IxlaNex.Tests
 			Assert.Equal(1f, a.PosX);
 			Assert.Equal(1f, b.PosY);
 		}
+
+		[Fact]
+		public void MomentumSpaceKeepsACellTheSecondStepLeavesAlone()
+		{
+			// One unit beside a high border cell moves right in the first step; the second step
+			// moves nothing, so the cell it left stays empty.
+			MomentumSpace space = new MomentumSpace(4, 3);
+			space.P = new float[4, 3];
+			space.P[0, 1] = 3;
+			space.P[1, 1] = 1;
+			space.SP = (float[,])space.P.Clone();
+			space.Move();
+			Assert.Equal(1f, space.P[2, 1]);
+			space.Move();
+			Assert.Equal(0f, space.P[1, 1]);
+			Assert.Equal(1f, space.P[2, 1]);
+		}
 	}
 }

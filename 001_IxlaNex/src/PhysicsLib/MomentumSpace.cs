@@ -191,10 +191,12 @@ namespace PhysicsLib
             while(wasChanged);
             
             
-            // Swaps buffers so that the next value becomes current; SP then holds the old values.
+            // Swaps buffers so that the next value becomes current, then copies it into SP so that
+            // cells the next step leaves alone keep their value.
             float[,] swap = P;
             P = SP;
             SP = swap;
+            Array.Copy(P, SP, P.Length);
         }
     }
 }
