@@ -600,9 +600,9 @@ namespace IxlaNex
 			}
 
 			m_app.RefreshFigures();
-			// Redo deletes the figure again, so the selection from before deletion (the old view)
+			// Redo deletes the figure again, so the selection from after deletion (the new view)
 			// is set back.
-			m_oldView.Restore();
+			m_newView.Restore();
 			m_app.ToolModeToolbar.RefreshFigure();
 		}
 
@@ -697,7 +697,7 @@ namespace IxlaNex
 			
 			m_app.RefreshFigures();
 			// After restoring, the selection shown when the figure existed is set back.
-			m_newView.Restore();
+			m_oldView.Restore();
 			m_app.ToolModeToolbar.RefreshFigure();
 		}
 
