@@ -38,6 +38,26 @@ namespace IxlaNex.Tests
 		}
 
 		[Fact]
+		public void ASlideWithoutTextKeepsItsAnimation()
+		{
+			string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".stdoc");
+			DocumentationDocument doc = new DocumentationDocument();
+			doc.Load(file, false);
+			Tutorial tutorial = new Tutorial();
+			Tutorial.Slide slide = new Tutorial.Slide();
+			slide.Text = " ";
+			slide.AnimationOID = 7;
+			tutorial.AddSlide(slide);
+			doc.AddTutorial(tutorial, doc.RootNode);
+
+			Tutorial read = doc.GetTutorial(doc.RootNode.GetNodes()[0]);
+			Assert.Equal("", read.SlideAt(0).Text);
+			Assert.Equal(7, read.SlideAt(0).AnimationOID);
+			doc.Close();
+			File.Delete(file);
+		}
+
+		[Fact]
 		public void AStructureOfANewerVersionIsNotOverwritten()
 		{
 			string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".stdoc");
